@@ -1,0 +1,1657 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+[RequireComponent(typeof(Rigidbody))]
+[RequireComponent(typeof(Car))]
+public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
+{
+	public bool Active = true;
+
+	public int SkillLevel = 5;
+
+	private float _skillBias = 3.5f;
+
+	public int CurrRLN;
+
+	private float _currentSpeed;
+
+	private float _targetSpeed;
+
+	private float _prevSpeed;
+
+	private float _currentTargetSpeed = 200f;
+
+	private float _prevTargetSpeed = 200f;
+
+	private Vector3 _currentPosition;
+
+	private int _tempRLN;
+
+	private int _prevRLN;
+
+	private Vector3 _vectorToTarget;
+
+	private float _throttle;
+
+	private float _steering;
+
+	private bool _isBraking;
+
+	private bool _mergeInProgress;
+
+	private float _mergeAheadDistance;
+
+	private GameObject _mergeAITrigger;
+
+	private GI_RaceTrackManager _trackManager;
+
+	private GI_RaceDriverLaneSpeedInfo _laneInfo = new GI_RaceDriverLaneSpeedInfo();
+
+	private float _maxSpeedBias = 80f;
+
+	private float _predictionSpeedRatio;
+
+	private float _minPredictionDistance;
+
+	private float _maxPredictionDistance;
+
+	private int _currentInterfaceNum;
+
+	private int _previousInterfaceNum;
+
+	private GI_RaceTrackManager_TrackInterface _currentTarget;
+
+	private GI_RaceTrackManager_TrackInterface _previousTarget;
+
+	private GI_RaceTrackManager_TrackData _trackData = new GI_RaceTrackManager_TrackData();
+
+	private GI_RaceTrackManager_TrackData _threatTrackData = new GI_RaceTrackManager_TrackData();
+
+	private int _laneChangeDecisionCounter;
+
+	private float _laneChangeInterpolator;
+
+	private float _laneChangeDuration = 1.5f;
+
+	public float AvoidanceWidth = 2.5f;
+
+	[SerializeField]
+	private Vector3 _frontTriggerCenter = new Vector3(0f, 1f, 23.9f);
+
+	[SerializeField]
+	private Vector3 _frontTriggerSize = new Vector3(2.34f, 10.37f, 50f);
+
+	[SerializeField]
+	private float _frontColliderSensitivity = 3f;
+
+	[SerializeField]
+	private Vector3 _leftTriggerCenter = new Vector3(-7f, 1f, 0f);
+
+	[SerializeField]
+	private Vector3 _leftTriggerSize = new Vector3(12f, 10f, 40f);
+
+	[SerializeField]
+	private Vector3 _rightTriggerCenter = new Vector3(7f, 1f, 0f);
+
+	[SerializeField]
+	private Vector3 _rightTriggerSize = new Vector3(12f, 10f, 40f);
+
+	[SerializeField]
+	private Vector3 _longRangeTriggerCenter = new Vector3(0f, 1f, 60f);
+
+	[SerializeField]
+	private Vector3 _longRangeTriggerSize = new Vector3(22.24f, 10f, 120f);
+
+	[SerializeField]
+	private Vector3 _mergeTriggerCenter = new Vector3(0f, 1f, 23.9f);
+
+	[SerializeField]
+	private Vector3 _mergeTriggerSize = new Vector3(20f, 10.37f, 50f);
+
+	private List<GI_RaceDriverAIThreatInfo> _threats = new List<GI_RaceDriverAIThreatInfo>();
+
+	private List<GI_RaceDriverAIThreatInfo> _interestObjects = new List<GI_RaceDriverAIThreatInfo>();
+
+	private Transform _transform;
+
+	private Rigidbody _rigidBody;
+
+	private Car _car;
+
+	[SerializeField]
+	private Vector3 _rMSFrontCenter = new Vector3(0f, 0.35f, 3.045f);
+
+	[SerializeField]
+	private Vector3 _rMSFrontSize = new Vector3(0.5f, 0.19f, 0.925f);
+
+	[SerializeField]
+	private Vector3 _rMSBackCenter = new Vector3(0f, 0.41f, -2.82f);
+
+	[SerializeField]
+	private Vector3 _rMSBackSize = new Vector3(0.8f, 0.32f, 0.48f);
+
+	private Vector3 _forwardVector2D = Vector3.zero;
+
+	private Vector3 _currentTargetLook2D = Vector3.zero;
+
+	private Vector3 _velocityVector2D = Vector3.zero;
+
+	private int _gameFrameCounter;
+
+	private float _crashTimer;
+
+	private bool _retiredFromRace;
+
+	private bool _finishedRace;
+
+	private bool _resettingCar;
+
+	private float _minimumSpeed = -1f;
+
+	private float _targetSpeedOverride = -1f;
+
+	private float _sensitivityOverride = -1f;
+
+	private bool _handBrakeOverride;
+
+	private bool _noRecoveryOverride;
+
+	public override float GetThrottle()
+	{
+		return _throttle;
+	}
+
+	public override float GetSteering()
+	{
+		return _steering;
+	}
+
+	public override bool IsBraking()
+	{
+		return _isBraking;
+	}
+
+	public override int GetCurrentRaceLine()
+	{
+		return _tempRLN;
+	}
+
+	public override bool IsActive()
+	{
+		return Active;
+	}
+
+	public override float GetCurrentMPH()
+	{
+		return _car.GetCurrentMPH();
+	}
+
+	protected override void Awake()
+	{
+		base.Awake();
+		_trackManager = GI_RaceTrackManager.instance;
+		_car = GetComponent<Car>();
+		_transform = base.transform;
+		_rigidBody = GetComponent<Rigidbody>();
+		// Sensing triggers are only built for AI-driven cars. The merge trigger starts disabled
+		// and is switched on only while merging.
+		if (_car.GetCarMode() == Car.CarModes.userDriven)
+		{
+			BuildTriggers();
+		}
+	}
+
+	private void BuildTriggers()
+	{
+		BuildTriggerObject("Front AI Trigger", "Car Trigger", true, "CarBoxTrigger", _frontTriggerCenter, _frontTriggerSize, ThreatRegion.Front);
+		BuildTriggerObject("Left AI Trigger", "Car Trigger", true, "CarBoxTrigger", _leftTriggerCenter, _leftTriggerSize, ThreatRegion.Left);
+		BuildTriggerObject("Right AI Trigger", "Car Trigger", true, "CarBoxTrigger", _rightTriggerCenter, _rightTriggerSize, ThreatRegion.Right);
+		BuildTriggerObject("Long Range AI Trigger", "Car Trigger", true, "CarLongRangeTrigger", _longRangeTriggerCenter, _longRangeTriggerSize, ThreatRegion.LongRange);
+		BuildTriggerObject("Sphere Trigger", "Car Trigger", true, "CarSphereTrigger", new Vector3(0f, 0f, 0f), new Vector3(200f, 0f, 0f), ThreatRegion.Sphere);
+		_mergeAITrigger = BuildTriggerObject("Merge AI Trigger", "Car Trigger", false, "CarBoxTrigger", _mergeTriggerCenter, _mergeTriggerSize, ThreatRegion.Merge);
+	}
+
+	private void OnDrawGizmosSelected()
+	{
+		Gizmos.matrix = base.transform.localToWorldMatrix;
+		Gizmos.color = Color.green;
+		Gizmos.DrawWireCube(_frontTriggerCenter, _frontTriggerSize);
+		Gizmos.color = Color.yellow;
+		Gizmos.DrawWireCube(_leftTriggerCenter, _leftTriggerSize);
+		Gizmos.color = Color.yellow;
+		Gizmos.DrawWireCube(_rightTriggerCenter, _rightTriggerSize);
+		Gizmos.color = Color.magenta;
+		Gizmos.DrawWireCube(_longRangeTriggerCenter, _longRangeTriggerSize);
+		Gizmos.color = Color.red;
+		Gizmos.DrawWireCube(_mergeTriggerCenter, _mergeTriggerSize);
+		Gizmos.color = Color.blue;
+		Gizmos.DrawWireCube(_rMSFrontCenter, _rMSFrontSize * 2f);
+		Gizmos.DrawWireCube(_rMSBackCenter, _rMSBackSize * 2f);
+	}
+
+	private GameObject BuildTriggerObject(string objectName, string objectLayer, bool objectEnabled, string triggerScript, Vector3 center, Vector3 size, ThreatRegion threatRegion)
+	{
+		int layer = LayerMask.NameToLayer(objectLayer);
+		GameObject gameObject = new GameObject(objectName);
+		gameObject.layer = layer;
+		gameObject.transform.parent = _transform;
+		gameObject.transform.localPosition = Vector3.zero;
+		gameObject.transform.localRotation = Quaternion.identity;
+		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+		if (triggerScript == "CarSphereTrigger")
+		{
+			SphereCollider sphereCollider = gameObject.AddComponent<SphereCollider>();
+			sphereCollider.isTrigger = true;
+			sphereCollider.center = center;
+			sphereCollider.radius = size.x;
+			sphereCollider.enabled = objectEnabled;
+		}
+		else if (triggerScript == "CarBoxTrigger" || triggerScript == "CarLongRangeTrigger")
+		{
+			BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+			boxCollider.isTrigger = true;
+			boxCollider.center = center;
+			boxCollider.size = size;
+			boxCollider.enabled = true;
+		}
+		CarTriggerBase carTriggerBase = null;
+		switch (triggerScript)
+		{
+		case "CarBoxTrigger":
+			carTriggerBase = gameObject.AddComponent<CarBoxTrigger>();
+			break;
+		case "CarLongRangeTrigger":
+			carTriggerBase = gameObject.AddComponent<CarLongRangeTrigger>();
+			break;
+		case "CarSphereTrigger":
+			carTriggerBase = gameObject.AddComponent<CarSphereTrigger>();
+			break;
+		}
+		if ((bool)carTriggerBase)
+		{
+			carTriggerBase.ColliderRegion = threatRegion;
+		}
+		gameObject.SetActive(objectEnabled);
+		return gameObject;
+	}
+
+	protected override void Start()
+	{
+		base.Start();
+		for (int i = 0; i < 6; i++)
+		{
+			GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = new GI_RaceDriverAIThreatInfo();
+			gI_RaceDriverAIThreatInfo.tiGameObject = null;
+			gI_RaceDriverAIThreatInfo.tiCollider = null;
+			_threats.Add(gI_RaceDriverAIThreatInfo);
+		}
+		if (_trackManager != null)
+		{
+			_currentInterfaceNum = _trackManager.GetInterface(_transform.position);
+			if (_currentInterfaceNum == -1)
+			{
+				Debug.Log("Starting Sector Error! Car not contained in valid section of track \n");
+			}
+			else
+			{
+				_connectionStatus = GI_RaceDriverController_ConnectionStatus.Connected;
+				// The previous interface wraps to the last one when starting on interface 0.
+				_previousInterfaceNum = ((_currentInterfaceNum != 0) ? (_currentInterfaceNum - 1) : (_previousInterfaceNum = _trackManager.GetInterfaceCount() - 1));
+				_currentTarget = _trackManager.GetInterface(_currentInterfaceNum);
+				_previousTarget = _trackManager.GetInterface(_previousInterfaceNum);
+				_predictionSpeedRatio = _trackManager.predictionSpeedRatio;
+				_minPredictionDistance = _trackManager.minTrackPrediction;
+				_maxPredictionDistance = _trackManager.maxTrackPrediction;
+				_trackManager.GetTrackData(_currentInterfaceNum, _transform, ref _trackData, null);
+				_forwardVector2D = new Vector3(_transform.forward.x, 0f, _transform.forward.z).normalized;
+				_currentTargetLook2D = new Vector3(_currentTarget.look.x, 0f, _currentTarget.look.z).normalized;
+			}
+		}
+		SetSkillLevel(SkillLevel);
+		_currentPosition = _transform.position;
+		_prevRLN = CurrRLN;
+		NavMode = GI_RaceDriverNavigationMode.LineFollowing;
+		_vectorToTarget = _transform.forward;
+		// A negative start delays the first lane change by about 1000 more ticks.
+		_laneChangeDecisionCounter = -500;
+		_laneInfo.Clear();
+		_gameFrameCounter = 0;
+		_crashTimer = 0f;
+	}
+
+	public override GI_RaceDriverNavigationMode GetNavigationMode()
+	{
+		return NavMode;
+	}
+
+	public void SetNavigationMode(GI_RaceDriverNavigationMode navMode)
+	{
+		if (NavMode != GI_RaceDriverNavigationMode.Recovery)
+		{
+			NavMode = navMode;
+		}
+	}
+
+	public void SetHandBrakeOverride()
+	{
+		_handBrakeOverride = true;
+	}
+
+	public void SetMinimumSpeed(float speed)
+	{
+		_minimumSpeed = speed;
+	}
+
+	public void SetTargetSpeedOverride(float speed)
+	{
+		_targetSpeedOverride = speed;
+	}
+
+	public void SetSensitivityOverride(float value)
+	{
+		_sensitivityOverride = value;
+	}
+
+	public void SetNoRecoveryOverride()
+	{
+		_noRecoveryOverride = true;
+	}
+
+	public bool GetNoRecoveryOverride()
+	{
+		return _noRecoveryOverride;
+	}
+
+	public override GI_RaceDriverController_GearStatus GetGearStatus()
+	{
+		if (_connectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
+		{
+			return GI_RaceDriverController_GearStatus.Neutral;
+		}
+		GI_RaceTrackManager_RaceStatus raceStatus = _trackManager.GetRaceStatus();
+		// Neutral is also chosen when rolling backward with almost no target speed, so the car is
+		// not driven while reversing idly.
+		if (raceStatus == GI_RaceTrackManager_RaceStatus.Inert || raceStatus == GI_RaceTrackManager_RaceStatus.GetReady || (_currentSpeed < 0f && _targetSpeed < 2f))
+		{
+			return GI_RaceDriverController_GearStatus.Neutral;
+		}
+		return GI_RaceDriverController_GearStatus.Engaged;
+	}
+
+	public void SetSkillLevel(int skill)
+	{
+		SkillLevel = skill;
+	}
+
+	/// <summary>
+	/// Per-tick lane survey: cars within 200 m feed the average speed. Each line keeps the speed of
+	/// its nearest car, with backward motion clamped to 0.
+	/// </summary>
+	public void RegisterLaneSpeed(GameObject gObject)
+	{
+		if ((bool)gObject)
+		{
+			Transform transform = gObject.transform;
+			GI_RaceDriverAbstractController controllerComponent = _trackManager.GetControllerComponent(gObject.GetInstanceID());
+			Car carComponent = _trackManager.GetCarComponent(gObject.GetInstanceID());
+			Rigidbody rigidbodyComponent = _trackManager.GetRigidbodyComponent(gObject.GetInstanceID());
+			if ((bool)carComponent && (bool)controllerComponent && (bool)transform)
+			{
+				int currentRaceLine = controllerComponent.GetCurrentRaceLine();
+				float value = Mathf.Max(Vector3.Dot(_transform.forward, rigidbodyComponent.velocity) * GI_Math.MPSTOMPH, 0f);
+				float num = Vector3.Distance(transform.position, _transform.position);
+				if (num < 200f)
+				{
+					_laneInfo.CarCount++;
+					_laneInfo.CarSpeedSum += value;
+				}
+				if (num < _laneInfo.Distance[currentRaceLine])
+				{
+					_laneInfo.Distance[currentRaceLine] = num;
+					_laneInfo.Speed[currentRaceLine] = value;
+				}
+			}
+		}
+	}
+
+	public Vector3 GetVectorToTarget()
+	{
+		if (_connectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
+		{
+			return Vector3.zero;
+		}
+		return _vectorToTarget;
+	}
+
+	public Vector3 GetCurrentPosition()
+	{
+		if ((bool)_car)
+		{
+			return _car.GetPosition();
+		}
+		return Vector3.zero;
+	}
+
+	public override int GetCurrentTarget()
+	{
+		if (_connectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
+		{
+			return -1;
+		}
+		return _currentInterfaceNum;
+	}
+
+	public int GetPreviousTarget()
+	{
+		if (_connectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
+		{
+			return -1;
+		}
+		return (_currentInterfaceNum != 0) ? (_currentInterfaceNum - 1) : (_trackManager.GetInterfaceCount() - 1);
+	}
+
+	public void RegisterInterest(GameObject go, Collider col, Collider trig)
+	{
+		GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = new GI_RaceDriverAIThreatInfo();
+		gI_RaceDriverAIThreatInfo.tiGameObject = go;
+		gI_RaceDriverAIThreatInfo.tiCollider = col;
+		gI_RaceDriverAIThreatInfo.tiTrigger = trig;
+		_interestObjects.Add(gI_RaceDriverAIThreatInfo);
+	}
+
+	/// <summary>
+	/// Front and Merge share slot 0, which keeps the nearest car ahead by local z. Cars behind the
+	/// front axis are ignored. During a merge the distance is capped at 20 m so merging traffic
+	/// always counts as close.
+	/// </summary>
+	public void RegisterFrontThreat(ThreatRegion region, GameObject go, Collider col, Collider trig)
+	{
+		if ((region != ThreatRegion.Merge && region != ThreatRegion.Front) || _connectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
+		{
+			return;
+		}
+		GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = _threats[0];
+		BoxCollider boxCollider = (BoxCollider)trig;
+		if (boxCollider == null)
+		{
+			return;
+		}
+		float z = _transform.InverseTransformPoint(go.transform.position).z;
+		if (z < 0f)
+		{
+			return;
+		}
+		if (region == ThreatRegion.Merge && _mergeInProgress)
+		{
+			z = Mathf.Clamp(z, 0f, 20f);
+		}
+		if ((bool)gI_RaceDriverAIThreatInfo.tiGameObject)
+		{
+			if (z < gI_RaceDriverAIThreatInfo.tiDistance)
+			{
+				gI_RaceDriverAIThreatInfo.tiGameObject = go;
+				gI_RaceDriverAIThreatInfo.tiCollider = col;
+				gI_RaceDriverAIThreatInfo.tiDistance = z;
+				gI_RaceDriverAIThreatInfo.tiTrigger = boxCollider;
+			}
+		}
+		else
+		{
+			gI_RaceDriverAIThreatInfo.tiGameObject = go;
+			gI_RaceDriverAIThreatInfo.tiCollider = col;
+			gI_RaceDriverAIThreatInfo.tiDistance = z;
+			gI_RaceDriverAIThreatInfo.tiTrigger = boxCollider;
+		}
+	}
+
+	public void RegisterThreat(ThreatRegion region, GameObject go, Collider col, Collider trig)
+	{
+		if (_connectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
+		{
+			return;
+		}
+		// The slot index is the ThreatRegion value. The distance is measured from the trigger's
+		// inner face, on the car's side, to the threat's nearest bounds point.
+		GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = _threats[(int)region];
+		BoxCollider boxCollider = (BoxCollider)trig;
+		if (boxCollider == null)
+		{
+			return;
+		}
+		Vector3 position = _car.GetPosition();
+		Vector3 vector;
+		if (region == ThreatRegion.LongRange)
+		{
+			vector = boxCollider.bounds.center - boxCollider.transform.forward * (boxCollider.size.z * 0.5f);
+		}
+		else if (region == ThreatRegion.Left)
+		{
+			vector = boxCollider.bounds.center + boxCollider.transform.right * (boxCollider.size.x * 0.5f);
+		}
+		else
+		{
+			vector = boxCollider.bounds.center - boxCollider.transform.right * (boxCollider.size.x * 0.5f);
+		}
+		vector.y = position.y;
+		Vector3 vector2 = col.ClosestPointOnBounds(position);
+		if ((bool)gI_RaceDriverAIThreatInfo.tiGameObject)
+		{
+			float num = Vector3.Distance(vector2, vector);
+			if (num < gI_RaceDriverAIThreatInfo.tiDistance)
+			{
+				gI_RaceDriverAIThreatInfo.tiGameObject = go;
+				gI_RaceDriverAIThreatInfo.tiCollider = col;
+				gI_RaceDriverAIThreatInfo.tiDistance = num;
+				gI_RaceDriverAIThreatInfo.tiTrigger = boxCollider;
+				gI_RaceDriverAIThreatInfo.tiContact = vector2;
+			}
+		}
+		else
+		{
+			gI_RaceDriverAIThreatInfo.tiGameObject = go;
+			gI_RaceDriverAIThreatInfo.tiCollider = col;
+			gI_RaceDriverAIThreatInfo.tiDistance = Vector3.Distance(vector2, vector);
+			gI_RaceDriverAIThreatInfo.tiTrigger = boxCollider;
+			gI_RaceDriverAIThreatInfo.tiContact = vector2;
+		}
+		if (region == ThreatRegion.Left || region == ThreatRegion.Right)
+		{
+			Transform transform = go.transform;
+			float num2 = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
+			float num3 = Vector3.Dot(_currentTarget.position - transform.position, _trackData.Direction);
+			Vector3 p = _transform.InverseTransformPoint(transform.position);
+			// A side car behind the current target and just ahead (0–6 m) but offset more than 4 m
+			// sideways is recorded as occupying the space in front on that side.
+			if (num3 < num2 && p.z > 0f && p.z < 6f && Mathf.Abs(p.x) > 4f)
+			{
+				if (!gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObject)
+				{
+					gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObject = go;
+					gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObjectLocalZ = p.z;
+				}
+				else if (p.z < gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObjectLocalZ)
+				{
+					gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObject = go;
+					gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObjectLocalZ = p.z;
+				}
+			}
+		}
+	}
+
+	private void FixedUpdate()
+	{
+		if (_car.GetCarMode() != Car.CarModes.userDriven)
+		{
+			return;
+		}
+		float approachSpace = 0f;
+		bool flag = false;
+		bool flag2 = false;
+		bool flag3 = false;
+		bool flag4 = false;
+		if (_trackManager == null || _connectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
+		{
+			_connectionStatus = GI_RaceDriverController_ConnectionStatus.Disconnected;
+		}
+		else if (!Active || _retiredFromRace || _resettingCar)
+		{
+			_throttle = 0f;
+			_steering = 0f;
+			NavMode = GI_RaceDriverNavigationMode.Recovery;
+			_interestObjects.Clear();
+			SetMinimumSpeed(-1f);
+			SetTargetSpeedOverride(-1f);
+		}
+		else
+		{
+			_currentPosition = _car.GetPosition();
+			_currentSpeed = _car.GetCurrentMPH();
+			_car.GetHealth(out var bumper, out var engine, out var transmission);
+			GI_RaceTrackManager_RaceStatus raceStatus = _trackManager.GetRaceStatus();
+			_isBraking = false;
+			_mergeInProgress = false;
+			_mergeAheadDistance = 0f;
+			if (raceStatus == GI_RaceTrackManager_RaceStatus.Racing)
+			{
+				_laneChangeDecisionCounter++;
+				_laneChangeInterpolator += Time.deltaTime;
+			}
+			if (raceStatus != GI_RaceTrackManager_RaceStatus.Racing)
+			{
+				_throttle = 0f;
+				_steering = 0f;
+				_interestObjects.Clear();
+				_laneInfo.Clear();
+				SetMinimumSpeed(-1f);
+				SetTargetSpeedOverride(-1f);
+			}
+			else
+			{
+				UpdateTrackPosition();
+				_trackManager.GetTrackData(_currentInterfaceNum, _transform, ref _trackData, null);
+				_tempRLN = _currentTarget.GetMatchingRaceLineNodeIndex(CurrRLN);
+				if (_tempRLN != CurrRLN)
+				{
+					_prevRLN = CurrRLN;
+				}
+				GI_RaceTrackManager_RaceLineNode raceLineNode = _currentTarget.GetRaceLineNode(_tempRLN);
+				ComputeTargetSpeed(raceLineNode);
+				if (raceStatus == GI_RaceTrackManager_RaceStatus.Inert || raceStatus == GI_RaceTrackManager_RaceStatus.GetReady)
+				{
+					_targetSpeed = 0f;
+				}
+				else
+				{
+					_targetSpeed = _currentTargetSpeed;
+				}
+				if (_finishedRace)
+				{
+					_targetSpeed *= 0.5f;
+				}
+				// Lookahead distance grows with speed and is clamped between the track manager's
+				// limits. Lane blending runs from 0 to 1 over _laneChangeDuration seconds.
+				float d = Mathf.Clamp(_currentSpeed * _predictionSpeedRatio, _minPredictionDistance, _maxPredictionDistance);
+				Vector3 roadAheadDirection = _trackManager.GetRoadAheadDirection(_currentInterfaceNum, _tempRLN, _prevRLN, Mathf.Clamp01(_laneChangeInterpolator / _laneChangeDuration), _currentPosition, d, ref _mergeInProgress, 150f, ref _mergeAheadDistance);
+				if (_mergeInProgress)
+				{
+					_mergeAITrigger.SetActive(true);
+				}
+				else
+				{
+					_mergeAITrigger.SetActive(false);
+				}
+				_vectorToTarget = roadAheadDirection - _currentPosition;
+				GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = _threats[0];
+				GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo2 = _threats[1];
+				GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo3 = _threats[2];
+				GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo4 = _threats[3];
+				if (_trackManager.GetRaceStatus() == GI_RaceTrackManager_RaceStatus.Racing)
+				{
+					_gameFrameCounter++;
+					_forwardVector2D.x = _transform.forward.x;
+					_forwardVector2D.z = _transform.forward.z;
+					_forwardVector2D.Normalize();
+					_velocityVector2D.x = _rigidBody.velocity.x;
+					_velocityVector2D.z = _rigidBody.velocity.z;
+					// Recovery triggers: more than 75 degrees off the track heading, moving
+					// sideways or backwards, crawling below a quarter of the slowest nearby line
+					// or traffic speed, or nose-to-tail with another stopped car. Recovery clears
+					// at under 55 degrees, which leaves hysteresis so it does not toggle.
+					float f = Vector3.Angle(_forwardVector2D, _currentTargetLook2D);
+					float num = Vector3.Dot(_velocityVector2D.normalized, _currentTargetLook2D);
+					float b = Mathf.Min(_currentTarget.GetRaceLineNode(0).speed, _previousTarget.GetRaceLineNode(0).speed) / 4f;
+					// If CarCount is 0 this is 0/0, which gives NaN. Mathf.Min then keeps the
+					// line-speed bound.
+					b = Mathf.Min(_laneInfo.CarSpeedSum / (float)_laneInfo.CarCount / 4f, b);
+					if (NavMode != GI_RaceDriverNavigationMode.Recovery && GetGearStatus() == GI_RaceDriverController_GearStatus.Engaged && !_noRecoveryOverride)
+					{
+						// Recovery is held off for the first 500 racing ticks so a slow start off
+						// the grid is not taken as stuck.
+						if (_gameFrameCounter > 500)
+						{
+							bool flag5 = false;
+							if (f > 75f)
+							{
+								flag5 = true;
+							}
+							else if (num <= 0f)
+							{
+								flag5 = true;
+							}
+							else if (gI_RaceDriverAIThreatInfo.tiGameObject == null)
+							{
+								if (_currentSpeed <= b && NavMode != GI_RaceDriverNavigationMode.SpeedAveraging && _minimumSpeed == -1f && _targetSpeedOverride == -1f)
+								{
+									flag5 = true;
+								}
+							}
+							else if (gI_RaceDriverAIThreatInfo.tiDistance < 5f && _currentSpeed < 5f)
+							{
+								Car carComponent = _trackManager.GetCarComponent(gI_RaceDriverAIThreatInfo.tiGameObject.GetInstanceID());
+								if (carComponent.GetCurrentMPH() < 5f)
+								{
+									flag5 = true;
+								}
+							}
+							if (flag5)
+							{
+								ActivateRecoveryMode(true);
+								_crashTimer = 0f;
+							}
+						}
+					}
+					else if (NavMode == GI_RaceDriverNavigationMode.Recovery)
+					{
+						if (f < 55f && num >= 0f && _currentSpeed > b)
+						{
+							ActivateRecoveryMode(false);
+							_crashTimer = 0f;
+						}
+						_recoveryTimer += Time.deltaTime;
+						_crashTimer += Time.deltaTime;
+						// After 20 s stuck, a car with average health under 75 retires and any
+						// other car is reset. While a reset is pending, _resettingCar makes
+						// FixedUpdate skip this block.
+						if (_crashTimer > 20f)
+						{
+							if ((double)((bumper + transmission + engine) / 3f) < 75.0 && !_finishedRace)
+							{
+								RetireFromRace();
+							}
+							else
+							{
+								StartCoroutine(ResetCar());
+							}
+						}
+						bool flag6 = false;
+						bool flag7 = false;
+						// Two probe boxes, in front and behind, test for barriers or other cars. A
+						// hit on a collider that maps to this car's own Car is ignored. Any
+						// collider that maps to no Car counts as blocking.
+						Collider[] array = Physics.OverlapBox(base.transform.position + base.transform.forward * 3.045f + base.transform.up * 0.35f, new Vector3(1f, 0.19f, 0.925f), base.transform.rotation, LayerMask.GetMask("Track Barriers", "Car"));
+						Collider[] array2 = Physics.OverlapBox(base.transform.position - base.transform.forward * 3.19f + base.transform.up * 0.41f, new Vector3(1f, 0.32f, 0.925f), base.transform.rotation, LayerMask.GetMask("Track Barriers", "Car"));
+						Collider[] array3 = array;
+						foreach (Collider collider in array3)
+						{
+							if (collider.gameObject.layer != LayerMask.NameToLayer("Car"))
+							{
+								flag6 = true;
+								break;
+							}
+							Car carComponent2 = _trackManager.GetCarComponent(collider.GetInstanceID());
+							if ((bool)carComponent2)
+							{
+								if (carComponent2.GetInstanceID() != _car.GetInstanceID())
+								{
+									flag6 = true;
+									break;
+								}
+							}
+							else
+							{
+								flag6 = true;
+								break;
+							}
+						}
+						array3 = array2;
+						foreach (Collider collider2 in array3)
+						{
+							if (collider2.gameObject.layer != LayerMask.NameToLayer("Car"))
+							{
+								flag7 = true;
+								break;
+							}
+							Car carComponent3 = _trackManager.GetCarComponent(collider2.GetInstanceID());
+							if ((bool)carComponent3)
+							{
+								if (carComponent3.GetInstanceID() != _car.GetInstanceID())
+								{
+									flag7 = true;
+									break;
+								}
+							}
+							else
+							{
+								flag7 = true;
+								break;
+							}
+						}
+						// While reversing, switch to forward once the back is blocked, the time
+						// step runs out, or the heading is good again, but only if the front is
+						// clear.
+						if (_recoveryDriveMode == GI_RaceDriverRecoveryDriveMode.Reverse && (flag7 || _recoveryTimer > _recoveryStepMaxDuration || f < 55f) && !flag6)
+						{
+							_recoveryDriveMode = GI_RaceDriverRecoveryDriveMode.Forward;
+							_throttle = 0.25f;
+							_recoveryTimer = 0f;
+							_recoveryStepStartPosition = _transform.position;
+						}
+						else if ((_recoveryTimer > _recoveryStepMaxDuration || flag6) && ((_recoveryStepStartPosition - _transform.position).sqrMagnitude < 25f || flag6))
+						{
+							_recoveryDriveMode = GI_RaceDriverRecoveryDriveMode.Reverse;
+							_throttle = -0.25f;
+							_recoveryTimer = 0f;
+							_recoveryStepStartPosition = _transform.position;
+						}
+					}
+					if (_recoveryDriveMode != GI_RaceDriverRecoveryDriveMode.Reverse)
+					{
+						if (gI_RaceDriverAIThreatInfo4.tiGameObject != null)
+						{
+							int num2 = LayerMask.GetMask("Car");
+							float d2 = 1f;
+							Bounds bounds = gI_RaceDriverAIThreatInfo4.tiCollider.bounds;
+							Vector3 p = _transform.InverseTransformPoint(bounds.center);
+							int threatInterface = _trackManager.GetControllerComponent(gI_RaceDriverAIThreatInfo4.tiGameObject.GetInstanceID()).GetCurrentTarget();
+							flag4 = _trackManager.GetTrackData(threatInterface, gI_RaceDriverAIThreatInfo4.tiGameObject.transform, ref _threatTrackData, _transform);
+							float num3 = Vector3.Dot(_threatTrackData.LeftWallPlane.normal, bounds.center) - _threatTrackData.LeftWallPlane.distance;
+							float num4 = Vector3.Dot(_threatTrackData.RightWallPlane.normal, bounds.center) - _threatTrackData.RightWallPlane.distance;
+							// Only plan around a long-range threat that lies between both track
+							// walls of its own interface. The wall distances below are the free
+							// gaps on the threat's left (num7) and right (num8).
+							if (num3 >= 0f && num4 >= 0f)
+							{
+								float num5 = float.PositiveInfinity;
+								Vector3 vector = bounds.center - _threatTrackData.LeftWallPlane.normal * num3;
+								Vector3 a = new Vector3(bounds.min.x, bounds.center.y, bounds.max.z);
+								Vector3 a2 = new Vector3(bounds.max.x, bounds.center.y, bounds.max.z);
+								Vector3 a3 = new Vector3(bounds.max.x, bounds.center.y, bounds.min.z);
+								Vector3 a4 = new Vector3(bounds.min.x, bounds.center.y, bounds.min.z);
+								float num6 = (vector - a).sqrMagnitude;
+								if (num6 < num5)
+								{
+									num5 = num6;
+								}
+								num6 = (vector - a2).sqrMagnitude;
+								if (num6 < num5)
+								{
+									num5 = num6;
+								}
+								num6 = (vector - a3).sqrMagnitude;
+								if (num6 < num5)
+								{
+									num5 = num6;
+								}
+								num6 = (vector - a4).sqrMagnitude;
+								if (num6 < num5)
+								{
+									num5 = num6;
+								}
+								float num7 = Mathf.Sqrt(num5);
+								vector = bounds.center - _threatTrackData.RightWallPlane.normal * num4;
+								num5 = (vector - a).sqrMagnitude;
+								num6 = (vector - a2).sqrMagnitude;
+								if (num6 < num5)
+								{
+									num5 = num6;
+								}
+								num6 = (vector - a3).sqrMagnitude;
+								if (num6 < num5)
+								{
+									num5 = num6;
+								}
+								num6 = (vector - a4).sqrMagnitude;
+								if (num6 < num5)
+								{
+									num5 = num6;
+								}
+								float num8 = Mathf.Sqrt(num5);
+								bool flag8 = true;
+								bool flag9 = true;
+								// A side counts as passable only if the gap is at least
+								// AvoidanceWidth and that side's trigger has no car just ahead of
+								// this one.
+								if (num7 < AvoidanceWidth || gI_RaceDriverAIThreatInfo2.tiClosestFrontSpaceObject != null)
+								{
+									flag8 = false;
+								}
+								if (num8 < AvoidanceWidth || gI_RaceDriverAIThreatInfo3.tiClosestFrontSpaceObject != null)
+								{
+									flag9 = false;
+								}
+								if (flag8 && flag9)
+								{
+									Vector3 vector2 = bounds.center - _threatTrackData.RightWallPlane.normal * (num4 - num8 * 0.5f);
+									Vector3 vector3 = bounds.center - _threatTrackData.LeftWallPlane.normal * (num3 - num7 * 0.5f);
+									float num9 = Vector3.Cross(_transform.forward, (vector3 - _currentPosition).normalized).magnitude;
+									float num10 = Vector3.Cross(_transform.forward, (vector2 - _currentPosition).normalized).magnitude;
+									float num11 = 0f;
+									num11 -= num10 * 2f;
+									num11 += num9 * 2f;
+									// Side score: a negative total picks the left gap, zero or
+									// more picks the right. Terms weigh the angle to each gap,
+									// this car's own wall margins, the relative gap widths (×5),
+									// which side of this car the threat is on, and sphere-cast
+									// hits of traffic 10 m along each gap.
+									num11 += (_trackData.LeftWallDistance - _trackData.RightWallDistance) / Mathf.Max(_trackData.LeftWallDistance, _trackData.RightWallDistance) * 0.5f;
+									num11 += (num8 - num7) / Mathf.Max(num7, num8) * 5f;
+									if (p.x > 0f)
+									{
+										num11 -= 0.5f;
+									}
+									else
+									{
+										num11 += 0.5f;
+									}
+									RaycastHit[] array4 = Physics.SphereCastAll(vector3, 1.5f, _threatTrackData.Direction, 10f, num2);
+									RaycastHit[] array5 = Physics.SphereCastAll(vector2, 1.5f, _threatTrackData.Direction, 10f, num2);
+									RaycastHit[] array6 = array4;
+									foreach (RaycastHit raycastHit in array6)
+									{
+										num11 += 10f - raycastHit.distance;
+										// The speed factor gathers hit distances divided by 10. It
+										// is clamped to 0.1–1 below.
+										d2 += raycastHit.distance / 10f;
+									}
+									array6 = array5;
+									foreach (RaycastHit raycastHit2 in array6)
+									{
+										num11 -= 10f - raycastHit2.distance;
+										d2 += raycastHit2.distance / 10f;
+									}
+									if (num11 < 0f)
+									{
+										vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, flag4);
+										_vectorToTarget = vector3 - _currentPosition;
+										flag = true;
+									}
+									else
+									{
+										vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, flag4);
+										_vectorToTarget = vector2 - _currentPosition;
+										flag = true;
+									}
+								}
+								else if (flag8)
+								{
+									Vector3 vector3 = bounds.center - _threatTrackData.LeftWallPlane.normal * (num3 - num7 * 0.5f);
+									RaycastHit[] array7 = Physics.SphereCastAll(vector3, 1.5f, _threatTrackData.Direction, 10f, num2);
+									RaycastHit[] array8 = array7;
+									foreach (RaycastHit raycastHit3 in array8)
+									{
+										float num12 = raycastHit3.distance / 10f;
+										if (num12 < d2)
+										{
+											d2 = num12;
+										}
+									}
+									vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, flag4);
+									_vectorToTarget = vector3 - _currentPosition;
+									flag = true;
+								}
+								else if (flag9)
+								{
+									Vector3 vector2 = bounds.center - _threatTrackData.RightWallPlane.normal * (num4 - num8 * 0.5f);
+									RaycastHit[] array9 = Physics.SphereCastAll(vector2, 1.5f, _threatTrackData.Direction, 10f, num2);
+									RaycastHit[] array10 = array9;
+									foreach (RaycastHit raycastHit4 in array10)
+									{
+										float num13 = raycastHit4.distance / 10f;
+										if (num13 < d2)
+										{
+											d2 = num13;
+										}
+									}
+									vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, flag4);
+									_vectorToTarget = vector2 - _currentPosition;
+									flag = true;
+								}
+								else
+								{
+									// With neither gap wide enough, a partial gap is sometimes
+									// tried at random. The chance is the gap as a fraction of
+									// AvoidanceWidth, but only above 0.25 on the left or 0.6 on
+									// the right. If none is tried, d2 becomes 0, so the speed
+									// below floors to 5 MPH plus the threat's speed.
+									bool flag10 = true;
+									if (num7 > num8 && gI_RaceDriverAIThreatInfo2.tiClosestFrontSpaceObject == null)
+									{
+										float num14 = num7 / AvoidanceWidth;
+										if (UnityEngine.Random.value < num14 && num14 > 0.25f)
+										{
+											Vector3 vector3 = bounds.center - _threatTrackData.LeftWallPlane.normal * (num3 - num7 * 0.5f);
+											RaycastHit[] array11 = Physics.SphereCastAll(vector3, 1.5f, _threatTrackData.Direction, 10f, num2);
+											RaycastHit[] array12 = array11;
+											foreach (RaycastHit raycastHit5 in array12)
+											{
+												float num15 = raycastHit5.distance / 10f;
+												if (num15 < d2)
+												{
+													d2 = num15;
+												}
+											}
+											vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, flag4);
+											_vectorToTarget = vector3 - _currentPosition;
+											flag10 = false;
+											flag = true;
+										}
+									}
+									else if (gI_RaceDriverAIThreatInfo3.tiClosestFrontSpaceObject == null)
+									{
+										float num16 = num8 / AvoidanceWidth;
+										if (UnityEngine.Random.value < num16 && num16 > 0.6f)
+										{
+											Vector3 vector2 = bounds.center - _threatTrackData.RightWallPlane.normal * (num4 - num8 * 0.5f);
+											RaycastHit[] array13 = Physics.SphereCastAll(vector2, 1.5f, _threatTrackData.Direction, 10f, num2);
+											RaycastHit[] array14 = array13;
+											foreach (RaycastHit raycastHit6 in array14)
+											{
+												float num17 = raycastHit6.distance / 10f;
+												if (num17 < d2)
+												{
+													d2 = num17;
+												}
+											}
+											vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, flag4);
+											_vectorToTarget = vector2 - _currentPosition;
+											flag10 = false;
+											flag = true;
+										}
+									}
+									if (flag10)
+									{
+										d2 = 0f;
+									}
+								}
+								if (d2 != 0f)
+								{
+									d2 = Mathf.Clamp(d2, 0.1f, 1f);
+								}
+								if (gI_RaceDriverAIThreatInfo4.tiDistance < 100f)
+								{
+									// Example: a threat 25 m ahead, facing straight at the target,
+									// with d2 of 1, gives 0.5 × 1 × 0.7 = 0.35 of the line speed.
+									// The result is clamped to at least 5, and the threat's
+									// forward speed is then added, so the car trails rather than
+									// stops.
+									_targetSpeed = _currentTargetSpeed * (Mathf.Clamp(gI_RaceDriverAIThreatInfo4.tiDistance / 50f, 0.3f, 1f) * Mathf.Clamp01(Vector3.Dot(_transform.forward, _vectorToTarget.normalized)) * (d2 * 0.7f));
+									_targetSpeed = Mathf.Clamp(_targetSpeed, 5f, _currentTargetSpeed);
+									_targetSpeed += Mathf.Clamp(Vector3.Dot(_trackManager.GetRigidbodyComponent(gI_RaceDriverAIThreatInfo4.tiGameObject.GetInstanceID()).velocity, _transform.forward) * GI_Math.MPSTOMPH, 0f, _currentTargetSpeed);
+								}
+								if (gI_RaceDriverAIThreatInfo2.tiGameObject != null)
+								{
+									flag2 = true;
+								}
+								if (gI_RaceDriverAIThreatInfo3.tiGameObject != null)
+								{
+									flag3 = true;
+								}
+								// Overtaking leaves the racing lines, so all three line indices
+								// snap to the nearest line. The lane-change timers are also marked
+								// done, so lane blending does not drag the car back.
+								CurrRLN = (_prevRLN = (_tempRLN = _trackManager.GetClosestRaceLine(_currentInterfaceNum, _transform.position)));
+								_laneChangeDecisionCounter = 0;
+								_laneChangeInterpolator = 1f;
+							}
+						}
+						if (!flag)
+						{
+							if (NavMode == GI_RaceDriverNavigationMode.SpeedAveraging && _laneInfo.CarCount > 0)
+							{
+								float num18 = _laneInfo.CarSpeedSum / (float)_laneInfo.CarCount;
+								if (num18 < _targetSpeed)
+								{
+									_targetSpeed = num18;
+									if (_targetSpeed < 0f)
+									{
+										_targetSpeed = 0f;
+									}
+								}
+							}
+							float num19 = 999999f;
+							Vector3 b2 = Vector3.zero;
+							bool flag11 = false;
+							float num20 = 999999f;
+							GameObject tiGameObject = null;
+							Vector3 velocity = _rigidBody.velocity;
+							velocity.y = 0f;
+							Vector3 start = _transform.position - _transform.forward * 1f;
+							Vector3 vector4 = _transform.position + velocity;
+							vector4.y = (start.y = 0f);
+							// For each car of interest ahead, sweep both cars one second along
+							// their flat velocities. The nearest car on a collision course sets
+							// the brake amount.
+							foreach (GI_RaceDriverAIThreatInfo item in _interestObjects)
+							{
+								Transform transform = item.tiGameObject.transform;
+								if (!(Vector3.Dot(_transform.forward, transform.position - _transform.position) <= 0f))
+								{
+									float num21 = Vector3.Distance(transform.position, _transform.position);
+									if (!(num21 >= num20))
+									{
+										Vector3 velocity2 = item.tiCollider.attachedRigidbody.velocity;
+										velocity2.y = 0f;
+										Vector3 start2 = transform.position - transform.forward * 1f;
+										Vector3 end = transform.position + velocity2;
+										end.y = (start2.y = 0f);
+										float t = 1f;
+										float t2 = 1f;
+										if (GI_Math.SphereSweepSphere(1.5f, start, vector4, 1.5f, start2, end, ref t, ref t2) && t >= 0f && t < num19)
+										{
+											flag11 = true;
+											num19 = t;
+											b2.x = velocity2.x;
+											b2.y = velocity2.y;
+											b2.z = velocity2.z;
+											tiGameObject = item.tiGameObject;
+											num20 = num21;
+										}
+									}
+								}
+							}
+							if (flag11)
+							{
+								// The closing speed is converted with 2.2369363 (metres per second
+								// to MPH). Braking fades out as the travel distance before contact
+								// nears 70 m.
+								float magnitude = (_rigidBody.velocity * num19).magnitude;
+								float num22 = Vector3.Dot(_transform.forward, _rigidBody.velocity);
+								if (num22 > 1f)
+								{
+									float num23 = Vector3.Dot(_transform.forward, _trackManager.GetRigidbodyComponent(tiGameObject.GetInstanceID()).velocity);
+									float num24 = (num22 - num23) * 2.2369363f;
+									if (num24 > 0f)
+									{
+										float num25 = 1f - Mathf.Clamp01(magnitude / 70f);
+										_targetSpeed -= num24 * num25;
+										if (_targetSpeed < 0f)
+										{
+											_targetSpeed = 0f;
+										}
+									}
+								}
+							}
+							if (gI_RaceDriverAIThreatInfo2.tiGameObject != null)
+							{
+								Transform transform2 = gI_RaceDriverAIThreatInfo2.tiGameObject.transform;
+								GI_RaceDriverAbstractController controllerComponent = _trackManager.GetControllerComponent(gI_RaceDriverAIThreatInfo2.tiGameObject.GetInstanceID());
+								Car carComponent4 = _trackManager.GetCarComponent(gI_RaceDriverAIThreatInfo2.tiGameObject.GetInstanceID());
+								Vector3 vector5 = _transform.InverseTransformPoint(transform2.position);
+								float num26 = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
+								float num27 = Vector3.Dot(_currentTarget.position - transform2.position, _trackData.Direction);
+								// A car on our own line on the left, slightly behind the current
+								// target and within 30 m ahead, eases our speed toward 55% of its
+								// speed, more strongly the closer it is. If it is just behind and
+								// alongside, steering that way is blocked.
+								if (controllerComponent.GetCurrentRaceLine() == _tempRLN && carComponent4.GetCurrentMPH() > 10f)
+								{
+									if (num27 < num26)
+									{
+										if (vector5.z > 0f && vector5.z < 30f && Mathf.Abs(vector5.x) > 4f)
+										{
+											float currentMPH = carComponent4.GetCurrentMPH();
+											float num28 = 1f - Mathf.Clamp01(vector5.z / 30f);
+											_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, currentMPH * 0.55f, num28));
+										}
+									}
+									else if (vector5.z > -0.3f && vector5.z < 0f && Mathf.Abs(vector5.x) > 4f)
+									{
+										flag2 = true;
+									}
+								}
+							}
+							else
+							{
+								int num29 = -1;
+								// With the left side clear during a merge, move one line left, but
+								// only once the previous lane change has finished blending.
+								if (_mergeInProgress && _laneChangeDecisionCounter > 0 && _laneChangeInterpolator >= _laneChangeDuration)
+								{
+									num29 = _trackManager.GetNextLeftRaceLineNode(_currentInterfaceNum, _tempRLN);
+									if (num29 != -1 && num29 != CurrRLN)
+									{
+										_prevRLN = _tempRLN;
+										CurrRLN = (_tempRLN = num29);
+										_laneChangeDecisionCounter = 0;
+										_laneChangeInterpolator = 0f;
+									}
+								}
+							}
+							if (gI_RaceDriverAIThreatInfo3.tiGameObject != null)
+							{
+								Transform transform3 = gI_RaceDriverAIThreatInfo3.tiGameObject.transform;
+								GI_RaceDriverAbstractController controllerComponent2 = _trackManager.GetControllerComponent(gI_RaceDriverAIThreatInfo3.tiGameObject.GetInstanceID());
+								Vector3 vector6 = _transform.InverseTransformPoint(transform3.position);
+								Car carComponent5 = _trackManager.GetCarComponent(gI_RaceDriverAIThreatInfo3.tiGameObject.GetInstanceID());
+								float num30 = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
+								float num31 = Vector3.Dot(_currentTarget.position - transform3.position, _trackData.Direction);
+								if (controllerComponent2.GetCurrentRaceLine() == _tempRLN && carComponent5.GetCurrentMPH() > 10f)
+								{
+									if (num31 < num30)
+									{
+										if (vector6.z > 0f && vector6.z < 30f && Mathf.Abs(vector6.x) > 4f)
+										{
+											float currentMPH2 = carComponent5.GetCurrentMPH();
+											float num32 = 1f - Mathf.Clamp01(vector6.z / 30f);
+											_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, currentMPH2 * 0.55f, num32));
+										}
+									}
+									else if (vector6.z > -0.3f && vector6.z < 0f && Mathf.Abs(vector6.x) > 4f)
+									{
+										flag3 = true;
+									}
+								}
+							}
+							// Lane changes wait a skill-dependent number of ticks: 1000 − 100 ×
+							// SkillLevel, so 500 at skill 5. They are never made on single-line or
+							// no-change interfaces, or while merging.
+							if (!_currentTarget.noLaneChange && _currentTarget.raceLineNodeCount != 1 && _laneChangeInterpolator >= _laneChangeDuration && _laneChangeDecisionCounter > 1000 - SkillLevel * 100 && !_mergeInProgress && _laneInfo.Distance[_tempRLN] != float.PositiveInfinity)
+							{
+								int num33 = _tempRLN;
+								float num34 = _laneInfo.Speed[num33];
+								int nextRightRaceLineNode;
+								bool flag12 = false;
+								if (gI_RaceDriverAIThreatInfo3.tiGameObject == null)
+								{
+									nextRightRaceLineNode = _tempRLN;
+									while (true)
+									{
+										nextRightRaceLineNode = _trackManager.GetNextRightRaceLineNode(_currentInterfaceNum, nextRightRaceLineNode);
+										if (nextRightRaceLineNode == -1)
+										{
+											break;
+										}
+										// Scan outward for a faster line, or stop at the first
+										// empty one. Empty lines keep an infinite distance because
+										// no car registered on them. Right is tried before left,
+										// and an empty right line ends the search.
+										if (_laneInfo.Speed[nextRightRaceLineNode] > num34 || _laneInfo.Distance[nextRightRaceLineNode] == float.PositiveInfinity)
+										{
+											num33 = nextRightRaceLineNode;
+											num34 = _laneInfo.Speed[nextRightRaceLineNode];
+											if (_laneInfo.Distance[nextRightRaceLineNode] == float.PositiveInfinity)
+											{
+												flag12 = true;
+												break;
+											}
+										}
+									}
+								}
+								if (gI_RaceDriverAIThreatInfo2.tiGameObject == null && !flag12)
+								{
+									nextRightRaceLineNode = _tempRLN;
+									while (true)
+									{
+										nextRightRaceLineNode = _trackManager.GetNextLeftRaceLineNode(_currentInterfaceNum, nextRightRaceLineNode);
+										if (nextRightRaceLineNode == -1)
+										{
+											break;
+										}
+										if (_laneInfo.Speed[nextRightRaceLineNode] > num34 || _laneInfo.Distance[nextRightRaceLineNode] == float.PositiveInfinity)
+										{
+											num33 = nextRightRaceLineNode;
+											num34 = _laneInfo.Speed[nextRightRaceLineNode];
+											if (_laneInfo.Distance[nextRightRaceLineNode] == float.PositiveInfinity)
+											{
+												flag12 = true;
+												break;
+											}
+										}
+									}
+								}
+								if (flag12 || (num33 != _tempRLN && num33 != -1))
+								{
+									_prevRLN = _tempRLN;
+									CurrRLN = num33;
+									_laneChangeDecisionCounter = 0;
+									_laneChangeInterpolator = 0f;
+								}
+							}
+						}
+						// Brake behind a slower car ahead on our own line, or on any line while
+						// merging. Speed blends toward 75% of its speed over the trigger length ×
+						// sensitivity, and stops inside 5 m.
+						if (gI_RaceDriverAIThreatInfo.tiGameObject != null && _targetSpeed > 0f)
+						{
+							Car carComponent6 = _trackManager.GetCarComponent(gI_RaceDriverAIThreatInfo.tiGameObject.GetInstanceID());
+							float currentMPH3 = carComponent6.GetCurrentMPH();
+							GI_RaceDriverAbstractController controllerComponent3 = _trackManager.GetControllerComponent(gI_RaceDriverAIThreatInfo.tiGameObject.GetInstanceID());
+							if (currentMPH3 < GetCurrentMPH() && (controllerComponent3.GetCurrentRaceLine() == GetCurrentRaceLine() || _mergeInProgress))
+							{
+								float num35 = ((_sensitivityOverride == -1f) ? _frontColliderSensitivity : _sensitivityOverride);
+								float t3 = 1f - Mathf.Clamp01(gI_RaceDriverAIThreatInfo.tiDistance / (((BoxCollider)gI_RaceDriverAIThreatInfo.tiTrigger).size.z * num35));
+								_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, currentMPH3 * 0.75f, t3));
+								if (_targetSpeed <= 0.1f || gI_RaceDriverAIThreatInfo.tiDistance < 5f)
+								{
+									_targetSpeed = 0f;
+								}
+							}
+						}
+					}
+				}
+				// The minimum speed never lifts a deliberate stop (target 0) and never applies
+				// while an overtake path is being steered, so a blocked car still halts.
+				if (_minimumSpeed != -1f && _targetSpeed < _minimumSpeed && !flag && _targetSpeed != 0f)
+				{
+					_targetSpeed = _minimumSpeed;
+				}
+				// Only honoured when no merge or overtake is active, because those compute their
+				// own safe speed.
+				if (_targetSpeedOverride != -1f && !_mergeInProgress && !flag)
+				{
+					_targetSpeed = _targetSpeedOverride;
+				}
+				if (_handBrakeOverride)
+				{
+					_isBraking = true;
+				}
+				if (bumper < 25f)
+				{
+					bumper = 25f;
+				}
+				if (transmission < 50f)
+				{
+					transmission = 50f;
+				}
+				// Damage scaling, computed after every other speed rule so it applies to overrides
+				// too. Bumper is floored at 25 and transmission at 50, with bumper weighted twice.
+				// Example: bumper 25, transmission 50 gives (0.5 + 0.5) / 3, about 0.33 of target
+				// speed; full health gives 1.0.
+				_targetSpeed *= (bumper / 100f * 2f + transmission / 100f) / 3f;
+				_vectorToTarget.y = 0f;
+				_vectorToTarget.Normalize();
+				Vector3 vector7 = new Vector3(_transform.forward.x, 0f, _transform.forward.z);
+				// The cross product's magnitude is the sine of the heading error, and its y sign
+				// gives the turn direction. Error 30 degrees gives 0.5 × 7.5 = 3.75, which is
+				// later clamped to 1.
+				Vector3 vector8 = Vector3.Cross(vector7.normalized, _vectorToTarget);
+				float num36 = 0f;
+				float num37 = Mathf.Max(vector8.magnitude, 0f);
+				// For the first 250 ticks, steering gain scales with the fraction of top speed, so
+				// cars on the grid do not jerk the wheel at launch. GetTopSpeed is multiplied by
+				// MPSTOMPH, so it is taken as metres per second.
+				if (_gameFrameCounter > 250)
+				{
+					num36 = num37 * 7.5f;
+				}
+				else
+				{
+					num36 = num37 * 7.5f * (_car.GetCurrentMPH() / (_car.GetTopSpeed() * GI_Math.MPSTOMPH));
+				}
+				if (vector8.y < 0f)
+				{
+					num36 = 0f - num36;
+				}
+				if (NavMode == GI_RaceDriverNavigationMode.Recovery)
+				{
+					_steering = Mathf.Clamp(num36, -1f, 1f);
+					if (_recoveryDriveMode == GI_RaceDriverRecoveryDriveMode.Reverse)
+					{
+						// Reverse uses five times the gain and flips the sign, because the wheels
+						// steer the rear the other way when backing up.
+						_steering = Mathf.Clamp(num36 * 5f, -1f, 1f);
+						_steering = 0f - _steering;
+					}
+					else
+					{
+						_steering = Mathf.Lerp(_steering, Mathf.Clamp(num36, -1f, 1f), 0.25f);
+					}
+				}
+				else
+				{
+					// Steering smoothing grows with speed: at 40 MPH with a bias of 80 it blends
+					// halfway toward the new value. Near standstill the old value is held.
+					float t4 = Mathf.Min(_currentSpeed / _maxSpeedBias, 1f);
+					float num38 = Mathf.Lerp(_steering, Mathf.Clamp(num36, -1f, 1f), t4);
+					if (_isBraking)
+					{
+						num38 = Mathf.Sign(num36);
+					}
+					// Turning toward a side car that is flagged alongside is cancelled, so the car
+					// holds its line instead of side-swiping.
+					if (num38 < 0f && flag2)
+					{
+						num38 = 0f;
+					}
+					else if (num38 > 0f && flag3)
+					{
+						num38 = 0f;
+					}
+					if (flag)
+					{
+						_steering = Mathf.Clamp(num36, -1f, 1f);
+					}
+					else
+					{
+						_steering = num38;
+					}
+				}
+				if (NavMode == GI_RaceDriverNavigationMode.Recovery)
+				{
+					if (_recoveryDriveMode == GI_RaceDriverRecoveryDriveMode.Reverse)
+					{
+						// In reverse a fixed 30 MPH is asked from a standstill, and the sign is
+						// flipped so the pedal goes negative.
+						_targetSpeed = 30f;
+						approachSpace = CalculateIdealThrottle(0f, _targetSpeed);
+						approachSpace = 0f - approachSpace;
+					}
+					else
+					{
+						// Forward recovery speed falls as the heading error grows: 50 MPH straight
+						// ahead, floored at 10 when turned a full 90 degrees off.
+						_targetSpeed = Mathf.Max(50f * (1f - num37), 10f);
+						approachSpace = CalculateIdealThrottle(_currentSpeed, _targetSpeed);
+					}
+				}
+				else
+				{
+					approachSpace = CalculateIdealThrottle(_currentSpeed, _targetSpeed);
+				}
+				// Throttle rises by at most 0.05 per tick, so it takes 20 ticks from 0 to full. It
+				// drops by 0.2 per tick, or jumps straight to the demand when hard braking below
+				// -0.75 is asked for.
+				if (approachSpace > _throttle)
+				{
+					_throttle += 0.05f;
+				}
+				else if (_throttle > approachSpace && _throttle > -1f)
+				{
+					if (approachSpace < -0.75f)
+					{
+						_throttle = approachSpace;
+					}
+					else
+					{
+						_throttle -= 0.2f;
+					}
+				}
+				// Threat slots are refilled by trigger callbacks between physics steps, so they
+				// must be emptied after use each tick. Otherwise a car that has left a trigger
+				// would still count as a threat.
+				if (_trackManager.GetRaceStatus() == GI_RaceTrackManager_RaceStatus.Racing)
+				{
+					for (int j = 0; j < 6; j++)
+					{
+						_threats[j].tiGameObject = null;
+						_threats[j].tiCollider = null;
+						_threats[j].tiClosestFrontSpaceObject = null;
+					}
+				}
+				_interestObjects.Clear();
+				_laneInfo.Clear();
+				// Overrides last one tick only. Callers must set them again every frame, before
+				// this FixedUpdate runs, or they lapse to -1 / false. SetNavigationMode leaves
+				// Recovery untouched, so this reset never ends a recovery.
+				SetNavigationMode(GI_RaceDriverNavigationMode.LineFollowing);
+				_prevSpeed = _targetSpeed;
+				_minimumSpeed = -1f;
+				_targetSpeedOverride = -1f;
+				_sensitivityOverride = -1f;
+				_handBrakeOverride = false;
+				_noRecoveryOverride = false;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Maps the speed gap in MPH to a pedal value in the range -1 to 1. Example: 15 MPH below
+	/// target gives full throttle, and 7.5 below gives 0.5. When over target by less than 20 it
+	/// coasts at 0, unless stopping. When 40 over it returns -0.6.
+	/// </summary>
+	private float CalculateIdealThrottle(float currentSpeed, float targetSpeed)
+	{
+		if (targetSpeed >= currentSpeed)
+		{
+			float num = 15f;
+			return Mathf.Clamp01((targetSpeed - currentSpeed) / num);
+		}
+		// This dead band stops the car braking for small overshoots. With target 0 it still brakes
+		// until the car is under 5 MPH.
+		if ((currentSpeed - targetSpeed < 20f && targetSpeed != 0f) || (currentSpeed < 5f && targetSpeed == 0f))
+		{
+			return 0f;
+		}
+		float num2 = (0f - Mathf.Clamp01((currentSpeed - targetSpeed) * 0.015f));
+		return num2;
+	}
+
+	/// <summary>
+	/// Walks backwards through interfaces from the threat's interface along the chosen wall, offset
+	/// by half the gap. It returns the point distanceToPreempt back along that chain, or
+	/// Vector3.zero after 250 steps or when disconnected. When flipped, the walls are swapped.
+	/// </summary>
+	public Vector3 GetApproachVector(Vector3 targetPos, int obstructionTargetInterface, float distanceToPreempt, bool left, float space, bool flipped)
+	{
+		int num = 0;
+		float num2 = distanceToPreempt;
+		if (_connectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
+		{
+			return Vector3.zero;
+		}
+		if (left)
+		{
+			while (num < 250)
+			{
+				obstructionTargetInterface = ((obstructionTargetInterface != 0) ? (obstructionTargetInterface - 1) : (obstructionTargetInterface = _trackManager.GetInterfaceCount() - 1));
+				GI_RaceTrackManager_TrackInterface gI_RaceTrackManager_TrackInterface = _trackManager.GetInterface(obstructionTargetInterface);
+				Vector3 vector = (flipped ? (gI_RaceTrackManager_TrackInterface.rightWallNode - gI_RaceTrackManager_TrackInterface.right * (space * 0.5f)) : (gI_RaceTrackManager_TrackInterface.leftWallNode + gI_RaceTrackManager_TrackInterface.right * (space * 0.5f)));
+				Vector3 normalized = (vector - targetPos).normalized;
+				float num3 = Vector3.Distance(vector, targetPos);
+				if (num3 > num2)
+				{
+					return targetPos + normalized * num2;
+				}
+				targetPos = vector;
+				num2 -= num3;
+				num++;
+			}
+		}
+		else
+		{
+			while (num < 250)
+			{
+				obstructionTargetInterface = ((obstructionTargetInterface != 0) ? (obstructionTargetInterface - 1) : (obstructionTargetInterface = _trackManager.GetInterfaceCount() - 1));
+				GI_RaceTrackManager_TrackInterface gI_RaceTrackManager_TrackInterface2 = _trackManager.GetInterface(obstructionTargetInterface);
+				Vector3 vector2 = (flipped ? (gI_RaceTrackManager_TrackInterface2.leftWallNode + gI_RaceTrackManager_TrackInterface2.right * (space * 0.5f)) : (gI_RaceTrackManager_TrackInterface2.rightWallNode - gI_RaceTrackManager_TrackInterface2.right * (space * 0.5f)));
+				Vector3 normalized2 = (vector2 - targetPos).normalized;
+				float num4 = Vector3.Distance(vector2, targetPos);
+				if (num4 > num2)
+				{
+					return targetPos + normalized2 * num2;
+				}
+				targetPos = vector2;
+				num2 -= num4;
+				num++;
+			}
+		}
+		return Vector3.zero;
+	}
+
+	private void RetireFromRace()
+	{
+		if (_connectionStatus != GI_RaceDriverController_ConnectionStatus.Disconnected)
+		{
+			_car.SetFocus(false, false);
+			_trackManager.RetireFromRace(trackManagerID);
+			DispatchGUIMessage(_trackManager.GetCompetitorInfo(trackManagerID).GetDriverName() + " has retired from the Race!", 10f);
+			_retiredFromRace = true;
+			StartCoroutine(RemoveCar());
+		}
+	}
+
+	/// <summary>
+	/// The car is hidden only after no car has registered interest for a tick, or after 60 s.
+	/// </summary>
+	private IEnumerator RemoveCar()
+	{
+		float timer = 0f;
+		while (_interestObjects.Count != 0 && timer < 60f)
+		{
+			timer += Time.deltaTime;
+			yield return null;
+		}
+		base.gameObject.SetActive(value: false);
+	}
+
+	private IEnumerator ResetCar()
+	{
+		if (_connectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
+		{
+			yield return null;
+		}
+		_resettingCar = true;
+		float timer = 0f;
+		// A reset waits a random 20–50 s for nearby cars to clear, so resets are staggered.
+		float timeout = Random.Range(20f, 50f);
+		while (_interestObjects.Count != 0 && timer < timeout)
+		{
+			timer += Time.deltaTime;
+			yield return null;
+		}
+		_trackManager.ResetCar(trackManagerID);
+		_resettingCar = false;
+		_crashTimer = 0f;
+	}
+
+	private void UpdateTrackPosition()
+	{
+		Vector3 look = _currentTarget.look;
+		look.y = 0f;
+		Vector3 look2 = _previousTarget.look;
+		look2.y = 0f;
+		// The car has passed the current interface once it is on the positive side of that plane.
+		// It has fallen back when it is behind the previous interface's plane. Both planes are
+		// flattened to the ground.
+		Plane plane = new Plane(look.normalized, _currentTarget.position);
+		Plane plane2 = new Plane(look2.normalized, _previousTarget.position);
+		if (plane.GetSide(_currentPosition))
+		{
+			_prevTargetSpeed = _currentTargetSpeed;
+			_previousTarget = _currentTarget;
+			_previousInterfaceNum = _currentInterfaceNum;
+			if (_laneChangeInterpolator > 1f)
+			{
+				_prevRLN = _tempRLN;
+			}
+			// Crossing interface 0 counts a lap. The finish is shown once, and afterwards the
+			// speed is halved.
+			if (_currentInterfaceNum == 0 && _trackManager.IncreaseLap(trackManagerID) && !_finishedRace)
+			{
+				GI_RaceTrackManager_CompetitorInfo competitorInfo = _trackManager.GetCompetitorInfo(trackManagerID);
+				DispatchGUIMessage(competitorInfo.GetDriverName() + " has finished the race in " + GI_StringUtility.FormatPosition(competitorInfo.GetFinalPosition()) + " position!", 5f);
+				_finishedRace = true;
+			}
+			_currentInterfaceNum++;
+			if (_currentInterfaceNum == _trackManager.GetInterfaceCount())
+			{
+				_currentInterfaceNum = 0;
+			}
+			_currentTarget = _trackManager.GetInterface(_currentInterfaceNum);
+			_currentTargetLook2D.x = _currentTarget.look.x;
+			_currentTargetLook2D.z = _currentTarget.look.z;
+			_currentTargetLook2D.Normalize();
+		}
+		else if (!plane2.GetSide(_currentPosition))
+		{
+			// Backing over the start line removes the lap again.
+			if (_previousInterfaceNum == 0)
+			{
+				_trackManager.DecreaseLap(trackManagerID);
+			}
+			_currentInterfaceNum = _previousInterfaceNum;
+			_previousInterfaceNum = ((_previousInterfaceNum != 0) ? (_previousInterfaceNum - 1) : (_trackManager.GetInterfaceCount() - 1));
+			_currentTarget = _previousTarget;
+			_previousTarget = _trackManager.GetInterface(_previousInterfaceNum);
+			_currentTargetLook2D.x = _currentTarget.look.x;
+			_currentTargetLook2D.z = _currentTarget.look.z;
+			_currentTargetLook2D.Normalize();
+		}
+	}
+
+	private void ComputeTargetSpeed(GI_RaceTrackManager_RaceLineNode tarNode)
+	{
+		if (tarNode != null)
+		{
+			float processedSpeed = tarNode.GetProcessedSpeed();
+			float num = Vector3.Distance(tarNode.position, _currentPosition);
+			if (!(num >= _currentTarget.radius))
+			{
+				float num2 = ((processedSpeed > 70f) ? (processedSpeed / _skillBias) : 0f);
+				_currentTargetSpeed = processedSpeed - num2 + num2 * _trackManager.ComputeAdabptableAISkillFactor(trackManagerID, SkillLevel);
+				_currentTargetSpeed = Mathf.Lerp(_prevTargetSpeed, _currentTargetSpeed, 1f - num / _currentTarget.radius);
+			}
+		}
+	}
+}
