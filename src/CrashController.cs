@@ -107,8 +107,8 @@ public class CrashController : MonoBehaviour
 			else if(collInfo.gameObject.layer == _barrierLayer ||
 				collInfo.gameObject.layer == _carLayer)
 			{
-				//only shows effect for player 1
-				if(_car.GetCarMode() == CarMode.Player){
+				//only live cars take damage; replayed cars get it from their events
+				if(_car.GetCarMode() == GI_CarMode.Live){
 					float speed = collInfo.relativeVelocity.magnitude;
 					float speedMPH = speed * GI_Math.MPSTOMPH;
 					Vector3 impactPointLocal = _transform.InverseTransformPoint(collInfo.contacts[0].point);

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using System;
+using System.Collections.Generic;
 
 
 [System.Serializable]
@@ -175,4 +176,39 @@ public class GI_AudioSource {
 			Source.volume = Volume * Manager.GetTrackVolume(Track)* Manager.GetTrackVolumeScale(Track);
         }
     }
+}
+
+/// <summary>
+/// Unfinished: the public surface only (issue 3 finishes it).
+/// </summary>
+public class GI_AudioManager : MonoBehaviour {
+	public static GI_AudioManager instance;
+
+	public List<GI_SoundData> Sounds = new List<GI_SoundData>();
+
+	public GI_SoundData GetSoundData(string name) { return null; }
+	public int GetSoundDataID(string name) { return -1; }
+
+	public float GetTrackVolume(GI_AudioTrack track) { return 1.0f; }
+	public void SetTrackVolume(GI_AudioTrack track, float volume) { }
+	public float GetTrackVolumeScale(GI_AudioTrack track) { return 1.0f; }
+	public void SetTrackVolumeScale(GI_AudioTrack track, float scale) { }
+	public bool IsTrackEnabled(GI_AudioTrack track) { return false; }
+	public void SetTrackEnabled(GI_AudioTrack track, bool enabled) { }
+	public void SetMasterVolume(float volume) { }
+
+	public int CreateAudioSource(GameObject parent, string soundName, GI_AudioTrack track) { return -1; }
+	public int CreateAudioSource(GameObject parent, string soundName, GI_AudioTrack track, float volume) { return -1; }
+	public void DestroyAudioSource(int id) { }
+	public void PlayAudioSource(int id) { }
+	public void StopAudioSource(int id) { }
+	public float GetAudioSourceVolume(int id) { return 0.0f; }
+	public void SetAudioSourceVolume(int id, float volume, bool localScale) { }
+	public void SetAudioSourcePitch(int id, float pitch) { }
+	public void SetAudioSourceAttenuation(int id, AudioRolloffMode mode) { }
+
+	public AudioSource Play(int soundID, Transform parent, float volume, GI_AudioTrack track) { return null; }
+	public AudioSource Play(string soundName, Vector3 position, float volume, GI_AudioTrack track) { return null; }
+	public void PlayMusic(string soundName, float fade, bool loop) { }
+	public void StopMusic(float fade) { }
 }

@@ -196,7 +196,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		_rigidBody = GetComponent<Rigidbody>();
 		// Sensing triggers are only built for AI-driven cars. The merge trigger starts disabled
 		// and is switched on only while merging.
-		if (_car.GetCarMode() == Car.CarModes.userDriven)
+		if (_car.GetCarMode() == GI_CarMode.Live)
 		{
 			BuildTriggers();
 		}
@@ -581,7 +581,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 
 	private void FixedUpdate()
 	{
-		if (_car.GetCarMode() != Car.CarModes.userDriven)
+		if (_car.GetCarMode() != GI_CarMode.Live)
 		{
 			return;
 		}

@@ -1,31 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum GI_RaceDriverController_ConnectionStatus
-{
-	Disconnected,
-	Connected
-};
-
-public enum GI_RaceDriverController_GearStatus
-{
-	Neutral,
-	Engaged
-};
-
-public enum GI_RaceDriverNavigationMode
-{
-	LineFollowing,
-	Recovery,
-	Pit
-};
-
-public enum GI_RaceDriverRecoveryDriveMode
-{
-	Forward,
-	Reverse
-};
-
 /// <summary>
 /// GI_ race driver abstract controller.
 /// This class provides a common interface for all driver controllers. By implementing this interface it is possible to make it easier to replace one type

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 public class GI_RaceTrackManager_TrackData
 {
@@ -285,4 +286,61 @@ public class GI_RaceTrackManager_RaceLineNode
 	/// New nodes default to t 0.5 and speed 100.
 	/// </summary>
 	public GI_RaceTrackManager_RaceLineNode() { _t = 0.5f; _position = Vector3.zero; _speed = 100.0f; }
+}
+
+/// <summary>
+/// Unfinished: the public surface only (issues 7 and 8 finish it).
+/// </summary>
+public class GI_RaceTrackManager : MonoBehaviour
+{
+	public static GI_RaceTrackManager instance;
+
+	// The track, as the inspector holds it: a closed loop of interfaces, the grid and the surfaces.
+	public List<GI_RaceTrackManager_TrackInterface> TrackInterfaces = new List<GI_RaceTrackManager_TrackInterface>();
+	public List<GI_RaceTrackManager_StartingGridReference> StartingGrid = new List<GI_RaceTrackManager_StartingGridReference>();
+	public List<GI_RaceTrackManager_TrackSurfaceModifier> SurfaceModifiers = new List<GI_RaceTrackManager_TrackSurfaceModifier>();
+
+	// Prediction and performance settings.
+	public float predictionSpeedRatio = 0.5f;
+	public float minTrackPrediction = 10f;
+	public float maxTrackPrediction = 60f;
+	public Vector2 performanceSpeedThreshold = new Vector2(0f, 1000f);
+	public float trackPerformanceFactor = 1f;
+
+	public GI_RaceTrackManager_Weather weather { get; set; }
+	public GI_RaceTrackManager_Visibility visibility { get; set; }
+	public GI_RaceTrackManager_TimeOfDay timeOfDay { get; set; }
+
+	// Track queries
+	public int GetInterface(Vector3 position) { return -1; }
+	public GI_RaceTrackManager_TrackInterface GetInterface(int index) { return null; }
+	public int GetInterfaceCount() { return 0; }
+	public int GetClosestRaceLine(int interfaceIndex, Vector3 position) { return 0; }
+	public int GetNextLeftRaceLineNode(int interfaceIndex, int raceLine) { return -1; }
+	public int GetNextRightRaceLineNode(int interfaceIndex, int raceLine) { return -1; }
+	public bool GetTrackData(int interfaceIndex, Transform target, ref GI_RaceTrackManager_TrackData data, Transform viewer) { return false; }
+	public Vector3 GetRoadAheadDirection(int interfaceIndex, int raceLine, int previousRaceLine, float laneChange, Vector3 position, float distance, ref bool mergeInProgress, float mergeLookAhead, ref float mergeAheadDistance) { return position; }
+	public Quaternion GetTrackSectionRotation(int interfaceIndex) { return Quaternion.identity; }
+
+	// The field and its registries
+	public void RegisterControllerComponent(int instanceID, GI_RaceDriverAbstractController controller) { }
+	public void RegisterCarComponent(int instanceID, Car car) { }
+	public GI_RaceDriverAbstractController GetControllerComponent(int instanceID) { return null; }
+	public Car GetCarComponent(int instanceID) { return null; }
+	public Rigidbody GetRigidbodyComponent(int instanceID) { return null; }
+	public GI_RaceTrackManager_CompetitorInfo GetCompetitorInfo(int id) { return null; }
+	public GI_RaceTrackManager_Competitor GetCompetitor(int id) { return null; }
+	public int GetCompetitorCount() { return 0; }
+	public int GetPlayerID() { return -1; }
+
+	// The race
+	public GI_RaceTrackManager_RaceStatus GetRaceStatus() { return GI_RaceTrackManager_RaceStatus.Invalid; }
+	public int GetLapCount() { return 0; }
+	public float GetCountdown() { return 0f; }
+	public bool IncreaseLap(int id) { return false; }
+	public void DecreaseLap(int id) { }
+	public void RetireFromRace(int id) { }
+	public void ResetCar(int id) { }
+	public float ComputeAdabptableAISkillFactor(int id, int skill) { return 1f; }
+	public void RegisterReplayEvent(GI_ReplayEventKey key) { }
 }

@@ -8,5 +8,7 @@ public enum GI_RaceTrackManager_RaceStatus
     StartSequence,
     GetReady,
     Racing,
-    Finished
+    Finished,
+    Invalid,
+    Inert
 }

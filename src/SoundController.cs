@@ -235,7 +235,7 @@ public class SoundController : MonoBehaviour
 		int gear = 0;
 		// In neutral with focus the revs ease toward the throttle at 0.8 per second instead of
 		// following RPM, e.g. a jump from 0 to 1 takes 1.25 s.
-		if (_car.GetGearStatus() == Car.GearStatus.Neutral && _car.HasFocus())
+		if (_car.GetGearStatus() == GI_RaceDriverController_GearStatus.Neutral && _car.HasFocus())
 		{
 			if (targetThrottle > _previousPitchFactor)
 			{
@@ -339,7 +339,7 @@ public class SoundController : MonoBehaviour
 
 		float highC = 0.5f;
 		float highF = 0.2f;
-		if (_car.GetGearStatus() == Car.GearStatus.Neutral)
+		if (_car.GetGearStatus() == GI_RaceDriverController_GearStatus.Neutral)
 		{
 			highC = 0.5f;
 			highF = 0.5f;

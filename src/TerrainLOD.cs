@@ -33,7 +33,7 @@ public class TerrainLOD : MonoBehaviour
 
   /// <summary>
   /// Preferences are 0 to 1 fractions. For example, Terrain Complexity 0.8 gives a pixel error of
-  /// 50 - 47 * 0.8 = 12.4 (higher means finer). Tree Distance 0.5 gives 1500, and Max Mesh trees
+  /// 50 - 47 * 0.8 = 12.4 (higher means finer). Tree Distance 0.5 gives 1500, and Max Mesh Trees
   /// 0.5 gives 100.
   /// </summary>
   public void UpdateTerrainLOD()
@@ -51,7 +51,7 @@ public class TerrainLOD : MonoBehaviour
 
     float num3 = PlayerPrefs.GetFloat("Tree Distance", 0.5f);
 
-    float num4 = PlayerPrefs.GetFloat("Max Mesh trees", 0.5f);
+    float num4 = PlayerPrefs.GetFloat("Max Mesh Trees", 0.5f);
 
     _terrain.heightmapPixelError = Mathf.Lerp(50f, 3f, num2);
 
