@@ -3,4 +3,5 @@
 
 namespace UnityEngine.Events {
 	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
 }

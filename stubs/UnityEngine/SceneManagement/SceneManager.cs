@@ -2,6 +2,7 @@
 // A scene is a builder the host registers; loading runs it.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine {
 	/// <summary>Loads here finish at once.</summary>
@@ -26,6 +27,9 @@ namespace UnityEngine.SceneManagement {
 
 		/// <summary>The host's builder for a scene name: it creates the scene's objects.</summary>
 		public static void RegisterScene(string name, Action build) { builders[name] = build; }
+
+		/// <summary>After a single load destroyed the old scene's objects, before the builder runs.</summary>
+		public static event UnityAction<Scene> sceneUnloaded;
 
 		public static Scene GetActiveScene() { return new Scene { m_Name = activeScene }; }
 
@@ -55,6 +59,7 @@ namespace UnityEngine.SceneManagement {
 				foreach (GameObject go in Engine.objects.ToArray()) {
 					if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) Engine.DestroyNow(go);
 				}
+				if (sceneUnloaded != null && activeScene != "") sceneUnloaded(GetActiveScene());
 				activeScene = sceneName;
 				Engine.Print("scene: " + sceneName);
 			}
@@ -71,6 +76,7 @@ namespace UnityEngine.SceneManagement {
 		internal static void ResetState() {
 			builders.Clear();
 			activeScene = "";
+			sceneUnloaded = null;
 		}
 	}
 }
