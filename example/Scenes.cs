@@ -12,5 +12,15 @@ public static class Scenes
 		SceneManager.RegisterScene("Long Beach Main Menu", () => MenuScenes.BuildMainMenu("Long Beach Main Menu"));
 		SceneManager.RegisterScene("Toronto Main Menu", () => MenuScenes.BuildMainMenu("Toronto Main Menu"));
 		SceneManager.RegisterScene("Options", MenuScenes.BuildOptions);
+		SceneManager.RegisterScene("Controller Warning", CareerScenes.BuildControllerWarning);
+		SceneManager.RegisterScene("Profile", CareerScenes.BuildProfile);
+		SceneManager.RegisterScene("Quick Race", CareerScenes.BuildQuickRace);
+		SceneManager.RegisterScene("Next Stage", CareerScenes.BuildNextStage);
+		SceneManager.RegisterScene("Race Results", () => CareerScenes.BuildResults(GI_GUIResultsDisplayMode.RaceStandings));
+		SceneManager.RegisterScene("Tournament Standings", () => CareerScenes.BuildResults(GI_GUIResultsDisplayMode.TournamentStandings));
+		SceneManager.RegisterScene("Tournament Winner", CareerScenes.BuildTournamentWinner);
+		SceneManager.RegisterScene("Next Tournament", CareerScenes.BuildNextTournament);
+		SceneManager.RegisterScene("Trophy Room", CareerScenes.BuildTrophyRoom);
+		SceneManager.RegisterScene("Replay Archive", CareerScenes.BuildReplayArchive);
 	}
 }
