@@ -29,8 +29,7 @@ public class AudioTests
 		Assert.Equal(0, Count(printed, "music: Game Music 1"));
 		Assert.True(Music("Game Music 1").isPlaying);
 
-		// The profile screen's scene manager.
-		new GameObject("Profile").AddComponent<GI_SceneManager_Profile>();
+		TestGame.Do("load Profile");
 		Assert.Equal(1, Count(output.ToString(), "music: Game Music 2"));
 	}
 

@@ -14,6 +14,7 @@ public class BootTests
 
 		// Without a key the menu comes when the intro clip has played.
 		Assert.True(RunUntilMainMenu(400));
+		TestGame.Frames(1);
 		string screen = TestGame.Do("screen");
 		foreach (string button in new[] { "Career", "Quick Race", "Shar Us", "Profile", "Rate US", "Replays", "Quit" })
 		{

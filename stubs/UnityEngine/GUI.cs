@@ -78,7 +78,10 @@ namespace UnityEngine {
 		static readonly Stack<Vector2> offsets = new Stack<Vector2>();
 		static Vector2 offset;
 
-		public static GUISkin skin;
+		static GUISkin currentSkin;
+
+		/// <summary>Setting null goes back to the default skin, as in Unity.</summary>
+		public static GUISkin skin { get { return currentSkin ?? (currentSkin = new GUISkin()); } set { currentSkin = value; } }
 		public static Color color = Color.white;
 		public static bool changed;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
