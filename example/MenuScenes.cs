@@ -7,6 +7,7 @@ public static class MenuScenes
 {
 	public static void BuildMainMenu(string sceneName)
 	{
+		CameraRig.Build();
 		GameObject menu = new GameObject("Main Menu");
 		switch (sceneName)
 		{

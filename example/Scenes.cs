@@ -12,5 +12,6 @@ public static class Scenes
 		SceneManager.RegisterScene("Long Beach Main Menu", () => MenuScenes.BuildMainMenu("Long Beach Main Menu"));
 		SceneManager.RegisterScene("Toronto Main Menu", () => MenuScenes.BuildMainMenu("Toronto Main Menu"));
 		SceneManager.RegisterScene("Options", MenuScenes.BuildOptions);
+		SceneManager.RegisterScene("Closing Credits", CreditsScene.Build);
 	}
 }

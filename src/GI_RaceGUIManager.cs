@@ -2,7 +2,9 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Unfinished: the public surface only (issue 10 finishes it).
+/// The race screen: the player's position, lap, lap times, the start countdown and the drivers'
+/// messages, drawn when the game manager's renderRaceGUI is set. Feeds the interior panels of the
+/// focused car every frame.
 /// </summary>
 public class GI_RaceGUIManager : MonoBehaviour
 {
@@ -10,8 +12,176 @@ public class GI_RaceGUIManager : MonoBehaviour
 
 	public GUISkin MySkin;
 
-	public void EnqueueMessage(GI_GUIMessageInfo info, GI_GUIMessagePriority priority) { }
-	public void SetControllerMessageOverride(string message) { }
-	public void RegisterInteriorInfoPanel(GI_InteriorInfoPanel panel) { }
-	public void UnregisterInteriorInfoPanel(GI_InteriorInfoPanel panel) { }
+	private Queue<GI_GUIMessageInfo> PriorityMessages = new Queue<GI_GUIMessageInfo>();
+	private Queue<GI_GUIMessageInfo> NormalMessages = new Queue<GI_GUIMessageInfo>();
+	private GI_GUIMessageInfo CurrentMessage;
+	private float MessageTimer;
+	private string ControllerMessageOverride;
+	private List<GI_InteriorInfoPanel> InteriorInfoPanels = new List<GI_InteriorInfoPanel>();
+	private float LapLength = -1f;
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	void OnDestroy()
+	{
+		if (instance == this)
+		{
+			instance = null;
+		}
+	}
+
+	/// <summary>
+	/// One message shows at a time for its duration; the waiting Priority messages all go before
+	/// the waiting Normal ones.
+	/// </summary>
+	void Update()
+	{
+		MessageTimer -= Time.deltaTime;
+
+		if (CurrentMessage == null || MessageTimer <= 0f)
+		{
+			CurrentMessage = (PriorityMessages.Count > 0) ? PriorityMessages.Dequeue() : ((NormalMessages.Count > 0) ? NormalMessages.Dequeue() : null);
+			MessageTimer = (CurrentMessage != null) ? CurrentMessage.TheDuration : 0f;
+		}
+
+		GI_RaceTrackManager_Competitor focused = GetFocusedCompetitor();
+
+		if (focused == null)
+		{
+			return;
+		}
+
+		string distance = (GetDistanceLeft(focused) / 1609.344f).ToString("0.00") + " mi";
+
+		for (int i = 0; i < InteriorInfoPanels.Count; i++)
+		{
+			InteriorInfoPanels[i].SetInfo(focused.CarScript.GetCurrentMPH(), focused.CarScript.GetCurrentRPM(), distance, focused.CarScript);
+		}
+	}
+
+	void OnGUI()
+	{
+		if (GI_GameManager.instance == null || !GI_GameManager.instance.renderRaceGUI)
+		{
+			return;
+		}
+
+		GUI.skin = MySkin;
+
+		// Laid out on a 1920x1080 canvas scaled to the screen.
+		Matrix4x4 oldMatrix = GUI.matrix;
+		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Screen.width / 1920f, Screen.height / 1080f, 1f));
+
+		GI_RaceTrackManager trackManager = GI_RaceTrackManager.instance;
+
+		if (trackManager != null)
+		{
+			int playerID = trackManager.GetPlayerID();
+			GI_RaceTrackManager_Competitor competitor = (playerID >= 0) ? trackManager.GetCompetitor(playerID) : GetFocusedCompetitor();
+
+			if (competitor != null)
+			{
+				GUI.Box(new Rect(20f, 20f, 360f, 190f), string.Empty);
+				GUI.Label(new Rect(40f, 30f, 320f, 40f), "Position " + competitor.GetPosition() + "/" + trackManager.GetCompetitorCount());
+				GUI.Label(new Rect(40f, 75f, 320f, 40f), "Lap " + Mathf.Min(competitor.GetLap(), trackManager.GetLapCount()) + "/" + trackManager.GetLapCount());
+				GUI.Label(new Rect(40f, 120f, 320f, 40f), "Time " + GI_StringUtility.FormatTime(competitor.GetCurrentLapTime()));
+				GUI.Label(new Rect(40f, 165f, 320f, 40f), "Best " + GI_StringUtility.FormatTime(competitor.GetBestLapTime()));
+			}
+
+			float countdown = trackManager.GetCountdown();
+
+			if (countdown > 0f)
+			{
+				GUI.Label(new Rect(860f, 340f, 200f, 200f), Mathf.CeilToInt(countdown).ToString());
+			}
+		}
+
+		// The controller's override takes the message line while it is set.
+		if (ControllerMessageOverride != null)
+		{
+			GUI.Label(new Rect(460f, 900f, 1000f, 60f), ControllerMessageOverride);
+		}
+		else if (CurrentMessage != null)
+		{
+			GUI.Label(new Rect(460f, 900f, 1000f, 60f), CurrentMessage.TheMessage);
+		}
+
+		GUI.matrix = oldMatrix;
+	}
+
+	// The competitor whose car has the camera's focus.
+	private GI_RaceTrackManager_Competitor GetFocusedCompetitor()
+	{
+		GI_RaceTrackManager trackManager = GI_RaceTrackManager.instance;
+
+		if (trackManager == null)
+		{
+			return null;
+		}
+
+		for (int i = 0; i < trackManager.GetCompetitorCount(); i++)
+		{
+			GI_RaceTrackManager_Competitor competitor = trackManager.GetCompetitor(i);
+
+			if (competitor != null && competitor.CarScript != null && competitor.CarScript.HasFocus())
+			{
+				return competitor;
+			}
+		}
+
+		return null;
+	}
+
+	// Metres to the finish: the race's laps, each the length round the track's interfaces, less
+	// the distance driven.
+	private float GetDistanceLeft(GI_RaceTrackManager_Competitor competitor)
+	{
+		GI_RaceTrackManager trackManager = GI_RaceTrackManager.instance;
+
+		if (LapLength < 0f)
+		{
+			LapLength = 0f;
+			int count = trackManager.GetInterfaceCount();
+
+			for (int i = 0; i < count; i++)
+			{
+				LapLength += Vector3.Distance(trackManager.GetInterface(i).position, trackManager.GetInterface((i + 1) % count).position);
+			}
+		}
+
+		return Mathf.Max(0f, trackManager.GetLapCount() * LapLength - competitor.GetTotalDistance());
+	}
+
+	public void EnqueueMessage(GI_GUIMessageInfo info, GI_GUIMessagePriority priority)
+	{
+		if (priority == GI_GUIMessagePriority.Priority)
+		{
+			PriorityMessages.Enqueue(info);
+		}
+		else
+		{
+			NormalMessages.Enqueue(info);
+		}
+	}
+
+	public void SetControllerMessageOverride(string message)
+	{
+		ControllerMessageOverride = message;
+	}
+
+	public void RegisterInteriorInfoPanel(GI_InteriorInfoPanel panel)
+	{
+		if (!InteriorInfoPanels.Contains(panel))
+		{
+			InteriorInfoPanels.Add(panel);
+		}
+	}
+
+	public void UnregisterInteriorInfoPanel(GI_InteriorInfoPanel panel)
+	{
+		InteriorInfoPanels.Remove(panel);
+	}
 }

@@ -1,0 +1,120 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class RaceScreenTests
+{
+	[Fact]
+	public void QuitOnTheMainMenuAsksForARatingThatClosesOrQuits()
+	{
+		TestGame.Start();
+		TestGame.Do("load Toronto Main Menu");
+		TestGame.Frames(1);
+		TestGame.Do("click Quit");
+		string screen = TestGame.Do("screen");
+		Assert.Contains("Box \"Enjoying the game? Please rate it before you go!\"", screen);
+		Assert.Contains("url: https://play.google.com/store/apps/details?id=com.example.racinggame", TestGame.Do("click Rate Now"));
+
+		TestGame.Do("click Close");
+		TestGame.Frames(1);
+		Assert.DoesNotContain("Rate Now", TestGame.Do("screen"));
+		Assert.False(Engine.QuitRequested);
+
+		TestGame.Do("click Quit");
+		Assert.Contains("quit", TestGame.Do("click Exit"));
+		Assert.True(Engine.QuitRequested);
+	}
+
+	[Fact]
+	public void MessagesShowOneAtATimePriorityFirstEachForItsDuration()
+	{
+		GI_RaceGUIManager gui = LoadHudScene();
+		GI_GameManager.instance.renderRaceGUI = true;
+		gui.EnqueueMessage(Message("first", 1f), GI_GUIMessagePriority.Normal);
+		gui.EnqueueMessage(Message("second", 1f), GI_GUIMessagePriority.Normal);
+		gui.EnqueueMessage(Message("urgent", 2f), GI_GUIMessagePriority.Priority);
+
+		TestGame.Frames(1);
+		Assert.Contains("Label \"urgent\"", TestGame.Do("screen"));
+		TestGame.Frames(89);
+		Assert.Contains("Label \"urgent\"", TestGame.Do("screen"));
+		TestGame.Frames(20);
+		Assert.Contains("Label \"first\"", TestGame.Do("screen"));
+		TestGame.Frames(60);
+		Assert.Contains("Label \"second\"", TestGame.Do("screen"));
+
+		// Expired, the last leaves the line empty.
+		TestGame.Frames(60);
+		Assert.DoesNotContain("Label \"second\"", TestGame.Do("screen"));
+	}
+
+	[Fact]
+	public void TheControllerOverrideTakesTheMessageLineUntilCleared()
+	{
+		GI_RaceGUIManager gui = LoadHudScene();
+		GI_GameManager.instance.renderRaceGUI = true;
+		gui.EnqueueMessage(Message("Driver has finished the race in Position 1", 5f), GI_GUIMessagePriority.Normal);
+		gui.SetControllerMessageOverride("WRONG WAY !!!!!!");
+		TestGame.Frames(1);
+		string screen = TestGame.Do("screen");
+		Assert.Contains("Label \"WRONG WAY !!!!!!\"", screen);
+		Assert.DoesNotContain("finished", screen);
+
+		gui.SetControllerMessageOverride(null);
+		TestGame.Frames(1);
+		screen = TestGame.Do("screen");
+		Assert.DoesNotContain("WRONG WAY", screen);
+		Assert.Contains("Label \"Driver has finished the race in Position 1\"", screen);
+	}
+
+	[Fact]
+	public void ABurstGrowsWithTheHitAndShrinksWithParticleComplexity()
+	{
+		LoadHudScene();
+		CrashParticleManager.Instance.AddCollision(new Vector3(1f, 0f, 2f), 1000f);
+		GameObject burst = GameObject.Find("Crash Burst");
+		Assert.Equal(new Vector3(1f, 0f, 2f), burst.transform.position);
+		Assert.Equal(4f, burst.transform.localScale.x, 3);
+		Assert.Equal(50, burst.transform.childCount);
+
+		// Gone after its 1.5 s.
+		TestGame.Frames(70);
+		Assert.True(burst != null);
+		TestGame.Frames(10);
+		Assert.True(burst == null);
+
+		CrashParticleManager.Instance.AddCollision(Vector3.zero, 150f);
+		burst = GameObject.Find("Crash Burst");
+		Assert.Equal(0.6f, burst.transform.localScale.x, 3);
+		Assert.Equal(8, burst.transform.childCount);
+		TestGame.Frames(80);
+
+		PlayerPrefs.SetInt("Particle Complexity", 50);
+		CrashParticleManager.Instance.AddCollision(Vector3.zero, 1000f);
+		burst = GameObject.Find("Crash Burst");
+		Assert.Equal(2f, burst.transform.localScale.x, 3);
+		Assert.Equal(25, burst.transform.childCount);
+		TestGame.Frames(80);
+
+		PlayerPrefs.SetInt("Particle Complexity", 0);
+		CrashParticleManager.Instance.AddCollision(Vector3.zero, 1000f);
+		Assert.Null(GameObject.Find("Crash Burst"));
+	}
+
+	// A scene with the race screen alone.
+	static GI_RaceGUIManager LoadHudScene()
+	{
+		TestGame.Start();
+		SceneManager.RegisterScene("Race Screen", RaceHud.Build);
+		TestGame.Do("load Race Screen");
+		return GI_RaceGUIManager.instance;
+	}
+
+	static GI_GUIMessageInfo Message(string text, float duration)
+	{
+		GI_GUIMessageInfo info = new GI_GUIMessageInfo();
+		info.TheMessage = text;
+		info.TheDuration = duration;
+		return info;
+	}
+}
