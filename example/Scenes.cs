@@ -22,5 +22,6 @@ public static class Scenes
 		SceneManager.RegisterScene("Next Tournament", CareerScenes.BuildNextTournament);
 		SceneManager.RegisterScene("Trophy Room", CareerScenes.BuildTrophyRoom);
 		SceneManager.RegisterScene("Replay Archive", CareerScenes.BuildReplayArchive);
+		SceneManager.RegisterScene("Closing Credits", CreditsScene.Build);
 	}
 }
