@@ -7,6 +7,8 @@ public static class MenuScenes
 {
 	public static void BuildMainMenu(string sceneName)
 	{
+		TrackScene.BuildTrack();
+		CameraRig.Build();
 		GameObject menu = new GameObject("Main Menu");
 		switch (sceneName)
 		{

@@ -22,5 +22,9 @@ public static class Scenes
 		SceneManager.RegisterScene("Next Tournament", CareerScenes.BuildNextTournament);
 		SceneManager.RegisterScene("Trophy Room", CareerScenes.BuildTrophyRoom);
 		SceneManager.RegisterScene("Replay Archive", CareerScenes.BuildReplayArchive);
+		SceneManager.RegisterScene("Bathurst", TrackScene.BuildRace);
+		SceneManager.RegisterScene("Long Beach", TrackScene.BuildRace);
+		SceneManager.RegisterScene("Toronto", TrackScene.BuildRace);
+		SceneManager.RegisterScene("Default", TrackScene.BuildDefault);
 	}
 }

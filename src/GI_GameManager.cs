@@ -261,6 +261,7 @@ public class GI_GameManager : MonoBehaviour
 	}
 
 	public string GetDifficultyString() { return _profile.Difficulty.ToString(); }
+	public GI_GameManager_Difficulty GetDifficulty() { return _profile.Difficulty; }
 	public int GetCurrentPlayerPrefabIndex() { return _profile.PlayerPrefabCurrentIndex; }
 	public void SetCurrentPlayerPrefabIndex(int index) { _profile.PlayerPrefabCurrentIndex = index; }
 

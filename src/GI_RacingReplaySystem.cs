@@ -639,10 +639,16 @@ public class GI_RacingReplaySystem
 
                 // The compressed body begins right after the header, so the decompressor reads
                 // from the file at its current position.
-                using(BZip2InputStream s = new BZip2InputStream(fs))
+                // A cut-off file ends the compressed stream early, which the decompressor throws
+                // at: nothing is loaded.
+                try
                 {
-                    buf = ReadUpTo(s, uncompressedSize);
+                    using(BZip2InputStream s = new BZip2InputStream(fs))
+                    {
+                        buf = ReadUpTo(s, uncompressedSize);
+                    }
                 }
+                catch(EndOfStreamException) { return; }
 
                 using(MemoryStream ms = new MemoryStream(buf))
                 {

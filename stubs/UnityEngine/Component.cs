@@ -18,6 +18,7 @@ namespace UnityEngine {
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		/// <summary>Hook for the engine's own components when they become enabled (AudioSource.playOnAwake).</summary>
 		internal virtual void OnEngineEnable() { }

@@ -81,6 +81,21 @@ namespace UnityEngine {
 			return default(T);
 		}
 
+		/// <summary>This object's and its children's components of a type; inactive children only when asked.</summary>
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
+			List<T> found = new List<T>();
+			AddComponentsInChildren(m_Transform, includeInactive, found);
+			return found.ToArray();
+		}
+
+		static void AddComponentsInChildren<T>(Transform t, bool includeInactive, List<T> found) {
+			if (!includeInactive && !t.gameObject.activeInHierarchy) return;
+			foreach (Component c in t.gameObject.components) {
+				if (!c.destroyed && c is T) found.Add((T)(object)c);
+			}
+			for (int i = 0; i < t.childCount; i++) AddComponentsInChildren(t.GetChild(i), includeInactive, found);
+		}
+
 		/// <summary>An active object by name, or by path ("Parent/Child", "/Root/Child").</summary>
 		public static GameObject Find(string name) {
 			string[] path = name.Trim('/').Split('/');

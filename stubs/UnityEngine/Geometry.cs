@@ -19,6 +19,8 @@ namespace UnityEngine {
 			m_Distance = -Vector3.Dot(m_Normal, inPoint);
 		}
 
+		public Plane(Vector3 inNormal, float d) { m_Normal = inNormal.normalized; m_Distance = d; }
+
 		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
 		/// <summary>Distance from the origin to the plane along the normal, negated (Unity's sign).</summary>
 		public float distance { get { return m_Distance; } set { m_Distance = value; } }

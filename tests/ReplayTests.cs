@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class ReplayTests
+{
+	[Fact]
+	public void ARecordedQuickRaceIsSavedListedAndPlayedBackToTheRecordedPlaces()
+	{
+		GI_RaceTrackManager track = TrackSession.Load(GI_GameManager_RaceType.QuickRace, true, 2);
+		TestGame.Do("hold Vertical 1");
+		TestGame.Do("hold Horizontal " + TrackSession.RingSteering);
+
+		// A key taken in a step holds where the step before left the car; the load ran one step.
+		TestGame.Frames(398);
+		Vector3[] recorded = Positions(track);
+		Assert.True(TestGame.RunUntilScene("Race Results", 2000));
+		TestGame.Do("release Vertical");
+		TestGame.Do("release Horizontal");
+
+		GI_GameManager gm = GI_GameManager.instance;
+		List<GI_ReplayInfo> replays = gm.GetReplaysDirectoryInfo();
+		Assert.Single(replays);
+		Assert.Equal("Toronto", replays[0].LevelName);
+
+		gm.LoadReplay(replays[0]);
+		TestGame.Frames(1);
+		track = GI_RaceTrackManager.instance;
+		Assert.Equal(GI_CarMode.Playback, track.GetCompetitor(0).CarScript.GetCarMode());
+		TestGame.Frames(399);
+		Assert.Equal(recorded, Positions(track));
+
+		// The end of playback pauses the game; then a key goes back to the archive.
+		Assert.True(TrackSession.RunUntil(() => Time.timeScale == 0f, 2000));
+		TestGame.Do("press Jump");
+		Assert.Equal("Replay Archive", SceneManager.GetActiveScene().name);
+		Assert.Equal(1f, Time.timeScale);
+
+		// The same file cut in half holds no keys: the playback is over at once, the cars on the grid.
+		string file = Path.Combine(gm.tmpReplayPath, replays[0].FileName);
+		byte[] bytes = File.ReadAllBytes(file);
+		File.WriteAllBytes(file, bytes[..(bytes.Length / 2)]);
+		AssertNothingPlays(gm, replays[0]);
+	}
+
+	[Fact]
+	public void AFileWithAnotherHeaderIsPassedOverAndPlaysNothing()
+	{
+		TrackSession.Load(GI_GameManager_RaceType.Cinematic, true, 2);
+		GI_GameManager gm = GI_GameManager.instance;
+		Directory.CreateDirectory(gm.tmpReplayPath);
+		using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(gm.tmpReplayPath, "Other.rpl"))))
+		{
+			writer.Write("Some Other Replay File v2.0");
+			writer.Write(5);
+			writer.Write("Toronto");
+		}
+		Assert.Empty(gm.GetReplaysDirectoryInfo());
+
+		AssertNothingPlays(gm, new GI_ReplayInfo { FileName = "Other.rpl", LevelName = "Toronto" });
+	}
+
+	static void AssertNothingPlays(GI_GameManager gm, GI_ReplayInfo info)
+	{
+		gm.LoadReplay(info);
+		TestGame.Frames(2);
+		GI_RaceTrackManager track = GI_RaceTrackManager.instance;
+		Assert.Equal(3, track.GetCompetitorCount());
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(track.StartingGrid[0].ReferenceObject.transform.position, track.GetCompetitor(0).CarScript.GetPosition());
+	}
+
+	static Vector3[] Positions(GI_RaceTrackManager track)
+	{
+		Vector3[] positions = new Vector3[track.GetCompetitorCount()];
+		for (int id = 0; id < positions.Length; id++)
+		{
+			GI_RaceTrackManager_Competitor c = track.GetCompetitor(id);
+			positions[c.GameManagerID] = c.CarScript.GetPosition();
+		}
+		return positions;
+	}
+}
