@@ -7,7 +7,7 @@ public static class CreditsScene
 {
 	public static void Build()
 	{
-		// TrackScene.BuildTrack();	(the lead adds this call with TrackScene on merge)
+		TrackScene.BuildTrack();
 		// The camera manager wakes before the credits, which take its fade in their Awake.
 		CameraRig.Build();
 
