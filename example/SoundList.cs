@@ -13,6 +13,7 @@ public static class SoundList
 		Add(am, "Trophy Music", 60f, true);
 		Add(am, "GI Racing Song", 180f, true);
 		Add(am, "Stamp", 0.5f, false);
+		Add(am, "Crowd", 10f, true);
 		Add(am, "Car Engine D", 2f, true);
 		Add(am, "Car Engine E", 2f, true);
 		Add(am, "Car Engine F", 2f, true);

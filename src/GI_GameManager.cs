@@ -358,7 +358,7 @@ public class GI_GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The track manager's results (GameManagerID = index into raceCompetitors) after a Race or a
+	/// The track manager's results (GameManagerID = the competitor's ID) after a Race or a
 	/// QuickRace. A quick race fills its own results table and counts for the player's races and
 	/// medals; only a career race adds to tournament and season points, reputation and placements
 	/// and moves the stage on.
@@ -367,7 +367,7 @@ public class GI_GameManager : MonoBehaviour
 	{
 		foreach (GI_RaceTrackManager_Competitor r in results)
 		{
-			GI_RaceCompetitor c = raceCompetitors[r.GameManagerID];
+			GI_RaceCompetitor c = raceCompetitors.Find(f => f.ID == r.GameManagerID);
 			c.FinalPosition = r.FinalPosition;
 			c.FastestLap = (r.BestLapTime > 0f) ? r.BestLapTime : float.PositiveInfinity;
 			c.Retired = r.Retired;

@@ -541,7 +541,8 @@ public class GI_RaceTrackManager : MonoBehaviour
 			competitor.Controller = controller;
 			competitor.CarScript = car;
 			competitor.DriverName = entry.Name;
-			competitor.GameManagerID = i;
+			// The competitor's ID, which a replay's streams keep even when the field is sorted since.
+			competitor.GameManagerID = entry.ID;
 			_competitors.Add(competitor);
 		}
 	}

@@ -182,4 +182,21 @@ public class CameraTests
 		TestGame.Do("load Waypoints");
 		return animator;
 	}
+
+	[Fact]
+	public void TheBathurstMenuTurnsWetAtTheFourthCutAndDryAgainAtTheSeventh()
+	{
+		TestGame.Start();
+		TestGame.Do("load Bathurst Main Menu");
+		GI_RaceTrackManager track = GI_RaceTrackManager.instance;
+
+		// A cut every 5 s: the fourth comes at 20 s, the seventh at 35 s.
+		TestGame.Frames(990);
+		Assert.Equal(GI_RaceTrackManager_Weather.Dry, track.weather);
+		TestGame.Frames(30);
+		Assert.Equal(GI_RaceTrackManager_Weather.Wet, track.weather);
+		TestGame.Frames(760);
+		Assert.Equal(GI_RaceTrackManager_Weather.Dry, track.weather);
+		Assert.Equal(GI_RaceTrackManager_TimeOfDay.Day, track.timeOfDay);
+	}
 }

@@ -30,7 +30,7 @@ public class CareerTests
 		{
 			GI_RaceCompetitor c = Gm.raceCompetitors[i];
 			GI_RaceTrackManager_Competitor r = new GI_RaceTrackManager_Competitor();
-			r.GameManagerID = i;
+			r.GameManagerID = c.ID;
 			r.FinalPosition = place[c.ID];
 			r.BestLapTime = lap[c.ID];
 			r.Retired = retired.Contains(c.ID);

@@ -117,4 +117,28 @@ public class RaceScreenTests
 		info.TheDuration = duration;
 		return info;
 	}
+
+	[Fact]
+	public void AQuickRaceShowsPositionLapTimesCountdownWrongWayAndTheFinish()
+	{
+		TrackSession.Load(GI_GameManager_RaceType.QuickRace, true, 3, true);
+		GI_GameManager.instance.renderRaceGUI = true;
+		TestGame.Frames(1);
+		string screen = TestGame.Do("screen");
+		Assert.Contains("Label \"Position 1/4\"", screen);
+		Assert.Contains("Label \"Lap 1/1\"", screen);
+		Assert.Contains("Label \"Time 00:00:00\"", screen);
+		Assert.Contains("Label \"Best 00:00:00\"", screen);
+		Assert.Matches("Label \"[1-3]\" label @860,340", screen);
+
+		TestGame.Do("hold Vertical 1");
+		TestGame.Do("hold Horizontal " + TrackSession.RingSteering);
+		TestGame.Frames(300);
+		Assert.DoesNotContain("Label \"Time 00:00:00\"", TestGame.Do("screen"));
+
+		TestGame.Do("hold Horizontal 1");
+		Assert.True(TrackSession.RunUntil(() => TestGame.Do("screen").Contains("Label \"WRONG WAY !!!!!!\""), 400));
+		TestGame.Do("hold Horizontal " + TrackSession.RingSteering);
+		Assert.True(TrackSession.RunUntil(() => TestGame.Do("screen").Contains("has finished the race in"), 3000));
+	}
 }
