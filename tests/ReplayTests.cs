@@ -25,8 +25,13 @@ public class ReplayTests
 		Assert.Single(replays);
 		Assert.Equal("Toronto", replays[0].LevelName);
 
-		gm.LoadReplay(replays[0]);
+		// The archive lists it with its creation time; picking it and loading plays it back.
+		TestGame.Do("load Replay Archive");
 		TestGame.Frames(1);
+		Assert.Contains("Label \"" + replays[0].Created + "\"", TestGame.Do("screen"));
+		TestGame.Do("click " + replays[0].FileName);
+		TestGame.Do("click Load Selected Replay");
+		TestGame.Frames(2);
 		track = GI_RaceTrackManager.instance;
 		Assert.Equal(GI_CarMode.Playback, track.GetCompetitor(0).CarScript.GetCarMode());
 		TestGame.Frames(399);
@@ -37,6 +42,10 @@ public class ReplayTests
 		TestGame.Do("press Jump");
 		Assert.Equal("Replay Archive", SceneManager.GetActiveScene().name);
 		Assert.Equal(1f, Time.timeScale);
+		TestGame.Frames(1);
+		TestGame.Do("click Exit Replay");
+		TestGame.Frames(1);
+		Assert.EndsWith("Main Menu", SceneManager.GetActiveScene().name);
 
 		// The same file cut in half holds no keys: the playback is over at once, the cars on the grid.
 		string file = Path.Combine(gm.tmpReplayPath, replays[0].FileName);
@@ -57,6 +66,7 @@ public class ReplayTests
 			writer.Write(5);
 			writer.Write("Toronto");
 		}
+		File.WriteAllBytes(Path.Combine(gm.tmpReplayPath, "Short.rpl"), new byte[] { 3, 65 });
 		Assert.Empty(gm.GetReplaysDirectoryInfo());
 
 		AssertNothingPlays(gm, new GI_ReplayInfo { FileName = "Other.rpl", LevelName = "Toronto" });

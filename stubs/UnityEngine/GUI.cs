@@ -29,6 +29,7 @@ namespace UnityEngine {
 	public static class GUIInput {
 		static int clickIndex = -1, focusIndex = -1;
 		static string clickKind;
+		static Rect clickRect;
 		static Vector2 clickPoint;
 		static string typed;
 
@@ -41,6 +42,7 @@ namespace UnityEngine {
 				if (pass[i].Interactive && pass[i].Rect.Contains(screenPoint)) {
 					clickIndex = i;
 					clickKind = pass[i].Kind;
+					clickRect = pass[i].Rect;
 					clickPoint = screenPoint;
 					return;
 				}
@@ -50,7 +52,15 @@ namespace UnityEngine {
 		/// <summary>Text for the focused TextField.</summary>
 		public static void Type(string text) { typed += text; }
 
-		internal static bool Clicked(int index, string kind) { return index == clickIndex && kind == clickKind; }
+		/// <summary>
+		/// The clicked control is known by its kind and place, so controls drawn or left out before it
+		/// in the next pass do not move the click; it is delivered once.
+		/// </summary>
+		internal static bool Clicked(Rect r, string kind) {
+			if (clickIndex < 0 || kind != clickKind || r.x != clickRect.x || r.y != clickRect.y || r.width != clickRect.width || r.height != clickRect.height) return false;
+			clickIndex = -1;
+			return true;
+		}
 		internal static Vector2 Point { get { return clickPoint; } }
 
 		internal static string TakeTyped(int index, bool clicked) {
@@ -114,13 +124,19 @@ namespace UnityEngine {
 			GUIInput.ResetState();
 		}
 
-		static int Record(string kind, string text, string style, Rect r) {
+		static Rect ToScreen(Rect r) {
 			Vector3 a = matrix.MultiplyPoint3x4(new Vector3(r.x + offset.x, r.y + offset.y, 0f));
 			Vector3 b = matrix.MultiplyPoint3x4(new Vector3(r.xMax + offset.x, r.yMax + offset.y, 0f));
-			Rect s = new Rect(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Abs(b.x - a.x), Math.Abs(b.y - a.y));
-			pass.Add(new GUIRecord(kind, text, style, s));
+			return new Rect(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Abs(b.x - a.x), Math.Abs(b.y - a.y));
+		}
+
+		static int Record(string kind, string text, string style, Rect r) {
+			pass.Add(new GUIRecord(kind, text, style, ToScreen(r)));
 			return pass.Count - 1;
 		}
+
+		// Whether the host's click reaches this control, known by its kind and its place on screen.
+		static bool Clicked(string kind, Rect r) { return GUIInput.Clicked(ToScreen(r), kind); }
 
 		// A null style stands for the control's default style.
 		static string Or(GUIStyle style, string fallback) { return style != null ? style.name : fallback; }
@@ -142,14 +158,16 @@ namespace UnityEngine {
 		public static bool Button(Rect position, string text, GUIStyle style = null) { return Button(position, new GUIContent(text), style); }
 
 		public static bool Button(Rect position, GUIContent content, GUIStyle style = null) {
-			bool clicked = GUIInput.Clicked(Record("Button", content.text, Or(style, "button"), position), "Button");
+			Record("Button", content.text, Or(style, "button"), position);
+			bool clicked = Clicked("Button", position);
 			if (clicked) changed = true;
 			return clicked;
 		}
 
 		/// <summary>A click flips it.</summary>
 		public static bool Toggle(Rect position, bool value, string text, GUIStyle style = null) {
-			if (!GUIInput.Clicked(Record("Toggle", text, Or(style, "toggle"), position), "Toggle")) return value;
+			Record("Toggle", text, Or(style, "toggle"), position);
+			if (!Clicked("Toggle", position)) return value;
 			changed = true;
 			return !value;
 		}
@@ -157,7 +175,7 @@ namespace UnityEngine {
 		/// <summary>A click sets the value under the point: left + (x - rect left) / width * (right - left).</summary>
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) {
 			int index = Record("Slider", value.ToString("0.##", CultureInfo.InvariantCulture), "horizontalslider", position);
-			if (!GUIInput.Clicked(index, "Slider")) return value;
+			if (!Clicked("Slider", position)) return value;
 			Rect r = pass[index].Rect;
 			float f = r.width > 0f ? Mathf.Clamp01((GUIInput.Point.x - r.x) / r.width) : 0f;
 			float v = leftValue + f * (rightValue - leftValue);
@@ -178,7 +196,8 @@ namespace UnityEngine {
 			int result = selected;
 			for (int i = 0; i < contents.Length; i++) {
 				Rect cell = new Rect(position.x + (i % columns) * w, position.y + (i / columns) * h, w, h);
-				if (GUIInput.Clicked(Record("SelectionGrid", contents[i].text, Or(style, "button"), cell), "SelectionGrid")) result = i;
+				Record("SelectionGrid", contents[i].text, Or(style, "button"), cell);
+				if (Clicked("SelectionGrid", cell)) result = i;
 			}
 			if (result != selected) changed = true;
 			return result;
@@ -187,7 +206,7 @@ namespace UnityEngine {
 		/// <summary>A click gives it focus; typed text is added to the focused field, cut at maxLength (-1: no limit).</summary>
 		public static string TextField(Rect position, string text, int maxLength = -1) {
 			int index = pass.Count;
-			string added = GUIInput.TakeTyped(index, GUIInput.Clicked(index, "TextField"));
+			string added = GUIInput.TakeTyped(index, Clicked("TextField", position));
 			string result = text ?? "";
 			if (added != null) {
 				result += added;
