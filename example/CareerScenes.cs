@@ -85,7 +85,7 @@ public static class CareerScenes
 		GI_CameraWaypointAnimator cwa = winner.AddComponent<GI_CameraWaypointAnimator>();
 		cwa.CameraTransform = camera;
 		// From the overview to the board (1), close up for the stamps (2, 3), back to the cup, and
-		// the board again to turn it (6).
+		// the board again to turn it (6). The creep from 2 to 3 lasts while a page of six is stamped.
 		Vector3[] route = { new Vector3(0f, -40f, -60f), new Vector3(-40f, -40f, -35f), new Vector3(-40f, -40f, -20f), new Vector3(-40f, -40f, -19f),
 			new Vector3(-20f, -45f, -40f), new Vector3(0f, -50f, -5f), new Vector3(-40f, -40f, -45f) };
 		for (int i = 0; i < route.Length; i++)
@@ -94,7 +94,7 @@ public static class CareerScenes
 			waypoint.Waypoint = new GameObject("Waypoint " + i).transform;
 			waypoint.Waypoint.position = route[i];
 			waypoint.Curve = new AnimationCurve();
-			waypoint.MoveSpeed = 0.5f;
+			waypoint.MoveSpeed = (i == 3) ? 0.1f : 0.5f;
 			cwa.Waypoints.Add(waypoint);
 		}
 

@@ -135,4 +135,45 @@ public class AudioTests
 		am.DestroyAudioSource(-1);
 		Assert.Null(go.GetComponent<AudioSource>());
 	}
+
+	[Fact]
+	public void TheFocusedCarGetsItsEngineLayersWhosePitchFollowsTheRevs()
+	{
+		GI_RaceTrackManager track = TrackSession.Load(GI_GameManager_RaceType.QuickRace, true, 1);
+		Car player = track.GetCompetitor(track.GetPlayerID()).CarScript;
+		Car other = track.GetCompetitor(1 - track.GetPlayerID()).CarScript;
+		TestGame.Frames(2);
+		Assert.True(player.HasFocus());
+		Assert.Contains("Car Engine D", Clips(player));
+		Assert.Contains("Car Engine E", Clips(player));
+		Assert.DoesNotContain("Car Engine D", Clips(other));
+		Assert.Contains("Car Engine F", Clips(other));
+
+		TrackSession.RunUntilRacing(track);
+		TestGame.Do("hold Vertical 1");
+		TestGame.Do("hold Horizontal " + TrackSession.RingSteering);
+		for (int i = 0; i < 300; i++)
+		{
+			int gear = player.GetCurrentGear();
+			TestGame.Frames(1);
+			if (gear >= 1 && gear == player.GetCurrentGear())
+			{
+				// In gear, 5500 RPM is the top of the pitch range, from 0.85 to 2.76.
+				float pitch = Mathf.Lerp(0.85f, 2.76f, Mathf.Abs(player.GetCurrentRPM()) / 5500f);
+				foreach (AudioSource source in player.GetComponentsInChildren<AudioSource>())
+				{
+					if (source.clip.name.StartsWith("Car Engine"))
+					{
+						Assert.Equal(pitch, source.pitch, 3);
+					}
+				}
+			}
+		}
+		Assert.True(player.GetCurrentGear() >= 2);
+	}
+
+	static string[] Clips(Car car)
+	{
+		return System.Array.ConvertAll(car.GetComponentsInChildren<AudioSource>(), source => source.clip.name);
+	}
 }

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -49,21 +50,18 @@ public class CameraTests
 	}
 
 	[Fact]
-	public void TheWaypointCameraVisitsEachWaypointInTurn()
+	public void TheTrophyRoomCameraVisitsEachPillarInTurn()
 	{
-		GI_CameraWaypointAnimator animator = LoadWaypointScene(3);
+		GI_CameraWaypointAnimator animator = LoadTrophyRoom();
 		List<int> reached = new List<int>();
 		List<Vector3> at = new List<Vector3>();
 		animator.RegisterCameraWaypointChangeCallback(wp => { reached.Add(wp); at.Add(animator.CameraTransform.position); });
 
-		// Each leg at speed 0.5 takes 2 s.
-		TestGame.Frames(99);
-		Assert.Empty(reached);
-		TestGame.Frames(2);
-		Assert.Equal(new[] { 0 }, reached);
-		TestGame.Frames(300);
-		Assert.Equal(new[] { 0, 1, 2 }, reached);
-		for (int i = 0; i < 3; i++)
+		// Two tournaments: three waypoints at each of two pillars, then the final one.
+		Assert.Equal(7, animator.Waypoints.Count);
+		Assert.True(TrackSession.RunUntil(() => reached.Count == 7, 2000));
+		Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6 }, reached);
+		for (int i = 0; i < 7; i++)
 		{
 			Assert.Equal(animator.Waypoints[i].Waypoint.position, at[i]);
 		}
@@ -72,28 +70,83 @@ public class CameraTests
 	[Fact]
 	public void AWaypointIndexPastTheEndStopsTheCameraAndAdvanceMovesOnAtOnce()
 	{
-		GI_CameraWaypointAnimator animator = LoadWaypointScene(3);
+		GI_CameraWaypointAnimator animator = LoadTrophyRoom();
 		List<int> reached = new List<int>();
 		animator.RegisterCameraWaypointChangeCallback(wp => reached.Add(wp));
 		TestGame.Frames(50);
 
-		animator.SetCurrentWaypoint(3);
+		animator.SetCurrentWaypoint(7);
 		Vector3 stopped = animator.CameraTransform.position;
-		TestGame.Frames(200);
+		TestGame.Frames(600);
 		Assert.Empty(reached);
 		Assert.Equal(stopped, animator.CameraTransform.position);
 
 		// Added later, the waypoint at that index takes the camera on.
-		animator.AddWaypoint(new GameObject("Waypoint 3").transform, 0.5f);
+		animator.AddWaypoint(new GameObject("Waypoint 7").transform, 0.5f);
 		TestGame.Frames(101);
-		Assert.Equal(new[] { 3 }, reached);
+		Assert.Equal(new[] { 7 }, reached);
 
 		// Heading for 1, Advance heads for 2 at once, so 1 is never reached.
 		animator.SetCurrentWaypoint(1);
 		TestGame.Frames(50);
 		animator.AdvanceWaypoint();
-		TestGame.Frames(101);
-		Assert.Equal(new[] { 3, 2 }, reached);
+		Assert.True(TrackSession.RunUntil(() => reached.Count == 2, 600));
+		Assert.Equal(new[] { 7, 2 }, reached);
+	}
+
+	[Fact]
+	public void TheTournamentWinnerStampsEachPhotoInTurnAndTurnsTheBoardForMoreStages()
+	{
+		TestGame.Start();
+		GI_GameManager gm = GI_GameManager.instance;
+		// Eight stages, more than the six photos a side of the board holds.
+		gm.Tournaments[0].Races = new List<int> { 0, 1, 2, 3, 0, 1, 2, 3 };
+		gm.StartNewSeason();
+		gm.raceType = GI_GameManager_RaceType.Race;
+		for (int stage = 0; stage < 8; stage++)
+		{
+			List<GI_RaceTrackManager_Competitor> results = new List<GI_RaceTrackManager_Competitor>();
+			foreach (GI_RaceCompetitor c in gm.raceCompetitors)
+			{
+				// The player wins the even stages and comes second in the odd ones.
+				int place = c.IsPlayer ? 1 + stage % 2 : (c.ID == 1 ? 2 - stage % 2 : c.ID + 1);
+				results.Add(new GI_RaceTrackManager_Competitor { GameManagerID = c.ID, FinalPosition = place, BestLapTime = 60f });
+			}
+			gm.CompleteRace(results);
+			if (stage < 7)
+			{
+				gm.LoadCurrentPlayerProfile();
+			}
+		}
+		gm.ShowTournamentWin();
+		TestGame.Frames(1);
+
+		// Stamped one at a time, each with the player's place in that stage.
+		int stamped = 0;
+		string screen = string.Empty;
+		Assert.True(TrackSession.RunUntil(() =>
+		{
+			screen = TestGame.Do("screen");
+			int now = Regex.Matches(screen, "Text \"[0-9]+[a-z]{2}\" @Photo Overlay Text").Count;
+			Assert.InRange(now, stamped, stamped + 1);
+			stamped = now;
+			return stamped == 6;
+		}, 1500));
+		Assert.Equal(3, Regex.Matches(screen, "Text \"1st\" @Photo Overlay Text").Count);
+		Assert.Equal(3, Regex.Matches(screen, "Text \"2nd\" @Photo Overlay Text").Count);
+
+		// The board turns to the other side for stages 7 and 8, which are stamped in their turn.
+		Assert.True(TrackSession.RunUntil(() => TestGame.Do("screen").Contains("Text \"Tournament Results: Stages 7-8\" @Cork Board Header 2"), 1000));
+		Assert.True(TrackSession.RunUntil(() => Regex.Matches(TestGame.Do("screen"), "Text \"[0-9]+[a-z]{2}\" @Photo Overlay Text").Count == 2, 1000));
+	}
+
+	// The trophy room's own animator, after its first frame has set the pillars up.
+	static GI_CameraWaypointAnimator LoadTrophyRoom()
+	{
+		TestGame.Start();
+		TestGame.Do("load Trophy Room");
+		TestGame.Frames(1);
+		return GameObject.Find("Trophy Room").GetComponent<GI_CameraWaypointAnimator>();
 	}
 
 	[Fact]
@@ -160,27 +213,6 @@ public class CameraTests
 
 		TestGame.Frames(260);
 		Assert.Equal("abc", calls);
-	}
-
-	// A scene of a camera, a row of waypoints 10 m apart at speed 0.5 and the animator, as the
-	// trophy room holds them.
-	static GI_CameraWaypointAnimator LoadWaypointScene(int waypoints)
-	{
-		TestGame.Start();
-		GI_CameraWaypointAnimator animator = null;
-		SceneManager.RegisterScene("Waypoints", () =>
-		{
-			animator = new GameObject("Animator").AddComponent<GI_CameraWaypointAnimator>();
-			animator.CameraTransform = new GameObject("Camera").transform;
-			for (int i = 0; i < waypoints; i++)
-			{
-				Transform waypoint = new GameObject("Waypoint " + i).transform;
-				waypoint.position = new Vector3(10f * (i + 1), 0f, 0f);
-				animator.AddWaypoint(waypoint, 0.5f);
-			}
-		});
-		TestGame.Do("load Waypoints");
-		return animator;
 	}
 
 	[Fact]
