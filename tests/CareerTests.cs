@@ -212,9 +212,24 @@ public class CareerTests
 		{
 			output += TestGame.Do("frames 1");
 		}
-		Assert.Contains("Bathurst", output);
+		Assert.Contains("scene: Bathurst", output);
 		Assert.Equal(GI_GameManager_RaceType.QuickRace, Gm.raceType);
 		Assert.Equal(3, Gm.GetCurrentRaceIndex());
+
+		// The player's car follows the ring and the field races its two laps to the results.
+		TestGame.Do("hold Vertical 1");
+		TestGame.Do("hold Horizontal " + TrackSession.RingSteering);
+		Assert.True(TestGame.RunUntilScene("Race Results", 6000));
+		TestGame.Frames(1);
+		string screen = TestGame.Do("screen");
+		foreach (GI_RaceCompetitor driver in Gm.Drivers)
+		{
+			Assert.Contains("SelectionGrid \"" + driver.Name + "\" Table Row", screen);
+		}
+		for (int place = 1; place <= 6; place++)
+		{
+			Assert.Contains("SelectionGrid \"" + GI_StringUtility.FormatPosition(place) + "\"", screen);
+		}
 	}
 
 	[Fact]
