@@ -464,15 +464,12 @@ public class GI_RacingReplaySystem
         }
         else if(_playHead < playHeadOld)
         {
-            // Backward seeks undo damage from the head back to the first event older than the
-            // target, then leave the head just after it. With no events the head becomes -1, which
-            // the forward paths reset to 0.
-            if(_eventHead > _eventStream.Count - 1)
-            {
-                _eventHead = _eventStream.Count - 1;
-            }
+            // Backward seeks undo damage from the last event applied (the one before the head) back
+            // to the first event older than the target, then leave the head just after it. With
+            // every event undone, or none, the head becomes -1, which the forward paths reset to 0.
+            _eventHead = Mathf.Min(_eventHead, _eventStream.Count) - 1;
 
-            while(_eventHead > 0)
+            while(_eventHead >= 0)
             {
                 GI_ReplayEventKey evt = _eventStream[_eventHead];
 

@@ -23,6 +23,14 @@ public class CameraTests
 		TestGame.Frames(500);
 		Assert.Equal(3, cuts);
 
+		// Behind the menu the field races round the ring.
+		GI_RaceTrackManager track = GI_RaceTrackManager.instance;
+		Assert.Equal(GI_GameManager.instance.Drivers.Count, track.GetCompetitorCount());
+		for (int id = 0; id < track.GetCompetitorCount(); id++)
+		{
+			Assert.True(track.GetCompetitor(id).GetTotalDistance() > 200f);
+		}
+
 		// The menu's band (y 120 to 870 from the top) is y 210 up from the bottom for the camera.
 		Assert.Equal(new Rect(0f, 210f, 1920f, 750f), cameraManager.MainCamera.pixelRect);
 		Assert.Same(cameraManager.MainCamera, Camera.main);

@@ -13,8 +13,11 @@ public class ReplayTests
 		TestGame.Do("hold Vertical 1");
 		TestGame.Do("hold Horizontal " + TrackSession.RingSteering);
 
-		// A key taken in a step holds where the step before left the car; the load ran one step.
-		TestGame.Frames(398);
+		// A key taken in a step holds where the step before left the car; the load ran one step. A body
+		// hit on the way goes into the replay too.
+		TestGame.Frames(100);
+		track.GetCompetitor(0).CarScript.ApplyFrontBodyDamage();
+		TestGame.Frames(298);
 		Vector3[] recorded = Positions(track);
 		Assert.True(TestGame.RunUntilScene("Race Results", 2000));
 		TestGame.Do("release Vertical");
@@ -36,6 +39,15 @@ public class ReplayTests
 		Assert.Equal(GI_CarMode.Playback, track.GetCompetitor(0).CarScript.GetCarMode());
 		TestGame.Frames(399);
 		Assert.Equal(recorded, Positions(track));
+
+		// The body hit is on the car again; a seek back to the start undoes it, one past it does it.
+		Car player = track.GetCompetitor(0).CarScript;
+		GI_RacingReplaySystem replay = TrackSession.Field<GI_RacingReplaySystem>(track, "_replay");
+		Assert.Equal(90f, Bumper(player));
+		replay.SeekToFrame(0);
+		Assert.Equal(100f, Bumper(player));
+		replay.SeekToFrame(50);
+		Assert.Equal(90f, Bumper(player));
 
 		// The end of playback pauses the game; then a key goes back to the archive.
 		Assert.True(TrackSession.RunUntil(() => Time.timeScale == 0f, 2000));
@@ -80,6 +92,12 @@ public class ReplayTests
 		Assert.Equal(3, track.GetCompetitorCount());
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(track.StartingGrid[0].ReferenceObject.transform.position, track.GetCompetitor(0).CarScript.GetPosition());
+	}
+
+	static float Bumper(Car car)
+	{
+		car.GetHealth(out float bumper, out float engine, out float transmission);
+		return bumper;
 	}
 
 	static Vector3[] Positions(GI_RaceTrackManager track)
