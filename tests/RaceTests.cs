@@ -157,6 +157,22 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void TheLampsAndTreesFollowTheTracksTimeOfDay()
+	{
+		TestGame.Start();
+		TestGame.Do("load Default");
+		TestGame.Frames(1);
+		Material lamp = GameObject.Find("Lamp").GetComponent<Renderer>().material;
+		Material tree = GameObject.Find("Tree").GetComponent<Renderer>().material;
+		Assert.Equal(Color.green, tree.GetColor("_Color"));
+
+		GI_RaceTrackManager.instance.timeOfDay = GI_RaceTrackManager_TimeOfDay.Night;
+		TestGame.Frames(1);
+		Assert.Equal(Color.yellow * 50f, lamp.GetColor("_EmissionColor"));
+		Assert.Equal(Color.black, tree.GetColor("_Color"));
+	}
+
+	[Fact]
 	public void SectionsAreFoundRoundTheEndsOfTheLoopAndNotOffTheTrack()
 	{
 		GI_RaceTrackManager track = TrackSession.Load(GI_GameManager_RaceType.Cinematic, false, 0);
