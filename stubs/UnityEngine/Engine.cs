@@ -68,7 +68,6 @@ namespace UnityEngine {
 			}
 			StartReady();
 			SendToReady("Update", null);
-			SendToReady("LateUpdate", null);
 			MonoBehaviour.RunCoroutinesAndInvokes();
 			GUI.RunPass();
 			ProcessDestroys();

@@ -78,15 +78,6 @@ namespace UnityEngine {
 			return (Object[])result;
 		}
 
-		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
-
-		public static Object FindObjectOfType(Type type) {
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
 		internal Object ShallowCopy() {
 			Object copy = (Object)MemberwiseClone();
 			copy.m_InstanceID = ++nextInstanceID;
