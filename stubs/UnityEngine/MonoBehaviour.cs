@@ -87,9 +87,6 @@ namespace UnityEngine {
 			invokes.Add(new Invocation { owner = this, methodName = methodName, due = Time.now + time });
 		}
 
-		public void CancelInvoke() { invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.owner == this && i.methodName == methodName); }
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Begin(routine, null); }
 
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -122,8 +119,6 @@ namespace UnityEngine {
 				if (co.owner == this && co.methodName == methodName) co.done = true;
 			}
 		}
-
-		public void StopAllCoroutines() { StopCoroutinesOf(this); }
 
 		internal static void StopCoroutinesOf(MonoBehaviour mb) {
 			foreach (Coroutine co in coroutines) if (co.owner == mb) co.done = true;

@@ -20,11 +20,6 @@ namespace UnityEngine {
 
 		public static void SetGlobalFloat(string name, float value) { globals[name] = value; }
 
-		public static float GetGlobalFloat(string name) {
-			float v;
-			return globals.TryGetValue(name, out v) ? v : 0f;
-		}
-
 		internal static void ResetState() { globals.Clear(); }
 	}
 
@@ -57,11 +52,8 @@ namespace UnityEngine {
 		public void SetFloat(string name, float value) { props[name] = value; }
 		public float GetFloat(string name) { return Get(name, 0f); }
 		public void SetTexture(string name, Texture value) { props[name] = value; }
-		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 		public void SetTextureOffset(string name, Vector2 value) { props[name + "#offset"] = value; }
-		public Vector2 GetTextureOffset(string name) { return Get(name + "#offset", Vector2.zero); }
 		public void SetTextureScale(string name, Vector2 value) { props[name + "#scale"] = value; }
-		public Vector2 GetTextureScale(string name) { return Get(name + "#scale", Vector2.one); }
 	}
 
 	public class Renderer : Component {
