@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The cars, kept as prefabs under the inactive holder: one per team, each quicker in one way
@@ -18,12 +19,14 @@ public static class CarPrefab
 	}
 
 	/// <summary>
-	/// The car root holds the Rigidbody, Car, CrashController and SoundController; the child "Body"
-	/// its box collider on the "Car" layer; the child "Mini Map Token" its token on the mini map.
+	/// The car root, on the "Car" layer, holds the Rigidbody, Car, CrashController and
+	/// SoundController; the child "Body" its box collider on the "Car" layer; the child "Mini Map
+	/// Token" its token on the mini map; the child "Interior Info Panel" the in-car gauges.
 	/// </summary>
 	static GameObject Build(Transform holder, string name, Color colour, float topSpeed, float acceleration, float grip)
 	{
 		GameObject root = new GameObject(name);
+		root.layer = LayerMask.NameToLayer("Car");
 		root.transform.parent = holder;
 		root.AddComponent<Rigidbody>();
 		Car car = root.AddComponent<Car>();
@@ -33,17 +36,13 @@ public static class CarPrefab
 		root.AddComponent<CrashController>();
 		root.AddComponent<SoundController>();
 
-		GameObject body = new GameObject("Body");
+		GameObject body = Child(root.transform, "Body", Vector3.zero);
 		body.layer = LayerMask.NameToLayer("Car");
-		body.transform.parent = root.transform;
-		body.transform.localPosition = Vector3.zero;
 		BoxCollider box = body.AddComponent<BoxCollider>();
 		box.center = new Vector3(0f, 0.7f, 0f);
 		box.size = new Vector3(2f, 1.4f, 4.6f);
 
-		GameObject token = new GameObject("Mini Map Token");
-		token.transform.parent = root.transform;
-		token.transform.localPosition = new Vector3(0f, 50f, 0f);
+		GameObject token = Child(root.transform, "Mini Map Token", new Vector3(0f, 50f, 0f));
 		Renderer tokenRenderer = token.AddComponent<MeshRenderer>();
 		GI_MiniMapToken miniMapToken = token.AddComponent<GI_MiniMapToken>();
 		miniMapToken.FocusMaterial = new Material(Shader.Find("Unlit/Color"));
@@ -52,6 +51,24 @@ public static class CarPrefab
 		miniMapToken.NonFocusMaterial.SetColor("_Color", colour);
 		tokenRenderer.sharedMaterial = miniMapToken.NonFocusMaterial;
 
+		GameObject panelObject = Child(root.transform, "Interior Info Panel", new Vector3(0f, 1f, 0.5f));
+		GI_InteriorInfoPanel panel = panelObject.AddComponent<GI_InteriorInfoPanel>();
+		panel.SpeedNeedle = Child(panelObject.transform, "Speed Needle", new Vector3(-0.2f, 0f, 0f)).transform;
+		panel.RPMNeedle = Child(panelObject.transform, "RPM Needle", new Vector3(0.2f, 0f, 0f)).transform;
+		panel.SpeedNeedleRotateRange = new Vector2(0f, 270f);
+		panel.RPMNeedleRotateRange = new Vector2(0f, 270f);
+		panel.SpeedText = Child(panelObject.transform, "Speed", new Vector3(-0.2f, -0.1f, 0f)).AddComponent<Text>();
+		panel.RPMText = Child(panelObject.transform, "RPM", new Vector3(0.2f, -0.1f, 0f)).AddComponent<Text>();
+		panel.DistanceText = Child(panelObject.transform, "Distance", new Vector3(0f, -0.2f, 0f)).AddComponent<Text>();
+
 		return root;
+	}
+
+	static GameObject Child(Transform parent, string name, Vector3 localPosition)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent;
+		child.transform.localPosition = localPosition;
+		return child;
 	}
 }

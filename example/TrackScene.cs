@@ -95,8 +95,7 @@ public static class TrackScene
 		terrainLOD.MaxVegetationDensity = 1f;
 
 		// The grid zone covers the whole grid; the others lie across the track a little further on
-		// each, the hand-brake zone over the outer line only, where the player's car (on the middle
-		// line) does not reach: the zone takes every car in it for an AI car.
+		// each, the hand-brake zone over the outer line only.
 		StartingGridController grid = Zone<StartingGridController>("Starting Grid Zone", new Vector3(-144f, 1f, -32f), new Vector3(24f, 10f, 70f));
 		grid.DestructionTime = 20f;
 		Zone<TrafficDiffuseZone>("Traffic Diffuse Zone", RingPoint(90f, Radius), new Vector3(12f, 10f, 12f));
@@ -106,6 +105,27 @@ public static class TrackScene
 		Zone<TimedSensitivityOverrideZone>("Timed Sensitivity Zone", RingPoint(210f, Radius), new Vector3(12f, 10f, 12f)).DestructionInSeconds = 60f;
 		Zone<TimedTargetSpeedOverride>("Timed Target Speed Zone", RingPoint(240f, Radius), new Vector3(12f, 10f, 12f)).DestructionInSeconds = 60f;
 		Zone<HandBrakeZone>("Hand Brake Zone", RingPoint(270f, Radius + 6.5f), new Vector3(12f, 10f, 7f));
+
+		// At each quarter of the ring, where a box lines up with the track: kerbs on both edges and
+		// barriers a little beyond them. The outer barriers close into a square round the whole
+		// ring, so a car that runs wide meets one wherever it leaves the track.
+		int barrierLayer = LayerMask.NameToLayer("Track Barriers");
+		int kerbLayer = LayerMask.NameToLayer("Kerb");
+		for (int quarter = 0; quarter < 4; quarter++)
+		{
+			float angle = quarter * 90f;
+			bool alongZ = (quarter % 2 == 0);
+			Box("Outer Barrier", RingPoint(angle, Radius + Width / 2f + 2f), Across(alongZ, 1f, 2f, 2f * (Radius + Width / 2f + 3f))).gameObject.layer = barrierLayer;
+			Box("Inner Barrier", RingPoint(angle, Radius - Width / 2f - 2f), Across(alongZ, 1f, 2f, 30f)).gameObject.layer = barrierLayer;
+			Box("Outer Kerb", RingPoint(angle, Radius + Width / 2f - 0.5f), Across(alongZ, 1f, 0.2f, 20f)).gameObject.layer = kerbLayer;
+			Box("Inner Kerb", RingPoint(angle, Radius - Width / 2f + 0.5f), Across(alongZ, 1f, 0.2f, 20f)).gameObject.layer = kerbLayer;
+		}
+	}
+
+	// A box's size across the track, up and along it, where the track runs along z or along x.
+	static Vector3 Across(bool alongZ, float across, float height, float along)
+	{
+		return alongZ ? new Vector3(across, height, along) : new Vector3(along, height, across);
 	}
 
 	/// <summary>
@@ -130,11 +150,17 @@ public static class TrackScene
 
 	static T Zone<T>(string name, Vector3 position, Vector3 size) where T : MonoBehaviour
 	{
-		GameObject zone = new GameObject(name);
-		zone.transform.position = position;
-		BoxCollider box = zone.AddComponent<BoxCollider>();
+		BoxCollider box = Box(name, position, size);
 		box.isTrigger = true;
+		return box.gameObject.AddComponent<T>();
+	}
+
+	static BoxCollider Box(string name, Vector3 position, Vector3 size)
+	{
+		GameObject boxObject = new GameObject(name);
+		boxObject.transform.position = position;
+		BoxCollider box = boxObject.AddComponent<BoxCollider>();
 		box.size = size;
-		return zone.AddComponent<T>();
+		return box;
 	}
 }

@@ -15,6 +15,8 @@ using UnityEngine;
 /// - sideways speed decays by Grip per second (halved with the handbrake), so the motion follows the
 ///   heading; the car is slipping while the sideways speed passes SlipSpeed. A traction zone scales
 ///   the grip for the next step (SetSidewaysStiffnessOverride).
+/// - sounds: the skid plays while slipping and the gravel while off the road (in no section of
+///   the track), each louder with speed, full at TopSpeed; in Playback too.
 /// - gear 0 is neutral (Neutral status or start sequence); else one of five gears, each ending at
 ///   a fraction of TopSpeed (GearEnds). RPM runs from IdleRPM at a stand to MaxRPM at the gear's end.
 /// - damage: engine health scales the power (full damage leaves a quarter, so half the top speed),
@@ -44,6 +46,7 @@ public class Car : MonoBehaviour
 	private Rigidbody _rigidBody;
 	private Transform _transform;
 	private GI_RaceDriverAbstractController _controller;
+	private SoundController _soundController;
 
 	private GI_CarMode _mode = GI_CarMode.Live;
 	private float _throttle;
@@ -73,12 +76,17 @@ public class Car : MonoBehaviour
 	{
 		_rigidBody = GetComponent<Rigidbody>();
 		_transform = transform;
+		_soundController = GetComponent<SoundController>();
 		_rpm = IdleRPM;
 	}
 
 	void FixedUpdate()
 	{
-		if (_mode == GI_CarMode.Playback) { return; }
+		if (_mode == GI_CarMode.Playback)
+		{
+			UpdateSounds();
+			return;
+		}
 
 		float dt = Time.deltaTime;
 		_stallTimer = Mathf.Max(0f, _stallTimer - dt);
@@ -143,6 +151,16 @@ public class Car : MonoBehaviour
 		_rigidBody.angularVelocity = Vector3.up * yawRate;
 
 		UpdateGear(forward, !engaged);
+		UpdateSounds();
+	}
+
+	private void UpdateSounds()
+	{
+		if (_soundController == null) { return; }
+		float volume = Mathf.Clamp01(GetVelocity().magnitude / TopSpeed);
+		bool offRoad = GI_RaceTrackManager.instance != null && GI_RaceTrackManager.instance.GetInterface(_transform.position) < 0;
+		_soundController.Skid(_slipping, volume);
+		_soundController.PlayOffRoad(offRoad, volume);
 	}
 
 	/// <summary>

@@ -18,7 +18,6 @@ public class GI_RaceGUIManager : MonoBehaviour
 	private float MessageTimer;
 	private string ControllerMessageOverride;
 	private List<GI_InteriorInfoPanel> InteriorInfoPanels = new List<GI_InteriorInfoPanel>();
-	private float LapLength = -1f;
 
 	void Awake()
 	{
@@ -135,24 +134,17 @@ public class GI_RaceGUIManager : MonoBehaviour
 		return null;
 	}
 
-	// Metres to the finish: the race's laps, each the length round the track's interfaces, less
-	// the distance driven.
+	// Metres to the finish: the race's laps less the distance driven, none once finished.
 	private float GetDistanceLeft(GI_RaceTrackManager_Competitor competitor)
 	{
 		GI_RaceTrackManager trackManager = GI_RaceTrackManager.instance;
 
-		if (LapLength < 0f)
+		if (competitor.GetFinalPosition() > 0)
 		{
-			LapLength = 0f;
-			int count = trackManager.GetInterfaceCount();
-
-			for (int i = 0; i < count; i++)
-			{
-				LapLength += Vector3.Distance(trackManager.GetInterface(i).position, trackManager.GetInterface((i + 1) % count).position);
-			}
+			return 0f;
 		}
 
-		return Mathf.Max(0f, trackManager.GetLapCount() * LapLength - competitor.GetTotalDistance());
+		return Mathf.Max(0f, trackManager.GetLapCount() * trackManager.GetLapLength() - competitor.GetTotalDistance());
 	}
 
 	public void EnqueueMessage(GI_GUIMessageInfo info, GI_GUIMessagePriority priority)

@@ -729,6 +729,7 @@ public class GI_RaceTrackManager : MonoBehaviour
 	#region THE_RACE
 	public GI_RaceTrackManager_RaceStatus GetRaceStatus() { return _status; }
 	public int GetLapCount() { return _lapCount; }
+	public float GetLapLength() { return _lapLength; }
 
 	public float GetCountdown()
 	{

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Forces the handbrake on any controller in the zone; the cast throws if a non-AI controller
-/// enters.
+/// Forces the handbrake on any AI controller in the zone; the player's controller is passed over.
 /// </summary>
 public class HandBrakeZone : MonoBehaviour
 {
@@ -13,12 +12,12 @@ public class HandBrakeZone : MonoBehaviour
 
 	private void OnTriggerStay( Collider other )
 	{
-		GI_RaceDriverAbstractController controllerComponent = GI_RaceTrackManager.instance.GetControllerComponent( other.GetInstanceID() );
+		GI_RaceDriverAIController controllerComponent = GI_RaceTrackManager.instance.GetControllerComponent( other.GetInstanceID() ) as GI_RaceDriverAIController;
 		if( !( bool ) controllerComponent )
 		{
 			return;
 		}
 
-		( ( GI_RaceDriverAIController ) controllerComponent ).SetHandBrakeOverride();
+		controllerComponent.SetHandBrakeOverride();
 	}
 }

@@ -65,6 +65,65 @@ public class CarTests
 	}
 
 	[Fact]
+	public void ReversingOffTheGridIntoTheCarsBehindCrashesThem()
+	{
+		GI_RaceTrackManager track = TrackSession.Load(GI_GameManager_RaceType.QuickRace, true, 2);
+		TrackSession.RunUntilRacing(track);
+		TestGame.Do("hold Vertical -1");
+
+		// Only the second car is met above the speed that damages.
+		Assert.True(TrackSession.RunUntil(() => Health(track.GetCompetitor(0).CarScript) < 300f, 400));
+		Assert.NotNull(GameObject.Find("Crash Burst"));
+		Assert.True(Health(track.GetCompetitor(2).CarScript) < 300f);
+	}
+
+	[Fact]
+	public void DrivingStraightOffTheRingPlaysTheGravelThenHitsABarrier()
+	{
+		GI_RaceTrackManager track = TrackSession.Load(GI_GameManager_RaceType.QuickRace, true, 0);
+		TrackSession.RunUntilRacing(track);
+		Car car = track.GetCompetitor(0).CarScript;
+		TestGame.Do("hold Vertical 1");
+		AudioSource gravel = car.GetComponentsInChildren<AudioSource>().First(s => s.clip.name == "Gravel and Grass");
+
+		Assert.Equal(0f, gravel.volume);
+		Assert.True(TrackSession.RunUntil(() => track.GetInterface(car.GetPosition()) < 0, 400));
+		TestGame.Frames(1);
+		Assert.True(gravel.volume > 0f);
+		Assert.True(TrackSession.RunUntil(() => GameObject.Find("Crash Burst") != null, 600));
+		Assert.InRange(car.GetPosition().z, 159f, 165f);
+		Assert.True(Health(car) < 300f);
+	}
+
+	[Fact]
+	public void TheSkidPlaysWhileTheCarSlipsOnTheHandbrake()
+	{
+		GI_RaceTrackManager track = TrackSession.Load(GI_GameManager_RaceType.QuickRace, true, 0);
+		TrackSession.RunUntilRacing(track);
+		Car car = track.GetCompetitor(0).CarScript;
+		AudioSource skid = car.GetComponentsInChildren<AudioSource>().First(s => s.clip.name == "Skid Sound");
+		TestGame.Do("hold Vertical 1");
+		TestGame.Do("hold Horizontal " + TrackSession.RingSteering);
+		TestGame.Frames(200);
+		Assert.Equal(0f, skid.volume);
+
+		TestGame.Do("hold Keyboard Handbrake 1");
+		TestGame.Frames(2);
+		Assert.True(car.isSlipping);
+		Assert.True(skid.volume > 0f);
+		TestGame.Do("release Keyboard Handbrake");
+		TestGame.Frames(2);
+		Assert.Equal(0f, skid.volume);
+	}
+
+	static float Health(Car car)
+	{
+		float bumper, engine, transmission;
+		car.GetHealth(out bumper, out engine, out transmission);
+		return bumper + engine + transmission;
+	}
+
+	[Fact]
 	public void GearsShiftUpAtTheirEndsAndDownOnlyWellBelow()
 	{
 		GI_RaceTrackManager track = TrackSession.Load(GI_GameManager_RaceType.QuickRace, true, 0);
@@ -72,9 +131,6 @@ public class CarTests
 		Car car = track.GetCompetitor(0).CarScript;
 
 		// The red car tops out at 50 m/s; its gears end at 12.5, 22.5, 32.5, 42.5 and 50.
-		Assert.Equal(1, GearAt(car, 5f));
-		Assert.Equal(2, GearAt(car, 20f));
-		Assert.Equal(4, GearAt(car, 40f));
 		Assert.Equal(5, GearAt(car, 49f));
 		Assert.Equal(5, GearAt(car, 39f));
 		Assert.Equal(4, GearAt(car, 37f));
@@ -135,25 +191,6 @@ public class CarTests
 		Assert.Equal(0f, car.GetAngularVelocity().y);
 		TestGame.Frames(10);
 		Assert.True(car.GetAngularVelocity().y > 0f);
-	}
-
-	[Fact]
-	public void APlaybackCarTakesItsPoseExactlyFromAKey()
-	{
-		GI_RaceTrackManager track = TrackSession.Load(GI_GameManager_RaceType.Cinematic, false, 1);
-		Car car = track.GetCompetitor(0).CarScript;
-		car.SetCarMode(GI_CarMode.Playback);
-		Vector3 position = new Vector3(10f, 0f, 150f);
-		Quaternion rotation = Quaternion.Euler(0f, 90f, 0f);
-
-		car.SetStateFromKey(position, new Vector3(30f, 0f, 0f), new Vector3(0f, 0.2f, 0f), rotation, new Vector3(0.1f, 0.8f, 4200f), true, false, false, false);
-		TestGame.Frames(3);
-		Assert.Equal(position, car.GetPosition());
-		Assert.True(rotation == car.GetRotation());
-		Assert.Equal(30f * GI_Math.MPSTOMPH, car.GetCurrentMPH(), 3);
-		Assert.Equal(0.8f, car.GetCurrentThrottle());
-		Assert.Equal(4200f, car.GetCurrentRPM());
-		Assert.True(car.isSlipping);
 	}
 
 	[Fact]

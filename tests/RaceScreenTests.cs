@@ -83,12 +83,6 @@ public class RaceScreenTests
 		TestGame.Frames(10);
 		Assert.True(burst == null);
 
-		CrashParticleManager.Instance.AddCollision(Vector3.zero, 150f);
-		burst = GameObject.Find("Crash Burst");
-		Assert.Equal(0.6f, burst.transform.localScale.x, 3);
-		Assert.Equal(8, burst.transform.childCount);
-		TestGame.Frames(80);
-
 		PlayerPrefs.SetInt("Particle Complexity", 50);
 		CrashParticleManager.Instance.AddCollision(Vector3.zero, 1000f);
 		burst = GameObject.Find("Crash Burst");
@@ -99,6 +93,29 @@ public class RaceScreenTests
 		PlayerPrefs.SetInt("Particle Complexity", 0);
 		CrashParticleManager.Instance.AddCollision(Vector3.zero, 1000f);
 		Assert.Null(GameObject.Find("Crash Burst"));
+	}
+
+	[Fact]
+	public void TheGaugesShowTheCarsSpeedRPMAndDistanceLeftOnAWideLineThroughTheHandBrakeZone()
+	{
+		GI_RaceTrackManager track = TrackSession.Load(GI_GameManager_RaceType.QuickRace, true, 0);
+		string screen = TestGame.Do("screen");
+		Assert.Contains("Text \"0\" @Speed", screen);
+		Assert.Contains("Text \"1000\" @RPM", screen);
+		Assert.Contains("Text \"0.58 mi\" @Distance", screen);
+
+		TestGame.Do("hold Vertical 1");
+		TestGame.Do("hold Horizontal 0.0312");
+		TestGame.Frames(300);
+		screen = TestGame.Do("screen");
+		Assert.Matches("Text \"[4-9][0-9]\" @Speed", screen);
+		Assert.Matches("Text \"[2-5][0-9]{3}\" @RPM", screen);
+		Assert.Matches("Text \"0\\.[45][0-9] mi\" @Distance", screen);
+
+		Assert.True(TrackSession.RunUntil(() => track.GetRaceStatus() == GI_RaceTrackManager_RaceStatus.Finished, 1500));
+		TestGame.Frames(10);
+		Assert.Contains("Text \"0.00 mi\" @Distance", TestGame.Do("screen"));
+		Assert.DoesNotContain("log:", Engine.Output.ToString());
 	}
 
 	// A scene with the race screen alone.

@@ -173,8 +173,15 @@ namespace UnityEngine {
 			if (s.body != null && s.body.gameObject != s.collider.gameObject) Engine.SendToObject(s.body.gameObject, message, arg);
 		}
 
+		// The normal points from the other toward this one: across the flat axis the two boxes overlap
+		// least on (so a long wall pushes straight out of its face), else between the centres.
 		static Collision MakeCollision(Shape self, Shape other, Vector3 point) {
 			Vector3 n = self.center - other.center;
+			if (!self.sphere && !other.sphere) {
+				float ox = Math.Min(self.bounds.max.x, other.bounds.max.x) - Math.Max(self.bounds.min.x, other.bounds.min.x);
+				float oz = Math.Min(self.bounds.max.z, other.bounds.max.z) - Math.Max(self.bounds.min.z, other.bounds.min.z);
+				n = ox < oz ? new Vector3(n.x, 0f, 0f) : new Vector3(0f, 0f, n.z);
+			}
 			n.y = 0f;
 			n = n.sqrMagnitude > 1e-10f ? n.normalized : Vector3.up;
 			Vector3 v = self.body != null ? self.body.velocity : Vector3.zero;
