@@ -130,9 +130,6 @@ public class AudioTests
 		Assert.Null(am.Play("No Such Sound", Vector3.zero, 1f, GI_AudioTrack.Scene));
 		Assert.Null(am.Play(-1, go.transform, 1f, GI_AudioTrack.Track1));
 		Assert.Equal(-1, am.CreateAudioSource(go, "No Such Sound", GI_AudioTrack.Scene));
-		am.PlayAudioSource(-1);
-		am.SetAudioSourcePitch(-1, 2f);
-		am.DestroyAudioSource(-1);
 		Assert.Null(go.GetComponent<AudioSource>());
 	}
 

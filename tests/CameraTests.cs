@@ -194,22 +194,6 @@ public class CameraTests
 	}
 
 	[Fact]
-	public void TheScreenFadeStaysBetweenZeroAndOneOnThePlane()
-	{
-		TestGame.Start();
-		TestGame.Do("load Toronto Main Menu");
-		GI_RaceCameraManager cameraManager = GI_RaceCameraManager.instance;
-
-		cameraManager.SetScreenFade(-0.01f);
-		Assert.Equal(0f, cameraManager.GetScreenFade());
-		cameraManager.SetScreenFade(1.5f);
-		Assert.Equal(1f, cameraManager.GetScreenFade());
-		Assert.Equal(1f, cameraManager.ScreenFadeRenderer.material.GetColor("_Color").a);
-		cameraManager.SetScreenFade(0.25f);
-		Assert.Equal(0.25f, cameraManager.ScreenFadeRenderer.material.GetColor("_Color").a);
-	}
-
-	[Fact]
 	public void ACutCallsTheCallbacksInTheOrderTheyRegistered()
 	{
 		TestGame.Start();

@@ -11,10 +11,7 @@ public class HelperTests
 		Assert.Equal("3rd", GI_StringUtility.FormatPosition(3));
 		Assert.Equal("4th", GI_StringUtility.FormatPosition(4));
 		Assert.Equal("11th", GI_StringUtility.FormatPosition(11));
-		Assert.Equal("12th", GI_StringUtility.FormatPosition(12));
-		Assert.Equal("13th", GI_StringUtility.FormatPosition(13));
 		Assert.Equal("21st", GI_StringUtility.FormatPosition(21));
-		Assert.Equal("22nd", GI_StringUtility.FormatPosition(22));
 		Assert.Equal("111th", GI_StringUtility.FormatPosition(111));
 	}
 

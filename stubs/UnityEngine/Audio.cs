@@ -6,7 +6,6 @@ namespace UnityEngine {
 
 	public sealed class AudioClip : Object {
 		public int samples { get; private set; }
-		public int channels { get; private set; }
 		public int frequency { get; private set; }
 
 		/// <summary>Seconds: samples / frequency.</summary>
@@ -15,7 +14,7 @@ namespace UnityEngine {
 		AudioClip() { }
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) {
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
 		}
 	}
 

@@ -15,7 +15,6 @@ namespace UnityEngine {
 	public class GUIContent {
 		public string text = "";
 		public Texture image;
-		public string tooltip = "";
 
 		public static GUIContent none { get { return new GUIContent(""); } }
 
@@ -23,7 +22,6 @@ namespace UnityEngine {
 		public GUIContent(string text) { this.text = text ?? ""; }
 		public GUIContent(Texture image) { this.image = image; }
 		public GUIContent(string text, Texture image) { this.text = text ?? ""; this.image = image; }
-		public GUIContent(GUIContent src) { text = src.text; image = src.image; tooltip = src.tooltip; }
 	}
 
 	/// <summary>A style is known by its name; a string stands for the skin's style of that name.</summary>

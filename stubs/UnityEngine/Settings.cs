@@ -13,7 +13,6 @@ namespace UnityEngine {
 
 		public static int width { get { return current.width; } }
 		public static int height { get { return current.height; } }
-		public static bool fullScreen { get; set; }
 		public static Resolution currentResolution { get { return current; } }
 
 		public static Resolution[] resolutions {
@@ -28,7 +27,6 @@ namespace UnityEngine {
 
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate = 60) {
 			current = new Resolution { width = width, height = height, refreshRate = preferredRefreshRate > 0 ? preferredRefreshRate : 60 };
-			fullScreen = fullscreen;
 		}
 
 		internal static void ResetState() { SetResolution(1920, 1080, true, 60); }

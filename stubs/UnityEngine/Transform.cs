@@ -50,8 +50,6 @@ namespace UnityEngine {
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 
-		public void SetParent(Transform parent) { SetParent(parent, true); }
-
 		public void SetParent(Transform newParent, bool worldPositionStays) {
 			for (Transform t = newParent; t != null; t = t.m_Parent) {
 				if (t == this) return; // would make a loop

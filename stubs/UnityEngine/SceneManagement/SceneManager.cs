@@ -7,8 +7,6 @@ using UnityEngine.Events;
 namespace UnityEngine {
 	/// <summary>Loads here finish at once.</summary>
 	public class AsyncOperation : YieldInstruction {
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 	}
 }
 
