@@ -18,6 +18,7 @@ public static class MenuScenes
 		}
 		GI_MainMenuGUIManager gui = menu.AddComponent<GI_MainMenuGUIManager>();
 		gui.menuoj = menu.AddComponent<MainMenu>();
+		gui.terrainLOD = new TerrainLOD[] { GameObject.Find("Terrain").GetComponent<TerrainLOD>() };
 	}
 
 	public static void BuildOptions()

@@ -58,6 +58,25 @@ public class CameraTests
 	}
 
 	[Fact]
+	public void AnOptionsPresetOrTerrainSliderUpdatesTheTerrainAtOnce()
+	{
+		System.IO.StringWriter output = TestGame.Start();
+		TestGame.Do("load Options");
+		TestGame.Frames(2);
+		Terrain terrain = GameObject.Find("Terrain").GetComponent<Terrain>();
+
+		// A preset applies the terrain prefs as they stand.
+		PlayerPrefs.SetFloat("Max Mesh Trees", 1f);
+		TestGame.Do("click Fastest");
+		Assert.Equal(200, terrain.treeMaximumFullLODCount);
+		// The Max Mesh Trees slider runs from x 680 to 1380: its middle is half.
+		TestGame.Do("click 1030 1380");
+		Assert.Equal(100, terrain.treeMaximumFullLODCount);
+		TestGame.Do("click Save & Exit");
+		Assert.DoesNotContain("log:", output.ToString());
+	}
+
+	[Fact]
 	public void TheTrophyRoomCameraVisitsEachPillarInTurn()
 	{
 		GI_CameraWaypointAnimator animator = LoadTrophyRoom();
