@@ -73,9 +73,14 @@ public static class TrackScene
 		road.layer = LayerMask.NameToLayer("Road");
 		GI_RaceTrackManager_TrackSurfaceModifier surface = new GI_RaceTrackManager_TrackSurfaceModifier();
 		surface.surfaceMaterial = road.GetComponent<Renderer>().sharedMaterial;
+		// The inspector's values: the road grey by a dry day, 0.3 wet, 0.2 at night, 0.1 wet at night,
+		// wetness 0.8 when wet, normal strength 1; the grandstand 0.2 grey at night.
+		surface.Update(GI_RaceTrackManager_Weather.Dry, GI_RaceTrackManager_TimeOfDay.Day,
+			Color.gray, new Color(0.3f, 0.3f, 0.3f), 0f, 0.8f, 1f, 1f,
+			new Color(0.2f, 0.2f, 0.2f), new Color(0.1f, 0.1f, 0.1f), 0f, 0.8f, 1f, 1f);
 		manager.SurfaceModifiers.Add(surface);
 
-		Dressing("Grandstand", RingPoint(10f, Radius + 25f), Color.white).AddComponent<DayNightMaterialManager>();
+		Dressing("Grandstand", RingPoint(10f, Radius + 25f), Color.white).AddComponent<DayNightMaterialManager>().albedoColorNight = new Color(0.2f, 0.2f, 0.2f);
 		Lamps lamp = Dressing("Lamp", RingPoint(20f, Radius + 12f), Color.white).AddComponent<Lamps>();
 		lamp.LampColor = Color.yellow;
 		TreeDayNightAdjuster tree = Dressing("Tree", RingPoint(45f, Radius - 20f), Color.green).AddComponent<TreeDayNightAdjuster>();

@@ -34,6 +34,8 @@ public class DayNightMaterialManager : MonoBehaviour
   [SerializeField]
   private Color _albedoColorNight = Color.gray;
 
+  public Color albedoColorNight { get { return _albedoColorNight; } set { _albedoColorNight = value; } }
+
   [SerializeField]
   private Texture2D _emissionTextureNight;
 

@@ -173,6 +173,26 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void AWetNightRaceLeavesTheRoadAndGrandstandUnlikeADryDayOne()
+	{
+		// Mountain Sprint: dry, by day.
+		TrackSession.Load(GI_GameManager_RaceType.QuickRace, true, 0);
+		Material road = GameObject.Find("Road").GetComponent<Renderer>().sharedMaterial;
+		Color roadColour = road.GetColor("_Color");
+		float wetness = road.GetFloat("_Wetness");
+		Color standColour = GameObject.Find("Grandstand").GetComponent<Renderer>().sharedMaterial.GetColor("_Color");
+
+		// Lakeshore Lights, at night, made wet.
+		GI_GameManager.instance.Races[2].Weather = GI_RaceTrackManager_Weather.Wet;
+		GI_GameManager.instance.StartQuickRace(2);
+		TestGame.Frames(1);
+		road = GameObject.Find("Road").GetComponent<Renderer>().sharedMaterial;
+		Assert.NotEqual(roadColour, road.GetColor("_Color"));
+		Assert.NotEqual(wetness, road.GetFloat("_Wetness"));
+		Assert.NotEqual(standColour, GameObject.Find("Grandstand").GetComponent<Renderer>().sharedMaterial.GetColor("_Color"));
+	}
+
+	[Fact]
 	public void SectionsAreFoundRoundTheEndsOfTheLoopAndNotOffTheTrack()
 	{
 		GI_RaceTrackManager track = TrackSession.Load(GI_GameManager_RaceType.Cinematic, false, 0);
