@@ -110,8 +110,9 @@ public class GI_GameManager : MonoBehaviour
 
 	/// <summary>
 	/// Makes the profile the one in use and remembers it across starts. Another profile gets a new
-	/// field; the same one read again keeps the field and moves it on to what the file holds:
-	/// qualifying times go with a new stage, tournament points with a new tournament.
+	/// field, built with the points its file holds; the same one read again keeps the field and
+	/// moves it on to what the file holds: qualifying times go with a new stage, tournament points
+	/// with a new tournament.
 	/// </summary>
 	public void LoadPlayerProfile(string fileName)
 	{
@@ -169,10 +170,17 @@ public class GI_GameManager : MonoBehaviour
 	/// <summary>
 	/// With advanceStage the file gets the next stage (after a tournament's last stage the next
 	/// tournament, after the season's last the first again) while the profile in memory keeps the
-	/// race just run for the result screens, which read the file on Continue.
+	/// race just run for the result screens, which read the file on Continue. The file also keeps
+	/// the field's points by ID, which a field built after a start takes up again; the next
+	/// tournament's points start from none, as the field's do when the file is read again.
 	/// </summary>
 	public void SavePlayerProfile(bool advanceStage)
 	{
+		foreach (GI_RaceCompetitor c in raceCompetitors)
+		{
+			SetPlacement(_profile.FieldTournamentPoints, c.ID, c.TournamentPoints);
+			SetPlacement(_profile.FieldSeasonPoints, c.ID, c.SeasonPoints);
+		}
 		string json = JsonSerializer.Serialize(_profile, _jsonOptions);
 		if (advanceStage)
 		{
@@ -182,6 +190,7 @@ public class GI_GameManager : MonoBehaviour
 			{
 				p.CurrentStage = 0;
 				p.CurrentTournamentPlacements.Clear();
+				p.FieldTournamentPoints.Clear();
 				p.CurrentTournament++;
 				if (p.CurrentTournament >= GetTournamentCount())
 				{
@@ -300,7 +309,8 @@ public class GI_GameManager : MonoBehaviour
 	// Career and races
 
 	/// <summary>
-	/// A new field: the player (ID 0) and then each of the Drivers, with no times and no points.
+	/// A new field: the player (ID 0) and then each of the Drivers, with no times and with the
+	/// points the profile keeps for each ID (none where it keeps none).
 	/// </summary>
 	private void NewField()
 	{
@@ -323,6 +333,8 @@ public class GI_GameManager : MonoBehaviour
 			raceCompetitors[i].ID = i;
 			raceCompetitors[i].QualifyingTime = float.PositiveInfinity;
 			raceCompetitors[i].FastestLap = float.PositiveInfinity;
+			raceCompetitors[i].TournamentPoints = (i < _profile.FieldTournamentPoints.Count) ? _profile.FieldTournamentPoints[i] : 0;
+			raceCompetitors[i].SeasonPoints = (i < _profile.FieldSeasonPoints.Count) ? _profile.FieldSeasonPoints[i] : 0;
 		}
 	}
 
@@ -333,6 +345,8 @@ public class GI_GameManager : MonoBehaviour
 
 	public void StartNewSeason()
 	{
+		_profile.FieldTournamentPoints.Clear();
+		_profile.FieldSeasonPoints.Clear();
 		NewField();
 		_profile.CurrentTournament = 0;
 		_profile.CurrentStage = 0;
@@ -621,6 +635,12 @@ public class GI_GameManager : MonoBehaviour
 
 	public void LoadReplay(GI_ReplayInfo info)
 	{
+		// The recording's cars are found by their IDs, so a replay opened first builds the field as
+		// a race does.
+		if (raceCompetitors.Count == 0)
+		{
+			NewField();
+		}
 		replayFile = info.FileName;
 		_raceIndex = info.RaceIndex;
 		raceType = GI_GameManager_RaceType.Replay;
@@ -663,7 +683,9 @@ public class GI_GameManager : MonoBehaviour
 	}
 
 	public void ShowNextTournament() { SceneManager.LoadScene("Next Tournament"); }
-	public void ShowTournamentStandings() { SceneManager.LoadScene("Tournament Standings"); }
-	public void ShowTournamentWin() { SceneManager.LoadScene("Tournament Winner"); }
+	// The race results lead on to these two after any race: a quick race goes back to the quick
+	// race picker, and only a career race goes on to the career's screens.
+	public void ShowTournamentStandings() { SceneManager.LoadScene((raceType == GI_GameManager_RaceType.QuickRace) ? "Quick Race" : "Tournament Standings"); }
+	public void ShowTournamentWin() { SceneManager.LoadScene((raceType == GI_GameManager_RaceType.QuickRace) ? "Quick Race" : "Tournament Winner"); }
 	public void ShowTrophyRoom() { SceneManager.LoadScene("Trophy Room"); }
 }

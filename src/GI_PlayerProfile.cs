@@ -41,4 +41,6 @@ public class GI_PlayerProfile
     /// </summary>
     public List<int> CurrentTournamentPlacements = new ();
     public List<int> CurrentSeasonalPlacements = new ();
+    public List<int> FieldTournamentPoints = new ();   // Tournament points of the field, by competitor ID
+    public List<int> FieldSeasonPoints = new ();       // Season points of the field, by competitor ID
 }

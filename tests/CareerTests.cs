@@ -60,6 +60,38 @@ public class CareerTests
 		TestGame.Frames(1);
 	}
 
+	/// <summary>
+	/// Starts the game again over the same data folder, as a second run would, to the main menu.
+	/// </summary>
+	static void Restart()
+	{
+		TestGame.Restart();
+		TestGame.Do("press Jump");
+		TestGame.Frames(2);
+	}
+
+	/// <summary>
+	/// After a restart, a quick race picked on its screen and finished first: Continue on its
+	/// results goes back to the quick race screen, and the career in the file stays as it was.
+	/// </summary>
+	static void QuickRaceAndContinue()
+	{
+		GI_PlayerProfile career = ProfileFile();
+		Restart();
+		TestGame.Do("click Quick Race");
+		TestGame.Do("point 0");
+		TestGame.Do("press Selection");
+		TestGame.Frames(30);
+		TestGame.Do("press Selection");
+		Assert.True(TestGame.RunUntilScene("Bathurst", 60));
+		FinishRace(new[] { 1, 2, 3, 4, 5, 6 }, new[] { 61f, 62f, 63f, 64f, 65f, 66f });
+		Continue("Quick Race");
+		GI_PlayerProfile after = ProfileFile();
+		Assert.Equal(new[] { career.CurrentTournament, career.CurrentStage }, new[] { after.CurrentTournament, after.CurrentStage });
+		Assert.Equal(career.CurrentTournamentPlacements, after.CurrentTournamentPlacements);
+		Assert.Equal(career.CurrentSeasonalPlacements, after.CurrentSeasonalPlacements);
+	}
+
 	static GI_PlayerProfile ProfileFile()
 	{
 		string json = File.ReadAllText(Path.Combine(TestGame.DataPath, "Profiles", Gm.GetPlayerProfileFileName()));
@@ -281,6 +313,45 @@ public class CareerTests
 		Assert.Equal(new[] { 1, 1, 0 }, new[] { Gm.GetPlayerRaceCount(), Gm.GetPlayerGoldRaces(), (int)Gm.GetPlayerReputation() });
 		Assert.Equal(0, ProfileFile().CurrentStage);
 		Assert.Equal(-1, Gm.GetCurrentTournamentPlacement(0));
+	}
+
+	[Fact]
+	public void AQuickRaceContinuesToItsOwnScreenMidSeasonAndAfterTheSeason()
+	{
+		StartCareer();
+		RaceAndFinish(1);
+		QuickRaceAndContinue();
+		for (int race = 2; race <= 5; race++)
+		{
+			Restart();
+			TestGame.Do("click Career");
+			TestGame.Frames(1);
+			RaceAndFinish(1);
+		}
+		Assert.Equal(new[] { 1, 1 }, ProfileFile().CurrentSeasonalPlacements);
+		QuickRaceAndContinue();
+	}
+
+	[Fact]
+	public void ACareerResumedAfterARestartKeepsTheFieldsPoints()
+	{
+		StartCareer();
+		RaceAndFinish(1);
+		Restart();
+		TestGame.Do("click Career");
+		TestGame.Frames(1);
+		RaceAndFinish(4);
+		Continue("Tournament Winner");
+		TestGame.Do("press Jump");
+		Assert.True(TestGame.RunUntilScene("Tournament Standings", 2));
+		TestGame.Frames(1);
+
+		// As raced in one go: 7 + 3 points, second to Jack Brabant's 5 + 7, and the silver medal.
+		string screen = TestGame.Do("screen");
+		Assert.Contains("Box \"Final Tournament Standings\"", screen);
+		Assert.Contains("SelectionGrid \"2nd\" Selected Table Row", screen);
+		Assert.Contains("SelectionGrid \"10\" Selected Table Row", screen);
+		Assert.Equal(1, Gm.GetPlayerSilverTournaments());
 	}
 
 	[Fact]

@@ -84,6 +84,40 @@ public class ReplayTests
 		AssertNothingPlays(gm, new GI_ReplayInfo { FileName = "Other.rpl", LevelName = "Toronto" });
 	}
 
+	[Fact]
+	public void AReplayOpenedFirstAfterAStartPlaysEveryCarOnItsOwnPath()
+	{
+		// A quick race picked and driven as a user does, recorded to its results.
+		TestGame.Start();
+		TestGame.Do("press Jump");
+		TestGame.Frames(2);
+		TestGame.Do("click Quick Race");
+		TestGame.Do("point 0");
+		TestGame.Do("press Selection");
+		TestGame.Frames(30);
+		TestGame.Do("press Selection");
+		Assert.True(TestGame.RunUntilScene("Bathurst", 60));
+		TestGame.Do("hold Vertical 1");
+		TestGame.Do("hold Horizontal " + TrackSession.RingSteering);
+		TestGame.Frames(299);
+		Vector3[] recorded = Positions(GI_RaceTrackManager.instance);
+		Assert.True(TestGame.RunUntilScene("Race Results", 3000));
+
+		TestGame.Restart();
+		TestGame.Do("press Jump");
+		TestGame.Frames(2);
+		TestGame.Do("click Replays");
+		TestGame.Frames(1);
+		TestGame.Do("click " + GI_GameManager.instance.GetReplaysDirectoryInfo()[0].FileName);
+		TestGame.Do("click Load Selected Replay");
+		Assert.True(TestGame.RunUntilScene("Bathurst", 2));
+		// A key holds where the step before left the car.
+		TestGame.Frames(300);
+		GI_RaceTrackManager track = GI_RaceTrackManager.instance;
+		Assert.Equal(6, track.GetCompetitorCount());
+		Assert.Equal(recorded, Positions(track));
+	}
+
 	static void AssertNothingPlays(GI_GameManager gm, GI_ReplayInfo info)
 	{
 		gm.LoadReplay(info);
