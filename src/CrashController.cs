@@ -100,7 +100,7 @@ public class CrashController : MonoBehaviour
 		// excluded so that normal driving never counts as an impact.
 		if(enabled == true && collInfo.contacts.Length > 0 && collInfo.gameObject.layer != _roadLayer)
 		{	
-			if(collInfo.gameObject.layer == _kerbLayer && _car.HasFocus() == true)
+			if(collInfo.gameObject.layer == _kerbLayer && _car.HasFocus() == true && _soundController != null)
 			{	
 				StartCoroutine(_soundController.PlayKerbHit());
 			}

@@ -50,15 +50,16 @@ public class GI_AudioSource {
 			Source = Parent.AddComponent<AudioSource>();
 		}
 		
-		// SoundData is read here without a null check, so a source built with a manager and parent
-		// needs non-null sound data.
+		// A source without sound data gets no clip, loop or distance.
 		if(Manager != null && Source != null) {
 			// Final volume is the source's own volume times the track volume times the track
 			// scale, e.g. 0.5 * 0.8 * 1.0 = 0.4.
 			Source.volume = Volume * Manager.GetTrackVolume(Track) * Manager.GetTrackVolumeScale(track);
-			Source.loop = SoundData.Loop;
-			Source.maxDistance = SoundData.Distance;
-			Source.clip = SoundData.Audio;
+			if(SoundData != null) {
+				Source.loop = SoundData.Loop;
+				Source.maxDistance = SoundData.Distance;
+				Source.clip = SoundData.Audio;
+			}
 			Source.playOnAwake = false;
 			// Full 3D blend, so Distance and the rolloff mode decide how loud the sound is heard.
 			Source.spatialBlend = 1.0f;
@@ -125,11 +126,10 @@ public class GI_AudioSource {
 	}
 
 	/// <summary>
-	/// Passes the initial volume through the default local scaling, so it is multiplied by the
-	/// sound data volume again.
+	/// Puts back the volume the source was created with, which already holds the sound data volume.
 	/// </summary>
 	public void ResetVolume() {
-		SetVolume(InitialVolume);
+		SetVolume(InitialVolume, false);
 	}
 
 

@@ -164,7 +164,7 @@ public class GI_ClosingCredits : MonoBehaviour {
             FadingOut = true;
             StartCoroutine(QuitApplication(8f, 8f));
         }
-        else if(CF2Input.anyKeyDown && AbortEnabled) {
+        else if(CF2Input.anyKeyDown && AbortEnabled && FadingOut == false) {
 
             //Fade out music and exit application
             if (AudioManager) {

@@ -520,8 +520,9 @@ public class GI_ProfileGUIManager : MonoBehaviour
 			
 			if (_lastButtonPressed == "Back")
 			{
-				// This branch runs on every OnGUI call while loading, so the save and GoBack can
-				// repeat until the scene changes.
+				// This branch runs on every OnGUI call while loading, so the button is cleared to
+				// save and go back once.
+				_lastButtonPressed = string.Empty;
 				_gameManager.SavePlayerProfile(false);
 				_gameManager.GoBack();
 			}

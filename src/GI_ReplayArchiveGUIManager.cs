@@ -132,9 +132,8 @@ public class GI_ReplayArchiveGUIManager : MonoBehaviour {
             if (_replayList != null) {
                 _y += 115;
 
-                // The content height assumes 37 units per row, while each row advances 44, so the
-                // last rows can fall past the scrollable area.
-                _scrollPos = GUI.BeginScrollView(new Rect(50, _y, _total_w - 10, _scroll_window_height - 10), _scrollPos, new Rect(_x, _y, _total_w - 220, _replayList.Count * 37));
+                // The content is as high as the rows it holds, each advancing _row_h + 4.
+                _scrollPos = GUI.BeginScrollView(new Rect(50, _y, _total_w - 10, _scroll_window_height - 10), _scrollPos, new Rect(_x, _y, _total_w - 220, _replayList.Count * (_row_h + 4)));
 
                 for (int i = 0; i < _replayList.Count; i++) {
                     GI_ReplayInfo _info = _replayList[i];

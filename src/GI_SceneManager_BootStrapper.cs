@@ -68,9 +68,9 @@ public class GI_SceneManager_BootStrapper : MonoBehaviour {
 
         if(_musicTimer > IntroMusicFadeOffset){
 
-            // The clamp caps the elapsed time at 1 second, so f reaches 1 only when the offset is
-            // 1 or less. For example, with an offset of 0.5 the volume is full at 0.75 seconds.
-            float f = Mathf.InverseLerp(0.0f, IntroMusicFadeOffset, Mathf.Clamp01(_musicTimer - IntroMusicFadeOffset));
+            // The fade takes as long as the offset, so with an offset of 0.5 the volume is full at
+            // 1 second. With no offset the music is not faded and stays full.
+            float f = IntroMusicFadeOffset > 0.0f ? Mathf.InverseLerp(0.0f, IntroMusicFadeOffset, _musicTimer - IntroMusicFadeOffset) : 1.0f;
 
             IntroMusic.volume = Mathf.Lerp(0.0f, _musicTargetVolume, f);
         }

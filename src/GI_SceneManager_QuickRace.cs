@@ -231,9 +231,8 @@ public class GI_SceneManager_QuickRace : MonoBehaviour {
             default:
 
                 int num;
-                // A name that does not parse gives 0, so anything else the ray hits is treated as
-                // race 0.
-                int.TryParse(hit.transform.name, out num);
+                // Anything else the ray hits, whose name is no race number, is passed over.
+                if(!int.TryParse(hit.transform.name, out num)) break;
 
                 GI_Race race = GameManager.GetRaceData(num);
 
@@ -274,6 +273,10 @@ public class GI_SceneManager_QuickRace : MonoBehaviour {
 
 		float period = 1.0f;
 		float timer = 0.0f;
+
+		// Setting Loading stops Update from handling more input while the photo moves, so the same
+		// race cannot be started twice.
+		Loading = true;
 
 		Transform t = targetObject.transform;
 
@@ -343,10 +346,7 @@ public class GI_SceneManager_QuickRace : MonoBehaviour {
 			}
 		}
 
-		// The race starts once the move finishes. Setting Loading stops Update from handling more
-		// input.
-		Loading = true;
-
+		// The race starts once the move finishes.
 		GameManager.renderRaceGUI = true;
 		GameManager.StartQuickRace(photoNumber);
 	}

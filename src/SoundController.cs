@@ -453,10 +453,10 @@ public class SoundController : MonoBehaviour
 			{
 				if (_audioManager.IsTrackEnabled(GI_AudioTrack.Track1))
 				{
-					if (!_kerbSoundPlaying && _car.HasFocus())
+					if (!_kerbSoundPlaying && _car.HasFocus() && _kerbHitIDs.Count > 0)
 					{
 						// Random.Range with int bounds excludes the max, so any of the four ids
-						// can be chosen; an empty list throws here.
+						// can be chosen.
 						AudioSource aSource = _audioManager.Play(_kerbHitIDs[Random.Range(0, _kerbHitIDs.Count)], transform, 1, GI_AudioTrack.Track1);
 
 						if (aSource)
@@ -477,7 +477,7 @@ public class SoundController : MonoBehaviour
 		{
 			if (enabled)
 			{
-				if (_audioManager.IsTrackEnabled(GI_AudioTrack.Track1))
+				if (_audioManager.IsTrackEnabled(GI_AudioTrack.Track1) && _bigCrashIDs.Count > 0)
 				{
 					// Maps a factor of 0 to half volume and 1 or more to full, e.g. 0.4 gives 0.7.
 					_audioManager.Play(_bigCrashIDs[Random.Range(0, _bigCrashIDs.Count)], transform, Mathf.Clamp01(0.5f + volumeFactor * 0.5f), GI_AudioTrack.Track1);
@@ -492,7 +492,7 @@ public class SoundController : MonoBehaviour
 		{
 			if (enabled)
 			{
-				if (_audioManager.IsTrackEnabled(GI_AudioTrack.Track1))
+				if (_audioManager.IsTrackEnabled(GI_AudioTrack.Track1) && _smallCrashIDs.Count > 0)
 				{
 					_audioManager.Play(_smallCrashIDs[Random.Range(0, _smallCrashIDs.Count)], transform, volumeFactor, GI_AudioTrack.Track1);
 				}

@@ -39,4 +39,9 @@ public class TreeDayNightAdjuster : MonoBehaviour {
 			TimeOfDay = timeOfDay;
 		}
 	}
+
+	void OnDestroy() {
+		// The tree's own material instance goes with it.
+		Destroy(SurfaceMaterial);
+	}
 }

@@ -1,3 +1,4 @@
+using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -11,6 +12,8 @@ public class BootTests
 
 		TestGame.Frames(10);
 		Assert.Equal("Boot", SceneManager.GetActiveScene().name);
+		// With no fade offset the intro music plays at its own volume.
+		Assert.Equal(1f, GameObject.Find("Intro").GetComponent<AudioSource>().volume);
 
 		// Without a key the menu comes when the intro clip has played.
 		Assert.True(RunUntilMainMenu(400));

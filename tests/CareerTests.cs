@@ -222,6 +222,17 @@ public class CareerTests
 		TestGame.Do("click Quick Race");
 		Assert.Contains("Text \"Showing Races 1 - 3 / 6\"", TestGame.Do("screen"));
 
+		// Pointing at anything but a photo or a button raises no photo and starts nothing.
+		GameObject backdrop = new GameObject("Backdrop");
+		backdrop.transform.position = new Vector3(0f, 40f, -60f);
+		backdrop.AddComponent<BoxCollider>().size = new Vector3(20f, 10f, 1f);
+		TestGame.Do("point Backdrop");
+		TestGame.Do("press Selection");
+		TestGame.Frames(30);
+		TestGame.Do("press Selection");
+		TestGame.Frames(60);
+		Assert.Equal("Quick Race", SceneManager.GetActiveScene().name);
+
 		TestGame.Do("point Next Button");
 		TestGame.Do("press Selection");
 		TestGame.Frames(80);
@@ -239,9 +250,13 @@ public class CareerTests
 		TestGame.Do("press Selection");
 		TestGame.Frames(30);
 		TestGame.Do("press Selection");
-		string output = string.Empty;
+		// While the photo moves off, Next takes no more input: the camera stays.
+		Vector3 cameraPosition = Camera.main.transform.position;
+		TestGame.Do("point Next Button");
+		string output = TestGame.Do("press Selection");
 		for (int i = 0; i < 60; i++)
 		{
+			if (i == 20) Assert.Equal(cameraPosition, Camera.main.transform.position);
 			output += TestGame.Do("frames 1");
 		}
 		Assert.Contains("scene: Bathurst", output);
