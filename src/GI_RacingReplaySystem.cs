@@ -377,9 +377,9 @@ public class GI_RacingReplaySystem
 
         int playHeadOld = _playHead;
         _playHead = frame;
-        // Playhead p maps back to frame number p * (_sampleFrequency - 1), at least one frame a
-        // key. For example, key 10 at frequency 5 is frame 40, the same step used when recording,
-        // where frequency 1 takes a key every frame, so events compare against the right frame.
+        // Playhead p maps back to frame number p * (_sampleFrequency - 1), the step used when
+        // recording, which at frequency 1 takes a key every frame. For example, key 10 at
+        // frequency 5 is frame 40, so events compare against the right frame.
         _frameNumber = frame * Mathf.Max(_sampleFrequency - 1, 1);
         _frameCounter = 0;
 

@@ -78,12 +78,7 @@ public class CareerTests
 	{
 		GI_PlayerProfile career = ProfileFile();
 		Restart();
-		TestGame.Do("click Quick Race");
-		TestGame.Do("point 0");
-		TestGame.Do("press Selection");
-		TestGame.Frames(30);
-		TestGame.Do("press Selection");
-		Assert.True(TestGame.RunUntilScene("Bathurst", 60));
+		Assert.True(TestGame.PickFirstQuickRace());
 		FinishRace(new[] { 1, 2, 3, 4, 5, 6 }, new[] { 61f, 62f, 63f, 64f, 65f, 66f });
 		Continue("Quick Race");
 		GI_PlayerProfile after = ProfileFile();

@@ -91,12 +91,7 @@ public class ReplayTests
 		TestGame.Start();
 		TestGame.Do("press Jump");
 		TestGame.Frames(2);
-		TestGame.Do("click Quick Race");
-		TestGame.Do("point 0");
-		TestGame.Do("press Selection");
-		TestGame.Frames(30);
-		TestGame.Do("press Selection");
-		Assert.True(TestGame.RunUntilScene("Bathurst", 60));
+		Assert.True(TestGame.PickFirstQuickRace());
 		TestGame.Do("hold Vertical 1");
 		TestGame.Do("hold Horizontal " + TrackSession.RingSteering);
 		TestGame.Frames(299);

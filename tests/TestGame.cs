@@ -57,6 +57,20 @@ public static class TestGame
 	}
 
 	/// <summary>
+	/// From the main menu, picks the first quick race as a user does: the photo raised, then chosen.
+	/// Its track, Bathurst, is then loaded.
+	/// </summary>
+	public static bool PickFirstQuickRace()
+	{
+		Do("click Quick Race");
+		Do("point 0");
+		Do("press Selection");
+		Frames(30);
+		Do("press Selection");
+		return RunUntilScene("Bathurst", 60);
+	}
+
+	/// <summary>
 	/// Runs frames until the active scene is the one named, for at most the given number of frames.
 	/// </summary>
 	public static bool RunUntilScene(string sceneName, int maxFrames)
