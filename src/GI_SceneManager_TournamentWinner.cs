@@ -62,7 +62,7 @@ public class GI_SceneManager_TournamentWinner : MonoBehaviour
   {
     AdinCube.Interstitial.Show();
 
-    string text = string.Empty;
+    string cupName = string.Empty;
 
     // Saved before overwriting so OnDestroy can put the quality setting back.
     CurrentShadowDistance = QualitySettings.shadowDistance;
@@ -71,7 +71,7 @@ public class GI_SceneManager_TournamentWinner : MonoBehaviour
 
     Cwa = GetComponent<GI_CameraWaypointAnimator>();
 
-    if ((bool)Cwa)
+    if (Cwa)
     {
       Cwa.RegisterCameraWaypointChangeCallback(WaypointChanged);
     }
@@ -83,7 +83,7 @@ public class GI_SceneManager_TournamentWinner : MonoBehaviour
       return;
     }
 
-    if ((bool)GI_AudioManager.instance)
+    if (GI_AudioManager.instance)
     {
       GI_AudioManager.instance.PlayMusic("Trophy Music", 0f, true);
     }
@@ -92,7 +92,7 @@ public class GI_SceneManager_TournamentWinner : MonoBehaviour
 
     TextMesh textMesh = null;
 
-    if ((bool)HeaderTextTransform)
+    if (HeaderTextTransform)
     {
       textMesh = HeaderTextTransform.GetComponent<TextMesh>();
 
@@ -105,19 +105,19 @@ public class GI_SceneManager_TournamentWinner : MonoBehaviour
     int currentTournamentPlacement = GameManager.GetCurrentTournamentPlacement();
 
     // Only placements 1 to 3 set a cup name and spawn Trophies[placement - 1]. Any other placement
-    // leaves the text empty, so the footer reads "Winner : ".
+    // leaves the cup name empty, so the footer reads "Winner : ".
     if (currentTournamentPlacement < 4)
     {
       switch (currentTournamentPlacement)
       {
         case 1:
-          text = "Gold Cup";
+          cupName = "Gold Cup";
           break;
         case 2:
-          text = "Silver Cup";
+          cupName = "Silver Cup";
           break;
         case 3:
-          text = "Bronze Cup";
+          cupName = "Bronze Cup";
           break;
       }
 
@@ -129,27 +129,27 @@ public class GI_SceneManager_TournamentWinner : MonoBehaviour
       }
     }
 
-    if ((bool)FooterTextTransform)
+    if (FooterTextTransform)
     {
       textMesh = FooterTextTransform.GetComponent<TextMesh>();
 
       if (textMesh != null)
       {
-        textMesh.text = "Winner : " + text;
+        textMesh.text = "Winner : " + cupName;
       }
     }
 
-    if ((bool)TournamentName)
+    if (TournamentName)
     {
       TournamentName.text = GameManager.GetCurrentTournamentName();
     }
 
-    if ((bool)Trophy)
+    if (Trophy)
     {
-      Trophy.text = text;
+      Trophy.text = cupName;
     }
 
-    if ((bool)Recipient)
+    if (Recipient)
     {
       Recipient.text = GameManager.GetPlayerName();
     }
@@ -169,18 +169,18 @@ public class GI_SceneManager_TournamentWinner : MonoBehaviour
       LeftCorkBoardHeaderText[CorkBoardSide].text = "Tournament Results: Stages " + (StageDisplayBase + 1) + "-" + Mathf.Min(StageCount, StageDisplayBase + MaxPhotosAtOnce);
     }
 
-    int num = CorkBoardSide * MaxPhotosAtOnce;
+    int firstPhoto = CorkBoardSide * MaxPhotosAtOnce;
 
-    if (num >= Photographs.Count)
+    if (firstPhoto >= Photographs.Count)
     {
       return;
     }
 
-    int num2 = 0;
+    int stageOnPage = 0;
 
-    for (int i = num; i < num + MaxPhotosAtOnce; i++)
+    for (int i = firstPhoto; i < firstPhoto + MaxPhotosAtOnce; i++)
     {
-      if (num2 + StageDisplayBase >= StageCount && Photographs[i] != null)
+      if (stageOnPage + StageDisplayBase >= StageCount && Photographs[i] != null)
       {
         Photographs[i].SetActive(false);
       }
@@ -188,7 +188,7 @@ public class GI_SceneManager_TournamentWinner : MonoBehaviour
       {
         // Photos are matched by texture name. If no name matches, the photo keeps its current
         // texture.
-        string racePhotoString = GameManager.GetRacePhotoString(GameManager.GetCurrentTournament(), num2 + StageDisplayBase);
+        string racePhotoString = GameManager.GetRacePhotoString(GameManager.GetCurrentTournament(), stageOnPage + StageDisplayBase);
 
         Photographs[i].SetActive(true);
 
@@ -205,21 +205,21 @@ public class GI_SceneManager_TournamentWinner : MonoBehaviour
           }
         }
 
-        Transform transform = Photographs[i].transform.Find("Photo Overlay Text");
+        Transform overlay = Photographs[i].transform.Find("Photo Overlay Text");
 
-        TextMesh component = transform.GetComponent<TextMesh>();
+        TextMesh overlayText = overlay.GetComponent<TextMesh>();
 
-        if ((bool)component)
+        if (overlayText)
         {
-          component.text = GI_StringUtility.FormatPosition(GameManager.GetCurrentTournamentPlacement(num2 + StageDisplayBase));
+          overlayText.text = GI_StringUtility.FormatPosition(GameManager.GetCurrentTournamentPlacement(stageOnPage + StageDisplayBase));
         }
 
         // The overlay is hidden here so that PhotoReveal can stamp it in later. PhotoReveal only
         // stamps overlays that are inactive.
-        transform.gameObject.SetActive(false);
+        overlay.gameObject.SetActive(false);
       }
 
-      num2++;
+      stageOnPage++;
     }
   }
 
@@ -284,7 +284,7 @@ public class GI_SceneManager_TournamentWinner : MonoBehaviour
   private void Update()
   {
     // Loading latches the first key press so the standings are requested once.
-    if (ControlFreak2.CF2Input.anyKeyDown && !Loading && (bool)GameManager)
+    if (ControlFreak2.CF2Input.anyKeyDown && !Loading && GameManager)
     {
       GameManager.ShowTournamentStandings();
 
@@ -326,16 +326,16 @@ public class GI_SceneManager_TournamentWinner : MonoBehaviour
       {
         timer = 0f;
 
-        Transform transform = Photographs[photoIndex + CorkBoardSide * MaxPhotosAtOnce].transform.Find("Photo Overlay Text");
+        Transform overlay = Photographs[photoIndex + CorkBoardSide * MaxPhotosAtOnce].transform.Find("Photo Overlay Text");
 
-        if ((bool)transform && !transform.gameObject.activeSelf)
+        if (overlay && !overlay.gameObject.activeSelf)
         {
           if (GI_AudioManager.instance != null)
           {
             GI_AudioManager.instance.Play("Stamp", Vector3.zero, 1f, GI_AudioTrack.Scene);
           }
 
-          transform.gameObject.SetActive(true);
+          overlay.gameObject.SetActive(true);
         }
 
         photoIndex++;

@@ -56,7 +56,7 @@ public class GI_SceneManager_TrophyRoom : MonoBehaviour
       return;
     }
 
-    if ((bool)GI_AudioManager.instance)
+    if (GI_AudioManager.instance)
     {
       GI_AudioManager.instance.PlayMusic("Trophy Music", 3f, true);
     }
@@ -86,11 +86,11 @@ public class GI_SceneManager_TrophyRoom : MonoBehaviour
 
     if (MasterPillar != null)
     {
-      Transform transform = MasterPillar.transform.Find("Dynamic Text");
+      Transform dynamicText = MasterPillar.transform.Find("Dynamic Text");
 
-      if (transform != null)
+      if (dynamicText != null)
       {
-        textMesh = transform.GetComponent<TextMesh>();
+        textMesh = dynamicText.GetComponent<TextMesh>();
 
         if (textMesh != null)
         {
@@ -98,64 +98,64 @@ public class GI_SceneManager_TrophyRoom : MonoBehaviour
         }
       }
 
-      Transform transform2 = null;
+      Transform award = null;
 
       switch (currentSeasonalPlacement)
       {
         case 0:
-          transform2 = MasterPillar.transform.Find("Question Mark");
+          award = MasterPillar.transform.Find("Question Mark");
 
-          if (transform2 != null)
+          if (award != null)
           {
-            transform2.gameObject.SetActive(value: true);
+            award.gameObject.SetActive(true);
           }
 
           break;
         case 1:
-          transform2 = MasterPillar.transform.Find("Trophy Gold");
+          award = MasterPillar.transform.Find("Trophy Gold");
 
-          if (transform2 != null)
+          if (award != null)
           {
-            transform2.gameObject.SetActive(value: true);
+            award.gameObject.SetActive(true);
           }
 
           break;
         case 2:
-          transform2 = MasterPillar.transform.Find("Trophy Silver");
+          award = MasterPillar.transform.Find("Trophy Silver");
 
-          if (transform2 != null)
+          if (award != null)
           {
-            transform2.gameObject.SetActive(value: true);
+            award.gameObject.SetActive(true);
           }
 
           break;
         case 3:
-          transform2 = MasterPillar.transform.Find("Trophy Bronze");
+          award = MasterPillar.transform.Find("Trophy Bronze");
 
-          if (transform2 != null)
+          if (award != null)
           {
-            transform2.gameObject.SetActive(value: true);
+            award.gameObject.SetActive(true);
           }
 
           break;
         // Any nonzero placement beyond 3 shows the certificate with the player's name instead of a
         // cup.
         default:
-          transform2 = MasterPillar.transform.Find("Certificate");
+          award = MasterPillar.transform.Find("Certificate");
 
-          if (transform2 != null)
+          if (award != null)
           {
-            Transform transform3 = transform2.Find("Dynamic Text");
+            Transform certificateText = award.Find("Dynamic Text");
 
-            if (transform3 != null)
+            if (certificateText != null)
             {
-              textMesh = transform3.GetComponent<TextMesh>();
+              textMesh = certificateText.GetComponent<TextMesh>();
 
               if (textMesh != null)
               {
                 textMesh.text = GameManager.GetPlayerName();
 
-                transform2.gameObject.SetActive(value: true);
+                award.gameObject.SetActive(true);
               }
             }
           }
@@ -165,21 +165,21 @@ public class GI_SceneManager_TrophyRoom : MonoBehaviour
     }
 
     // Ceil goes left and floor goes right. For example, 5 tournaments give 3 left and 2 right.
-    int num = Mathf.CeilToInt(tournamentCount / 2f);
+    int leftPillarCount = Mathf.CeilToInt(tournamentCount / 2f);
 
-    int num2 = Mathf.FloorToInt(tournamentCount / 2f);
+    int rightPillarCount = Mathf.FloorToInt(tournamentCount / 2f);
 
     Transform masterPillar = MasterPillar.transform;
 
-    int num3 = 0;
+    int prefabIndex = 0;
 
     int tournamentIndex = 0;
 
-    for (int i = 0; i < num; i++)
+    for (int i = 0; i < leftPillarCount; i++)
     {
-      // Left pillars are spawned farthest first (distance num - i), so tournament indices run left
-      // to right across both loops.
-      Vector3 spawnLocation = masterPillar.position + -masterPillar.right * (TrophyPillarXOffset * (float)(num - i));
+      // Left pillars are spawned farthest first (distance leftPillarCount - i), so tournament
+      // indices run left to right across both loops.
+      Vector3 spawnLocation = masterPillar.position + -masterPillar.right * (TrophyPillarXOffset * (leftPillarCount - i));
 
       // Y is set to an absolute height rather than an offset from the master pillar. Odd-numbered
       // pillars on each side are pushed further back by the stagger.
@@ -193,23 +193,23 @@ public class GI_SceneManager_TrophyRoom : MonoBehaviour
       }
 
       // Prefabs are cycled round-robin across both sides, so at least one is required.
-      GameObject pillarObject = Instantiate(TrophyPillarPrefabs[num3], spawnLocation, Quaternion.identity);
+      GameObject pillarObject = Instantiate(TrophyPillarPrefabs[prefabIndex], spawnLocation, Quaternion.identity);
 
       SetupTrophyPillar(pillarObject, tournamentIndex);
 
-      num3++;
+      prefabIndex++;
 
-      if (num3 > TrophyPillarPrefabs.Count - 1)
+      if (prefabIndex > TrophyPillarPrefabs.Count - 1)
       {
-        num3 = 0;
+        prefabIndex = 0;
       }
 
       tournamentIndex++;
     }
 
-    for (int j = 0; j < num2; j++)
+    for (int j = 0; j < rightPillarCount; j++)
     {
-      Vector3 spawnLocation2 = masterPillar.position + masterPillar.right * (TrophyPillarXOffset * (float)(j + 1));
+      Vector3 spawnLocation2 = masterPillar.position + masterPillar.right * (TrophyPillarXOffset * (j + 1));
 
       spawnLocation2.y = TrophyPillarYOffset;
 
@@ -220,15 +220,15 @@ public class GI_SceneManager_TrophyRoom : MonoBehaviour
         spawnLocation2.z += TrophyPillarZStagger;
       }
 
-      GameObject pillarObject2 = Instantiate(TrophyPillarPrefabs[num3], spawnLocation2, Quaternion.identity);
+      GameObject pillarObject2 = Instantiate(TrophyPillarPrefabs[prefabIndex], spawnLocation2, Quaternion.identity);
 
       SetupTrophyPillar(pillarObject2, tournamentIndex);
 
-      num3++;
+      prefabIndex++;
 
-      if (num3 > TrophyPillarPrefabs.Count - 1)
+      if (prefabIndex > TrophyPillarPrefabs.Count - 1)
       {
-        num3 = 0;
+        prefabIndex = 0;
       }
 
       tournamentIndex++;
@@ -254,107 +254,107 @@ public class GI_SceneManager_TrophyRoom : MonoBehaviour
       return;
     }
 
-    Transform transform = pillarObject.transform;
+    Transform pillar = pillarObject.transform;
 
     if (Cwa != null)
     {
-      Transform transform2 = transform.Find("Waypoint 1");
+      Transform waypoint = pillar.Find("Waypoint 1");
 
-      Cwa.AddWaypoint(transform2, 0.4f);
+      Cwa.AddWaypoint(waypoint, 0.4f);
 
-      transform2 = transform.Find("Waypoint 2");
+      waypoint = pillar.Find("Waypoint 2");
 
-      Cwa.AddWaypoint(transform2, 0.3f);
+      Cwa.AddWaypoint(waypoint, 0.3f);
 
-      transform2 = transform.Find("Waypoint 3");
+      waypoint = pillar.Find("Waypoint 3");
 
-      Cwa.AddWaypoint(transform2, 0.2f);
+      Cwa.AddWaypoint(waypoint, 0.2f);
     }
 
     int currentSeasonalPlacement = GameManager.GetCurrentSeasonalPlacement(tournamentIndex);
 
-    Transform transform3 = transform.Find("Dynamic Text 1");
+    Transform dynamicText = pillar.Find("Dynamic Text 1");
 
-    if (transform3 != null)
+    if (dynamicText != null)
     {
-      TextMesh component = transform3.GetComponent<TextMesh>();
+      TextMesh nameText = dynamicText.GetComponent<TextMesh>();
 
-      if (component != null)
+      if (nameText != null)
       {
-        component.text = GameManager.GetTournamentName(tournamentIndex);
+        nameText.text = GameManager.GetTournamentName(tournamentIndex);
       }
     }
 
-    transform3 = transform.Find("Dynamic Text 2");
+    dynamicText = pillar.Find("Dynamic Text 2");
 
-    if (transform3 != null)
+    if (dynamicText != null)
     {
-      TextMesh component2 = transform3.GetComponent<TextMesh>();
+      TextMesh placementText = dynamicText.GetComponent<TextMesh>();
 
-      if (component2 != null)
+      if (placementText != null)
       {
         if (currentSeasonalPlacement != -1)
         {
-          component2.text = GI_StringUtility.FormatPosition(currentSeasonalPlacement) + " Place";
+          placementText.text = GI_StringUtility.FormatPosition(currentSeasonalPlacement) + " Place";
         }
         else
         {
-          component2.text = "Incomplete";
+          placementText.text = "Incomplete";
         }
       }
     }
 
-    Transform transform4 = transform.Find("Trophy Gold");
+    Transform goldTrophy = pillar.Find("Trophy Gold");
 
-    Transform transform5 = transform.Find("Trophy Silver");
+    Transform silverTrophy = pillar.Find("Trophy Silver");
 
-    Transform transform6 = transform.Find("Trophy Bronze");
+    Transform bronzeTrophy = pillar.Find("Trophy Bronze");
 
-    Transform transform7 = transform.Find("Certificate");
+    Transform certificate = pillar.Find("Certificate");
 
-    Transform transform8 = transform.Find("Question Mark");
+    Transform questionMark = pillar.Find("Question Mark");
 
-    if ((bool)transform8 && currentSeasonalPlacement != -1)
+    if (questionMark && currentSeasonalPlacement != -1)
     {
-      transform8.gameObject.SetActive(value: false);
+      questionMark.gameObject.SetActive(false);
     }
 
-    if (transform4 != null && currentSeasonalPlacement != 1)
+    if (goldTrophy != null && currentSeasonalPlacement != 1)
     {
-      transform4.gameObject.SetActive(value: false);
+      goldTrophy.gameObject.SetActive(false);
     }
 
-    if (transform5 != null && currentSeasonalPlacement != 2)
+    if (silverTrophy != null && currentSeasonalPlacement != 2)
     {
-      transform5.gameObject.SetActive(value: false);
+      silverTrophy.gameObject.SetActive(false);
     }
 
-    if (transform6 != null && currentSeasonalPlacement != 3)
+    if (bronzeTrophy != null && currentSeasonalPlacement != 3)
     {
-      transform6.gameObject.SetActive(value: false);
+      bronzeTrophy.gameObject.SetActive(false);
     }
 
-    if (transform7 == null)
+    if (certificate == null)
     {
       return;
     }
 
     if (currentSeasonalPlacement == -1)
     {
-      transform7.gameObject.SetActive(value: false);
+      certificate.gameObject.SetActive(false);
 
       return;
     }
 
-    transform3 = transform7.Find("Dynamic Text");
+    dynamicText = certificate.Find("Dynamic Text");
 
-    if (transform3 != null)
+    if (dynamicText != null)
     {
-      TextMesh component3 = transform3.GetComponent<TextMesh>();
+      TextMesh recipientText = dynamicText.GetComponent<TextMesh>();
 
-      if (component3 != null)
+      if (recipientText != null)
       {
-        component3.text = GameManager.GetPlayerName();
+        recipientText.text = GameManager.GetPlayerName();
       }
     }
   }
