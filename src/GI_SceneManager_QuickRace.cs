@@ -230,17 +230,17 @@ public class GI_SceneManager_QuickRace : MonoBehaviour {
 
             default:
 
-                int num;
+                int raceIndex;
                 // Anything else the ray hits, whose name is no race number, is passed over.
-                if(!int.TryParse(hit.transform.name, out num)) break;
+                if(!int.TryParse(hit.transform.name, out raceIndex)) break;
 
-                GI_Race race = GameManager.GetRaceData(num);
+                GI_Race race = GameManager.GetRaceData(raceIndex);
 
-                if(num >= 0 && num < PhotoObjects.Count && PhotoObjects[num] != null && race != null && !race.Locked){
+                if(raceIndex >= 0 && raceIndex < PhotoObjects.Count && PhotoObjects[raceIndex] != null && race != null && !race.Locked){
 
                     // The first hover raises the photo. A Selection press while it is already
                     // raised starts the race.
-                    if(PhotoObjects[num] != SelectedGameObject){
+                    if(PhotoObjects[raceIndex] != SelectedGameObject){
 
                         if(SelectedGameObject != null){
 
@@ -249,7 +249,7 @@ public class GI_SceneManager_QuickRace : MonoBehaviour {
 
                         }
 
-                        SelectedGameObject = PhotoObjects[num];
+                        SelectedGameObject = PhotoObjects[raceIndex];
                         StartCoroutine("MovePhotoForward", SelectedGameObject);
                     } else if(CF2Input.GetButtonDown("Selection")){
 

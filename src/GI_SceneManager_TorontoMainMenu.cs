@@ -88,19 +88,19 @@ public class GI_SceneManager_TorontoMainMenu : MonoBehaviour
 
     // Integer Random.Range excludes its upper bound, so each roll is 0 or 1 and only enum values 0
     // and 1 can be picked.
-    int num = Random.Range(0, 2);
+    int vis = Random.Range(0, 2);
 
-    int num2 = Random.Range(0, 2);
+    int tod = Random.Range(0, 2);
 
-    int num3 = Random.Range(0, 2);
+    int wea = Random.Range(0, 2);
 
-    TrackManager.weather = (GI_RaceTrackManager_Weather)num3;
+    TrackManager.weather = (GI_RaceTrackManager_Weather)wea;
 
     if (CameraChangeCount > 12)
     {
-      TrackManager.visibility = (GI_RaceTrackManager_Visibility)num;
+      TrackManager.visibility = (GI_RaceTrackManager_Visibility)vis;
     }
 
-    TrackManager.timeOfDay = (GI_RaceTrackManager_TimeOfDay)num2;
+    TrackManager.timeOfDay = (GI_RaceTrackManager_TimeOfDay)tod;
   }
 }

@@ -18,14 +18,14 @@ public class TerrainLOD : MonoBehaviour
 
     _cameraManager = GI_RaceCameraManager.instance;
 
-    if ((bool)_terrain)
+    if (_terrain)
     {
       _terrain.basemapDistance = 1000f;
 
       UpdateTerrainLOD();
     }
 
-    if ((bool)_cameraManager)
+    if (_cameraManager)
     {
       _cameraManager.RegisterCameraChangeCallback(OnCameraChange);
     }
@@ -45,21 +45,21 @@ public class TerrainLOD : MonoBehaviour
 
     _vegetationDistance = Mathf.Lerp(0f, MaxVegetationDistance, PlayerPrefs.GetFloat("Vegetation Distance", 0.5f));
 
-    float num = Mathf.Lerp(0f, MaxVegetationDensity, PlayerPrefs.GetFloat("Vegetation Density", 0.5f));
+    float vegetationDensity = Mathf.Lerp(0f, MaxVegetationDensity, PlayerPrefs.GetFloat("Vegetation Density", 0.5f));
 
-    float num2 = PlayerPrefs.GetFloat("Terrain Complexity", 0.8f);
+    float terrainComplexity = PlayerPrefs.GetFloat("Terrain Complexity", 0.8f);
 
-    float num3 = PlayerPrefs.GetFloat("Tree Distance", 0.5f);
+    float treeDistance = PlayerPrefs.GetFloat("Tree Distance", 0.5f);
 
-    float num4 = PlayerPrefs.GetFloat("Max Mesh Trees", 0.5f);
+    float maxMeshTrees = PlayerPrefs.GetFloat("Max Mesh Trees", 0.5f);
 
-    _terrain.heightmapPixelError = Mathf.Lerp(50f, 3f, num2);
+    _terrain.heightmapPixelError = Mathf.Lerp(50f, 3f, terrainComplexity);
 
-    _terrain.treeDistance = Mathf.Lerp(0f, 3000f, num3);
+    _terrain.treeDistance = Mathf.Lerp(0f, 3000f, treeDistance);
 
-    _terrain.treeMaximumFullLODCount = (int)Mathf.Lerp(0f, 200f, num4);
+    _terrain.treeMaximumFullLODCount = (int)Mathf.Lerp(0f, 200f, maxMeshTrees);
 
-    _terrain.detailObjectDensity = num;
+    _terrain.detailObjectDensity = vegetationDensity;
 
     _terrain.detailObjectDistance = _vegetationDistance;
   }
