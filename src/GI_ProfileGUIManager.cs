@@ -119,7 +119,7 @@ public class GI_ProfileGUIManager : MonoBehaviour
 		
 		// The background height follows the width at 16:9; on a 1920x1200 screen this gives 1080,
 		// so _offset = 60 and the image is centred with bars above and below.
-		float GUIHeight = 1080 * (float)((float)Screen.width / 1920);
+		float GUIHeight = 1080 * ((float)Screen.width / 1920);
 		_offset = (Screen.height - GUIHeight) / 2;
 		
 		if (BackgroundTexture)

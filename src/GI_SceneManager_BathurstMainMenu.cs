@@ -70,7 +70,7 @@ public class GI_SceneManager_BathurstMainMenu : MonoBehaviour {
 
         CameraChangeCount++;
 
-        if(CameraChangeCount == 3 && (bool)AudioManager){
+        if(CameraChangeCount == 3 && AudioManager){
 
             AudioManager.SetTrackVolume(GI_AudioTrack.Track1, 1.0f);
 
@@ -84,7 +84,7 @@ public class GI_SceneManager_BathurstMainMenu : MonoBehaviour {
             TrackManager.visibility = GI_RaceTrackManager_Visibility.Clear;
             TrackManager.timeOfDay = GI_RaceTrackManager_TimeOfDay.Day;
 
-            if((bool)AudioManager){
+            if(AudioManager){
 
                 AudioManager.SetTrackVolume(GI_AudioTrack.Track1, 1.0f);
 

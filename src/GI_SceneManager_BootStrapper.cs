@@ -22,7 +22,7 @@ public class GI_SceneManager_BootStrapper : MonoBehaviour {
         CFCursor.visible = false;
         _audio = GetComponent<AudioSource>();
 
-        if((bool)IntroMusic){
+        if(IntroMusic){
 
             // Keeps the volume set on the source as the fade target before muting it.
             _musicTargetVolume = IntroMusic.volume;

@@ -63,7 +63,7 @@ public class GI_SceneManager_LongBeachMainMenu : MonoBehaviour {
 
         CameraChangeCount++;
 
-        if(CameraChangeCount == 3 && (bool)AudioManager){
+        if(CameraChangeCount == 3 && AudioManager){
 
             // Track1 is raised to half volume at the third cut.
             AudioManager.SetTrackVolume(GI_AudioTrack.Track1, 0.5f);
