@@ -52,28 +52,18 @@ public class SoundController : MonoBehaviour
 
 		if (_audioManager != null && _audioManager.IsTrackEnabled(GI_AudioTrack.Track1))
 		{
-			int bigCrashID1 = _audioManager.GetSoundDataID("Big Crash 1");
-			int bigCrashID2 = _audioManager.GetSoundDataID("Big Crash 2");
-			int bigCrashID3 = _audioManager.GetSoundDataID("Big Crash 3");
-			_bigCrashIDs.Add(bigCrashID1);
-			_bigCrashIDs.Add(bigCrashID2);
-			_bigCrashIDs.Add(bigCrashID3);
+			_bigCrashIDs.Add(_audioManager.GetSoundDataID("Big Crash 1"));
+			_bigCrashIDs.Add(_audioManager.GetSoundDataID("Big Crash 2"));
+			_bigCrashIDs.Add(_audioManager.GetSoundDataID("Big Crash 3"));
 
-			int smallCrashID1 = _audioManager.GetSoundDataID("Small Crash 1");
-			int smallCrashID2 = _audioManager.GetSoundDataID("Small Crash 2");
-			int smallCrashID3 = _audioManager.GetSoundDataID("Small Crash 3");
-			_smallCrashIDs.Add(smallCrashID1);
-			_smallCrashIDs.Add(smallCrashID2);
-			_smallCrashIDs.Add(smallCrashID3);
+			_smallCrashIDs.Add(_audioManager.GetSoundDataID("Small Crash 1"));
+			_smallCrashIDs.Add(_audioManager.GetSoundDataID("Small Crash 2"));
+			_smallCrashIDs.Add(_audioManager.GetSoundDataID("Small Crash 3"));
 
-			int ID1 = _audioManager.GetSoundDataID("Kerb Hit 1");
-			int ID2 = _audioManager.GetSoundDataID("Kerb Hit 2");
-			int ID3 = _audioManager.GetSoundDataID("Kerb Hit 3");
-			int ID4 = _audioManager.GetSoundDataID("Kerb Hit 4");
-			_kerbHitIDs.Add(ID1);
-			_kerbHitIDs.Add(ID2);
-			_kerbHitIDs.Add(ID3);
-			_kerbHitIDs.Add(ID4);
+			_kerbHitIDs.Add(_audioManager.GetSoundDataID("Kerb Hit 1"));
+			_kerbHitIDs.Add(_audioManager.GetSoundDataID("Kerb Hit 2"));
+			_kerbHitIDs.Add(_audioManager.GetSoundDataID("Kerb Hit 3"));
+			_kerbHitIDs.Add(_audioManager.GetSoundDataID("Kerb Hit 4"));
 
 			_warningLightSoundID = _audioManager.GetSoundDataID("Warning Lights");
 
