@@ -98,8 +98,8 @@ public class DayNightMaterialManager : MonoBehaviour
     // show. A visibility change also triggers a reapply, though only time of day picks the set.
     if (_timeOfDay != timeOfDay || _visibility != visibility || !Application.isPlaying)
     {
-      // Value 0 selects day and any other value selects night.
-      if ((int)timeOfDay == 0)
+      // Day selects the day set and any other value selects night.
+      if (timeOfDay == GI_RaceTrackManager_TimeOfDay.Day)
       {
         _surfaceMaterial.SetTexture("_MainTex", _albedoTextureDay);
 

@@ -40,8 +40,8 @@ public class Lamps : MonoBehaviour
 
     if (_timeOfDay != timeOfDay || _visibility != visibility)
     {
-      // Lamps glow unless time of day and visibility are both value 0.
-      _emissiveSurface.SetColor("_EmissionColor", (((int)timeOfDay != 0 || (int)visibility != 0) ? LampColor : Color.black));
+      // Lamps glow unless it is both day and clear.
+      _emissiveSurface.SetColor("_EmissionColor", ((timeOfDay != GI_RaceTrackManager_TimeOfDay.Day || visibility != GI_RaceTrackManager_Visibility.Clear) ? LampColor : Color.black));
 
       _timeOfDay = timeOfDay;
 
