@@ -233,15 +233,15 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 	private GameObject BuildTriggerObject(string objectName, string objectLayer, bool objectEnabled, string triggerScript, Vector3 center, Vector3 size, ThreatRegion threatRegion)
 	{
 		int layer = LayerMask.NameToLayer(objectLayer);
-		GameObject gameObject = new GameObject(objectName);
-		gameObject.layer = layer;
-		gameObject.transform.parent = _transform;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localRotation = Quaternion.identity;
-		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+		GameObject triggerObject = new GameObject(objectName);
+		triggerObject.layer = layer;
+		triggerObject.transform.parent = _transform;
+		triggerObject.transform.localPosition = Vector3.zero;
+		triggerObject.transform.localRotation = Quaternion.identity;
+		triggerObject.transform.localScale = new Vector3(1f, 1f, 1f);
 		if (triggerScript == "CarSphereTrigger")
 		{
-			SphereCollider sphereCollider = gameObject.AddComponent<SphereCollider>();
+			SphereCollider sphereCollider = triggerObject.AddComponent<SphereCollider>();
 			sphereCollider.isTrigger = true;
 			sphereCollider.center = center;
 			sphereCollider.radius = size.x;
@@ -249,31 +249,31 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		}
 		else if (triggerScript == "CarBoxTrigger" || triggerScript == "CarLongRangeTrigger")
 		{
-			BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+			BoxCollider boxCollider = triggerObject.AddComponent<BoxCollider>();
 			boxCollider.isTrigger = true;
 			boxCollider.center = center;
 			boxCollider.size = size;
 			boxCollider.enabled = true;
 		}
-		CarTriggerBase carTriggerBase = null;
+		CarTriggerBase carTrigger = null;
 		switch (triggerScript)
 		{
 		case "CarBoxTrigger":
-			carTriggerBase = gameObject.AddComponent<CarBoxTrigger>();
+			carTrigger = triggerObject.AddComponent<CarBoxTrigger>();
 			break;
 		case "CarLongRangeTrigger":
-			carTriggerBase = gameObject.AddComponent<CarLongRangeTrigger>();
+			carTrigger = triggerObject.AddComponent<CarLongRangeTrigger>();
 			break;
 		case "CarSphereTrigger":
-			carTriggerBase = gameObject.AddComponent<CarSphereTrigger>();
+			carTrigger = triggerObject.AddComponent<CarSphereTrigger>();
 			break;
 		}
-		if ((bool)carTriggerBase)
+		if (carTrigger)
 		{
-			carTriggerBase.ColliderRegion = threatRegion;
+			carTrigger.ColliderRegion = threatRegion;
 		}
-		gameObject.SetActive(objectEnabled);
-		return gameObject;
+		triggerObject.SetActive(objectEnabled);
+		return triggerObject;
 	}
 
 	protected override void Start()
@@ -281,10 +281,10 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		base.Start();
 		for (int i = 0; i < 6; i++)
 		{
-			GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = new GI_RaceDriverAIThreatInfo();
-			gI_RaceDriverAIThreatInfo.tiGameObject = null;
-			gI_RaceDriverAIThreatInfo.tiCollider = null;
-			_threats.Add(gI_RaceDriverAIThreatInfo);
+			GI_RaceDriverAIThreatInfo threatSlot = new GI_RaceDriverAIThreatInfo();
+			threatSlot.tiGameObject = null;
+			threatSlot.tiCollider = null;
+			_threats.Add(threatSlot);
 		}
 		if (_trackManager != null)
 		{
@@ -390,26 +390,26 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 	/// </summary>
 	public void RegisterLaneSpeed(GameObject gObject)
 	{
-		if ((bool)gObject)
+		if (gObject)
 		{
-			Transform transform = gObject.transform;
+			Transform otherTransform = gObject.transform;
 			GI_RaceDriverAbstractController controllerComponent = _trackManager.GetControllerComponent(gObject.GetInstanceID());
 			Car carComponent = _trackManager.GetCarComponent(gObject.GetInstanceID());
 			Rigidbody rigidbodyComponent = _trackManager.GetRigidbodyComponent(gObject.GetInstanceID());
-			if ((bool)carComponent && (bool)controllerComponent && (bool)transform)
+			if (carComponent && controllerComponent && otherTransform)
 			{
 				int currentRaceLine = controllerComponent.GetCurrentRaceLine();
-				float value = Mathf.Max(Vector3.Dot(_transform.forward, rigidbodyComponent.velocity) * GI_Math.MPSTOMPH, 0f);
-				float num = Vector3.Distance(transform.position, _transform.position);
-				if (num < 200f)
+				float forwardSpeed = Mathf.Max(Vector3.Dot(_transform.forward, rigidbodyComponent.velocity) * GI_Math.MPSTOMPH, 0f);
+				float distanceToCar = Vector3.Distance(otherTransform.position, _transform.position);
+				if (distanceToCar < 200f)
 				{
 					_laneInfo.CarCount++;
-					_laneInfo.CarSpeedSum += value;
+					_laneInfo.CarSpeedSum += forwardSpeed;
 				}
-				if (num < _laneInfo.Distance[currentRaceLine])
+				if (distanceToCar < _laneInfo.Distance[currentRaceLine])
 				{
-					_laneInfo.Distance[currentRaceLine] = num;
-					_laneInfo.Speed[currentRaceLine] = value;
+					_laneInfo.Distance[currentRaceLine] = distanceToCar;
+					_laneInfo.Speed[currentRaceLine] = forwardSpeed;
 				}
 			}
 		}
@@ -426,7 +426,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 
 	public Vector3 GetCurrentPosition()
 	{
-		if ((bool)_car)
+		if (_car)
 		{
 			return _car.GetPosition();
 		}
@@ -453,11 +453,11 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 
 	public void RegisterInterest(GameObject go, Collider col, Collider trig)
 	{
-		GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = new GI_RaceDriverAIThreatInfo();
-		gI_RaceDriverAIThreatInfo.tiGameObject = go;
-		gI_RaceDriverAIThreatInfo.tiCollider = col;
-		gI_RaceDriverAIThreatInfo.tiTrigger = trig;
-		_interestObjects.Add(gI_RaceDriverAIThreatInfo);
+		GI_RaceDriverAIThreatInfo interest = new GI_RaceDriverAIThreatInfo();
+		interest.tiGameObject = go;
+		interest.tiCollider = col;
+		interest.tiTrigger = trig;
+		_interestObjects.Add(interest);
 	}
 
 	/// <summary>
@@ -471,7 +471,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		{
 			return;
 		}
-		GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = _threats[0];
+		GI_RaceDriverAIThreatInfo frontThreat = _threats[0];
 		BoxCollider boxCollider = (BoxCollider)trig;
 		if (boxCollider == null)
 		{
@@ -486,22 +486,22 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		{
 			z = Mathf.Clamp(z, 0f, 20f);
 		}
-		if ((bool)gI_RaceDriverAIThreatInfo.tiGameObject)
+		if (frontThreat.tiGameObject)
 		{
-			if (z < gI_RaceDriverAIThreatInfo.tiDistance)
+			if (z < frontThreat.tiDistance)
 			{
-				gI_RaceDriverAIThreatInfo.tiGameObject = go;
-				gI_RaceDriverAIThreatInfo.tiCollider = col;
-				gI_RaceDriverAIThreatInfo.tiDistance = z;
-				gI_RaceDriverAIThreatInfo.tiTrigger = boxCollider;
+				frontThreat.tiGameObject = go;
+				frontThreat.tiCollider = col;
+				frontThreat.tiDistance = z;
+				frontThreat.tiTrigger = boxCollider;
 			}
 		}
 		else
 		{
-			gI_RaceDriverAIThreatInfo.tiGameObject = go;
-			gI_RaceDriverAIThreatInfo.tiCollider = col;
-			gI_RaceDriverAIThreatInfo.tiDistance = z;
-			gI_RaceDriverAIThreatInfo.tiTrigger = boxCollider;
+			frontThreat.tiGameObject = go;
+			frontThreat.tiCollider = col;
+			frontThreat.tiDistance = z;
+			frontThreat.tiTrigger = boxCollider;
 		}
 	}
 
@@ -513,67 +513,67 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		}
 		// The slot index is the ThreatRegion value. The distance is measured from the trigger's
 		// inner face, on the car's side, to the threat's nearest bounds point.
-		GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = _threats[(int)region];
+		GI_RaceDriverAIThreatInfo threat = _threats[(int)region];
 		BoxCollider boxCollider = (BoxCollider)trig;
 		if (boxCollider == null)
 		{
 			return;
 		}
-		Vector3 position = _car.GetPosition();
-		Vector3 vector;
+		Vector3 carPosition = _car.GetPosition();
+		Vector3 innerFacePoint;
 		if (region == ThreatRegion.LongRange)
 		{
-			vector = boxCollider.bounds.center - boxCollider.transform.forward * (boxCollider.size.z * 0.5f);
+			innerFacePoint = boxCollider.bounds.center - boxCollider.transform.forward * (boxCollider.size.z * 0.5f);
 		}
 		else if (region == ThreatRegion.Left)
 		{
-			vector = boxCollider.bounds.center + boxCollider.transform.right * (boxCollider.size.x * 0.5f);
+			innerFacePoint = boxCollider.bounds.center + boxCollider.transform.right * (boxCollider.size.x * 0.5f);
 		}
 		else
 		{
-			vector = boxCollider.bounds.center - boxCollider.transform.right * (boxCollider.size.x * 0.5f);
+			innerFacePoint = boxCollider.bounds.center - boxCollider.transform.right * (boxCollider.size.x * 0.5f);
 		}
-		vector.y = position.y;
-		Vector3 vector2 = col.ClosestPointOnBounds(position);
-		if ((bool)gI_RaceDriverAIThreatInfo.tiGameObject)
+		innerFacePoint.y = carPosition.y;
+		Vector3 contactPoint = col.ClosestPointOnBounds(carPosition);
+		if (threat.tiGameObject)
 		{
-			float num = Vector3.Distance(vector2, vector);
-			if (num < gI_RaceDriverAIThreatInfo.tiDistance)
+			float contactDistance = Vector3.Distance(contactPoint, innerFacePoint);
+			if (contactDistance < threat.tiDistance)
 			{
-				gI_RaceDriverAIThreatInfo.tiGameObject = go;
-				gI_RaceDriverAIThreatInfo.tiCollider = col;
-				gI_RaceDriverAIThreatInfo.tiDistance = num;
-				gI_RaceDriverAIThreatInfo.tiTrigger = boxCollider;
-				gI_RaceDriverAIThreatInfo.tiContact = vector2;
+				threat.tiGameObject = go;
+				threat.tiCollider = col;
+				threat.tiDistance = contactDistance;
+				threat.tiTrigger = boxCollider;
+				threat.tiContact = contactPoint;
 			}
 		}
 		else
 		{
-			gI_RaceDriverAIThreatInfo.tiGameObject = go;
-			gI_RaceDriverAIThreatInfo.tiCollider = col;
-			gI_RaceDriverAIThreatInfo.tiDistance = Vector3.Distance(vector2, vector);
-			gI_RaceDriverAIThreatInfo.tiTrigger = boxCollider;
-			gI_RaceDriverAIThreatInfo.tiContact = vector2;
+			threat.tiGameObject = go;
+			threat.tiCollider = col;
+			threat.tiDistance = Vector3.Distance(contactPoint, innerFacePoint);
+			threat.tiTrigger = boxCollider;
+			threat.tiContact = contactPoint;
 		}
 		if (region == ThreatRegion.Left || region == ThreatRegion.Right)
 		{
-			Transform transform = go.transform;
-			float num2 = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
-			float num3 = Vector3.Dot(_currentTarget.position - transform.position, _trackData.Direction);
-			Vector3 p = _transform.InverseTransformPoint(transform.position);
+			Transform threatTransform = go.transform;
+			float ownDistanceToTarget = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
+			float threatDistanceToTarget = Vector3.Dot(_currentTarget.position - threatTransform.position, _trackData.Direction);
+			Vector3 threatLocal = _transform.InverseTransformPoint(threatTransform.position);
 			// A side car behind the current target and just ahead (0–6 m) but offset more than 4 m
 			// sideways is recorded as occupying the space in front on that side.
-			if (num3 < num2 && p.z > 0f && p.z < 6f && Mathf.Abs(p.x) > 4f)
+			if (threatDistanceToTarget < ownDistanceToTarget && threatLocal.z > 0f && threatLocal.z < 6f && Mathf.Abs(threatLocal.x) > 4f)
 			{
-				if (!gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObject)
+				if (!threat.tiClosestFrontSpaceObject)
 				{
-					gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObject = go;
-					gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObjectLocalZ = p.z;
+					threat.tiClosestFrontSpaceObject = go;
+					threat.tiClosestFrontSpaceObjectLocalZ = threatLocal.z;
 				}
-				else if (p.z < gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObjectLocalZ)
+				else if (threatLocal.z < threat.tiClosestFrontSpaceObjectLocalZ)
 				{
-					gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObject = go;
-					gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObjectLocalZ = p.z;
+					threat.tiClosestFrontSpaceObject = go;
+					threat.tiClosestFrontSpaceObjectLocalZ = threatLocal.z;
 				}
 			}
 		}
