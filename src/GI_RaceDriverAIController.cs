@@ -585,11 +585,11 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		{
 			return;
 		}
-		float approachSpace = 0f;
-		bool flag = false;
-		bool flag2 = false;
-		bool flag3 = false;
-		bool flag4 = false;
+		float throttleDemand = 0f;
+		bool overtaking = false;
+		bool leftCarAlongside = false;
+		bool rightCarAlongside = false;
+		bool threatTrackFlipped = false;
 		if (_trackManager == null || _connectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
 		{
 			_connectionStatus = GI_RaceDriverController_ConnectionStatus.Disconnected;
@@ -651,8 +651,8 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 				}
 				// Lookahead distance grows with speed and is clamped between the track manager's
 				// limits. Lane blending runs from 0 to 1 over _laneChangeDuration seconds.
-				float d = Mathf.Clamp(_currentSpeed * _predictionSpeedRatio, _minPredictionDistance, _maxPredictionDistance);
-				Vector3 roadAheadDirection = _trackManager.GetRoadAheadDirection(_currentInterfaceNum, _tempRLN, _prevRLN, Mathf.Clamp01(_laneChangeInterpolator / _laneChangeDuration), _currentPosition, d, ref _mergeInProgress, 150f, ref _mergeAheadDistance);
+				float lookaheadDistance = Mathf.Clamp(_currentSpeed * _predictionSpeedRatio, _minPredictionDistance, _maxPredictionDistance);
+				Vector3 roadAheadPoint = _trackManager.GetRoadAheadDirection(_currentInterfaceNum, _tempRLN, _prevRLN, Mathf.Clamp01(_laneChangeInterpolator / _laneChangeDuration), _currentPosition, lookaheadDistance, ref _mergeInProgress, 150f, ref _mergeAheadDistance);
 				if (_mergeInProgress)
 				{
 					_mergeAITrigger.SetActive(true);
@@ -661,11 +661,11 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 				{
 					_mergeAITrigger.SetActive(false);
 				}
-				_vectorToTarget = roadAheadDirection - _currentPosition;
-				GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = _threats[0];
-				GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo2 = _threats[1];
-				GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo3 = _threats[2];
-				GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo4 = _threats[3];
+				_vectorToTarget = roadAheadPoint - _currentPosition;
+				GI_RaceDriverAIThreatInfo frontThreat = _threats[0];
+				GI_RaceDriverAIThreatInfo leftThreat = _threats[1];
+				GI_RaceDriverAIThreatInfo rightThreat = _threats[2];
+				GI_RaceDriverAIThreatInfo longRangeThreat = _threats[3];
 				if (_trackManager.GetRaceStatus() == GI_RaceTrackManager_RaceStatus.Racing)
 				{
 					_gameFrameCounter++;
@@ -699,16 +699,16 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 							{
 								flag5 = true;
 							}
-							else if (gI_RaceDriverAIThreatInfo.tiGameObject == null)
+							else if (frontThreat.tiGameObject == null)
 							{
 								if (_currentSpeed <= b && NavMode != GI_RaceDriverNavigationMode.SpeedAveraging && _minimumSpeed == -1f && _targetSpeedOverride == -1f)
 								{
 									flag5 = true;
 								}
 							}
-							else if (gI_RaceDriverAIThreatInfo.tiDistance < 5f && _currentSpeed < 5f)
+							else if (frontThreat.tiDistance < 5f && _currentSpeed < 5f)
 							{
-								Car carComponent = _trackManager.GetCarComponent(gI_RaceDriverAIThreatInfo.tiGameObject.GetInstanceID());
+								Car carComponent = _trackManager.GetCarComponent(frontThreat.tiGameObject.GetInstanceID());
 								if (carComponent.GetCurrentMPH() < 5f)
 								{
 									flag5 = true;
@@ -817,14 +817,14 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 					}
 					if (_recoveryDriveMode != GI_RaceDriverRecoveryDriveMode.Reverse)
 					{
-						if (gI_RaceDriverAIThreatInfo4.tiGameObject != null)
+						if (longRangeThreat.tiGameObject != null)
 						{
 							int num2 = LayerMask.GetMask("Car");
 							float d2 = 1f;
-							Bounds bounds = gI_RaceDriverAIThreatInfo4.tiCollider.bounds;
+							Bounds bounds = longRangeThreat.tiCollider.bounds;
 							Vector3 p = _transform.InverseTransformPoint(bounds.center);
-							int threatInterface = _trackManager.GetControllerComponent(gI_RaceDriverAIThreatInfo4.tiGameObject.GetInstanceID()).GetCurrentTarget();
-							flag4 = _trackManager.GetTrackData(threatInterface, gI_RaceDriverAIThreatInfo4.tiGameObject.transform, ref _threatTrackData, _transform);
+							int threatInterface = _trackManager.GetControllerComponent(longRangeThreat.tiGameObject.GetInstanceID()).GetCurrentTarget();
+							threatTrackFlipped = _trackManager.GetTrackData(threatInterface, longRangeThreat.tiGameObject.transform, ref _threatTrackData, _transform);
 							float num3 = Vector3.Dot(_threatTrackData.LeftWallPlane.normal, bounds.center) - _threatTrackData.LeftWallPlane.distance;
 							float num4 = Vector3.Dot(_threatTrackData.RightWallPlane.normal, bounds.center) - _threatTrackData.RightWallPlane.distance;
 							// Only plan around a long-range threat that lies between both track
@@ -882,11 +882,11 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 								// A side counts as passable only if the gap is at least
 								// AvoidanceWidth and that side's trigger has no car just ahead of
 								// this one.
-								if (num7 < AvoidanceWidth || gI_RaceDriverAIThreatInfo2.tiClosestFrontSpaceObject != null)
+								if (num7 < AvoidanceWidth || leftThreat.tiClosestFrontSpaceObject != null)
 								{
 									flag8 = false;
 								}
-								if (num8 < AvoidanceWidth || gI_RaceDriverAIThreatInfo3.tiClosestFrontSpaceObject != null)
+								if (num8 < AvoidanceWidth || rightThreat.tiClosestFrontSpaceObject != null)
 								{
 									flag9 = false;
 								}
@@ -932,15 +932,15 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 									}
 									if (num11 < 0f)
 									{
-										vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, flag4);
+										vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, threatTrackFlipped);
 										_vectorToTarget = vector3 - _currentPosition;
-										flag = true;
+										overtaking = true;
 									}
 									else
 									{
-										vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, flag4);
+										vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, threatTrackFlipped);
 										_vectorToTarget = vector2 - _currentPosition;
-										flag = true;
+										overtaking = true;
 									}
 								}
 								else if (flag8)
@@ -956,9 +956,9 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 											d2 = num12;
 										}
 									}
-									vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, flag4);
+									vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, threatTrackFlipped);
 									_vectorToTarget = vector3 - _currentPosition;
-									flag = true;
+									overtaking = true;
 								}
 								else if (flag9)
 								{
@@ -973,9 +973,9 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 											d2 = num13;
 										}
 									}
-									vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, flag4);
+									vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, threatTrackFlipped);
 									_vectorToTarget = vector2 - _currentPosition;
-									flag = true;
+									overtaking = true;
 								}
 								else
 								{
@@ -985,7 +985,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 									// the right. If none is tried, d2 becomes 0, so the speed
 									// below floors to 5 MPH plus the threat's speed.
 									bool flag10 = true;
-									if (num7 > num8 && gI_RaceDriverAIThreatInfo2.tiClosestFrontSpaceObject == null)
+									if (num7 > num8 && leftThreat.tiClosestFrontSpaceObject == null)
 									{
 										float num14 = num7 / AvoidanceWidth;
 										if (UnityEngine.Random.value < num14 && num14 > 0.25f)
@@ -1001,13 +1001,13 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 													d2 = num15;
 												}
 											}
-											vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, flag4);
+											vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, threatTrackFlipped);
 											_vectorToTarget = vector3 - _currentPosition;
 											flag10 = false;
-											flag = true;
+											overtaking = true;
 										}
 									}
-									else if (gI_RaceDriverAIThreatInfo3.tiClosestFrontSpaceObject == null)
+									else if (rightThreat.tiClosestFrontSpaceObject == null)
 									{
 										float num16 = num8 / AvoidanceWidth;
 										if (UnityEngine.Random.value < num16 && num16 > 0.6f)
@@ -1023,10 +1023,10 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 													d2 = num17;
 												}
 											}
-											vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, flag4);
+											vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, threatTrackFlipped);
 											_vectorToTarget = vector2 - _currentPosition;
 											flag10 = false;
-											flag = true;
+											overtaking = true;
 										}
 									}
 									if (flag10)
@@ -1038,24 +1038,24 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 								{
 									d2 = Mathf.Clamp(d2, 0.1f, 1f);
 								}
-								if (gI_RaceDriverAIThreatInfo4.tiDistance < 100f)
+								if (longRangeThreat.tiDistance < 100f)
 								{
 									// Example: a threat 25 m ahead, facing straight at the target,
 									// with d2 of 1, gives 0.5 × 1 × 0.7 = 0.35 of the line speed.
 									// The result is clamped to at least 5, and the threat's
 									// forward speed is then added, so the car trails rather than
 									// stops.
-									_targetSpeed = _currentTargetSpeed * (Mathf.Clamp(gI_RaceDriverAIThreatInfo4.tiDistance / 50f, 0.3f, 1f) * Mathf.Clamp01(Vector3.Dot(_transform.forward, _vectorToTarget.normalized)) * (d2 * 0.7f));
+									_targetSpeed = _currentTargetSpeed * (Mathf.Clamp(longRangeThreat.tiDistance / 50f, 0.3f, 1f) * Mathf.Clamp01(Vector3.Dot(_transform.forward, _vectorToTarget.normalized)) * (d2 * 0.7f));
 									_targetSpeed = Mathf.Clamp(_targetSpeed, 5f, _currentTargetSpeed);
-									_targetSpeed += Mathf.Clamp(Vector3.Dot(_trackManager.GetRigidbodyComponent(gI_RaceDriverAIThreatInfo4.tiGameObject.GetInstanceID()).velocity, _transform.forward) * GI_Math.MPSTOMPH, 0f, _currentTargetSpeed);
+									_targetSpeed += Mathf.Clamp(Vector3.Dot(_trackManager.GetRigidbodyComponent(longRangeThreat.tiGameObject.GetInstanceID()).velocity, _transform.forward) * GI_Math.MPSTOMPH, 0f, _currentTargetSpeed);
 								}
-								if (gI_RaceDriverAIThreatInfo2.tiGameObject != null)
+								if (leftThreat.tiGameObject != null)
 								{
-									flag2 = true;
+									leftCarAlongside = true;
 								}
-								if (gI_RaceDriverAIThreatInfo3.tiGameObject != null)
+								if (rightThreat.tiGameObject != null)
 								{
-									flag3 = true;
+									rightCarAlongside = true;
 								}
 								// Overtaking leaves the racing lines, so all three line indices
 								// snap to the nearest line. The lane-change timers are also marked
@@ -1065,7 +1065,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 								_laneChangeInterpolator = 1f;
 							}
 						}
-						if (!flag)
+						if (!overtaking)
 						{
 							if (NavMode == GI_RaceDriverNavigationMode.SpeedAveraging && _laneInfo.CarCount > 0)
 							{
@@ -1142,11 +1142,11 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 									}
 								}
 							}
-							if (gI_RaceDriverAIThreatInfo2.tiGameObject != null)
+							if (leftThreat.tiGameObject != null)
 							{
-								Transform transform2 = gI_RaceDriverAIThreatInfo2.tiGameObject.transform;
-								GI_RaceDriverAbstractController controllerComponent = _trackManager.GetControllerComponent(gI_RaceDriverAIThreatInfo2.tiGameObject.GetInstanceID());
-								Car carComponent4 = _trackManager.GetCarComponent(gI_RaceDriverAIThreatInfo2.tiGameObject.GetInstanceID());
+								Transform transform2 = leftThreat.tiGameObject.transform;
+								GI_RaceDriverAbstractController controllerComponent = _trackManager.GetControllerComponent(leftThreat.tiGameObject.GetInstanceID());
+								Car carComponent4 = _trackManager.GetCarComponent(leftThreat.tiGameObject.GetInstanceID());
 								Vector3 vector5 = _transform.InverseTransformPoint(transform2.position);
 								float num26 = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
 								float num27 = Vector3.Dot(_currentTarget.position - transform2.position, _trackData.Direction);
@@ -1167,7 +1167,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 									}
 									else if (vector5.z > -0.3f && vector5.z < 0f && Mathf.Abs(vector5.x) > 4f)
 									{
-										flag2 = true;
+										leftCarAlongside = true;
 									}
 								}
 							}
@@ -1188,12 +1188,12 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 									}
 								}
 							}
-							if (gI_RaceDriverAIThreatInfo3.tiGameObject != null)
+							if (rightThreat.tiGameObject != null)
 							{
-								Transform transform3 = gI_RaceDriverAIThreatInfo3.tiGameObject.transform;
-								GI_RaceDriverAbstractController controllerComponent2 = _trackManager.GetControllerComponent(gI_RaceDriverAIThreatInfo3.tiGameObject.GetInstanceID());
+								Transform transform3 = rightThreat.tiGameObject.transform;
+								GI_RaceDriverAbstractController controllerComponent2 = _trackManager.GetControllerComponent(rightThreat.tiGameObject.GetInstanceID());
 								Vector3 vector6 = _transform.InverseTransformPoint(transform3.position);
-								Car carComponent5 = _trackManager.GetCarComponent(gI_RaceDriverAIThreatInfo3.tiGameObject.GetInstanceID());
+								Car carComponent5 = _trackManager.GetCarComponent(rightThreat.tiGameObject.GetInstanceID());
 								float num30 = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
 								float num31 = Vector3.Dot(_currentTarget.position - transform3.position, _trackData.Direction);
 								if (controllerComponent2.GetCurrentRaceLine() == _tempRLN && carComponent5.GetCurrentMPH() > 10f)
@@ -1209,7 +1209,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 									}
 									else if (vector6.z > -0.3f && vector6.z < 0f && Mathf.Abs(vector6.x) > 4f)
 									{
-										flag3 = true;
+										rightCarAlongside = true;
 									}
 								}
 							}
@@ -1222,7 +1222,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 								float num34 = _laneInfo.Speed[num33];
 								int nextRightRaceLineNode;
 								bool flag12 = false;
-								if (gI_RaceDriverAIThreatInfo3.tiGameObject == null)
+								if (rightThreat.tiGameObject == null)
 								{
 									nextRightRaceLineNode = _tempRLN;
 									while (true)
@@ -1248,7 +1248,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 										}
 									}
 								}
-								if (gI_RaceDriverAIThreatInfo2.tiGameObject == null && !flag12)
+								if (leftThreat.tiGameObject == null && !flag12)
 								{
 									nextRightRaceLineNode = _tempRLN;
 									while (true)
@@ -1282,17 +1282,17 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 						// Brake behind a slower car ahead on our own line, or on any line while
 						// merging. Speed blends toward 75% of its speed over the trigger length ×
 						// sensitivity, and stops inside 5 m.
-						if (gI_RaceDriverAIThreatInfo.tiGameObject != null && _targetSpeed > 0f)
+						if (frontThreat.tiGameObject != null && _targetSpeed > 0f)
 						{
-							Car carComponent6 = _trackManager.GetCarComponent(gI_RaceDriverAIThreatInfo.tiGameObject.GetInstanceID());
+							Car carComponent6 = _trackManager.GetCarComponent(frontThreat.tiGameObject.GetInstanceID());
 							float currentMPH3 = carComponent6.GetCurrentMPH();
-							GI_RaceDriverAbstractController controllerComponent3 = _trackManager.GetControllerComponent(gI_RaceDriverAIThreatInfo.tiGameObject.GetInstanceID());
+							GI_RaceDriverAbstractController controllerComponent3 = _trackManager.GetControllerComponent(frontThreat.tiGameObject.GetInstanceID());
 							if (currentMPH3 < GetCurrentMPH() && (controllerComponent3.GetCurrentRaceLine() == GetCurrentRaceLine() || _mergeInProgress))
 							{
 								float num35 = ((_sensitivityOverride == -1f) ? _frontColliderSensitivity : _sensitivityOverride);
-								float t3 = 1f - Mathf.Clamp01(gI_RaceDriverAIThreatInfo.tiDistance / (((BoxCollider)gI_RaceDriverAIThreatInfo.tiTrigger).size.z * num35));
+								float t3 = 1f - Mathf.Clamp01(frontThreat.tiDistance / (((BoxCollider)frontThreat.tiTrigger).size.z * num35));
 								_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, currentMPH3 * 0.75f, t3));
-								if (_targetSpeed <= 0.1f || gI_RaceDriverAIThreatInfo.tiDistance < 5f)
+								if (_targetSpeed <= 0.1f || frontThreat.tiDistance < 5f)
 								{
 									_targetSpeed = 0f;
 								}
@@ -1302,13 +1302,13 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 				}
 				// The minimum speed never lifts a deliberate stop (target 0) and never applies
 				// while an overtake path is being steered, so a blocked car still halts.
-				if (_minimumSpeed != -1f && _targetSpeed < _minimumSpeed && !flag && _targetSpeed != 0f)
+				if (_minimumSpeed != -1f && _targetSpeed < _minimumSpeed && !overtaking && _targetSpeed != 0f)
 				{
 					_targetSpeed = _minimumSpeed;
 				}
 				// Only honoured when no merge or overtake is active, because those compute their
 				// own safe speed.
-				if (_targetSpeedOverride != -1f && !_mergeInProgress && !flag)
+				if (_targetSpeedOverride != -1f && !_mergeInProgress && !overtaking)
 				{
 					_targetSpeed = _targetSpeedOverride;
 				}
@@ -1380,15 +1380,15 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 					}
 					// Turning toward a side car that is flagged alongside is cancelled, so the car
 					// holds its line instead of side-swiping.
-					if (num38 < 0f && flag2)
+					if (num38 < 0f && leftCarAlongside)
 					{
 						num38 = 0f;
 					}
-					else if (num38 > 0f && flag3)
+					else if (num38 > 0f && rightCarAlongside)
 					{
 						num38 = 0f;
 					}
-					if (flag)
+					if (overtaking)
 					{
 						_steering = Mathf.Clamp(num36, -1f, 1f);
 					}
@@ -1404,33 +1404,33 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 						// In reverse a fixed 30 MPH is asked from a standstill, and the sign is
 						// flipped so the pedal goes negative.
 						_targetSpeed = 30f;
-						approachSpace = CalculateIdealThrottle(0f, _targetSpeed);
-						approachSpace = 0f - approachSpace;
+						throttleDemand = CalculateIdealThrottle(0f, _targetSpeed);
+						throttleDemand = 0f - throttleDemand;
 					}
 					else
 					{
 						// Forward recovery speed falls as the heading error grows: 50 MPH straight
 						// ahead, floored at 10 when turned a full 90 degrees off.
 						_targetSpeed = Mathf.Max(50f * (1f - num37), 10f);
-						approachSpace = CalculateIdealThrottle(_currentSpeed, _targetSpeed);
+						throttleDemand = CalculateIdealThrottle(_currentSpeed, _targetSpeed);
 					}
 				}
 				else
 				{
-					approachSpace = CalculateIdealThrottle(_currentSpeed, _targetSpeed);
+					throttleDemand = CalculateIdealThrottle(_currentSpeed, _targetSpeed);
 				}
 				// Throttle rises by at most 0.05 per tick, so it takes 20 ticks from 0 to full. It
 				// drops by 0.2 per tick, or jumps straight to the demand when hard braking below
 				// -0.75 is asked for.
-				if (approachSpace > _throttle)
+				if (throttleDemand > _throttle)
 				{
 					_throttle += 0.05f;
 				}
-				else if (_throttle > approachSpace && _throttle > -1f)
+				else if (_throttle > throttleDemand && _throttle > -1f)
 				{
-					if (approachSpace < -0.75f)
+					if (throttleDemand < -0.75f)
 					{
-						_throttle = approachSpace;
+						_throttle = throttleDemand;
 					}
 					else
 					{
