@@ -678,43 +678,43 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 					// sideways or backwards, crawling below a quarter of the slowest nearby line
 					// or traffic speed, or nose-to-tail with another stopped car. Recovery clears
 					// at under 55 degrees, which leaves hysteresis so it does not toggle.
-					float f = Vector3.Angle(_forwardVector2D, _currentTargetLook2D);
-					float num = Vector3.Dot(_velocityVector2D.normalized, _currentTargetLook2D);
-					float b = Mathf.Min(_currentTarget.GetRaceLineNode(0).speed, _previousTarget.GetRaceLineNode(0).speed) / 4f;
+					float headingError = Vector3.Angle(_forwardVector2D, _currentTargetLook2D);
+					float velocityAlignment = Vector3.Dot(_velocityVector2D.normalized, _currentTargetLook2D);
+					float crawlSpeed = Mathf.Min(_currentTarget.GetRaceLineNode(0).speed, _previousTarget.GetRaceLineNode(0).speed) / 4f;
 					// If CarCount is 0 this is 0/0, which gives NaN. Mathf.Min then keeps the
 					// line-speed bound.
-					b = Mathf.Min(_laneInfo.CarSpeedSum / (float)_laneInfo.CarCount / 4f, b);
+					crawlSpeed = Mathf.Min(_laneInfo.CarSpeedSum / _laneInfo.CarCount / 4f, crawlSpeed);
 					if (NavMode != GI_RaceDriverNavigationMode.Recovery && GetGearStatus() == GI_RaceDriverController_GearStatus.Engaged && !_noRecoveryOverride)
 					{
 						// Recovery is held off for the first 500 racing ticks so a slow start off
 						// the grid is not taken as stuck.
 						if (_gameFrameCounter > 500)
 						{
-							bool flag5 = false;
-							if (f > 75f)
+							bool needsRecovery = false;
+							if (headingError > 75f)
 							{
-								flag5 = true;
+								needsRecovery = true;
 							}
-							else if (num <= 0f)
+							else if (velocityAlignment <= 0f)
 							{
-								flag5 = true;
+								needsRecovery = true;
 							}
 							else if (frontThreat.tiGameObject == null)
 							{
-								if (_currentSpeed <= b && NavMode != GI_RaceDriverNavigationMode.SpeedAveraging && _minimumSpeed == -1f && _targetSpeedOverride == -1f)
+								if (_currentSpeed <= crawlSpeed && NavMode != GI_RaceDriverNavigationMode.SpeedAveraging && _minimumSpeed == -1f && _targetSpeedOverride == -1f)
 								{
-									flag5 = true;
+									needsRecovery = true;
 								}
 							}
 							else if (frontThreat.tiDistance < 5f && _currentSpeed < 5f)
 							{
-								Car carComponent = _trackManager.GetCarComponent(frontThreat.tiGameObject.GetInstanceID());
-								if (carComponent.GetCurrentMPH() < 5f)
+								Car frontCar = _trackManager.GetCarComponent(frontThreat.tiGameObject.GetInstanceID());
+								if (frontCar.GetCurrentMPH() < 5f)
 								{
-									flag5 = true;
+									needsRecovery = true;
 								}
 							}
-							if (flag5)
+							if (needsRecovery)
 							{
 								ActivateRecoveryMode(true);
 								_crashTimer = 0f;
@@ -723,7 +723,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 					}
 					else if (NavMode == GI_RaceDriverNavigationMode.Recovery)
 					{
-						if (f < 55f && num >= 0f && _currentSpeed > b)
+						if (headingError < 55f && velocityAlignment >= 0f && _currentSpeed > crawlSpeed)
 						{
 							ActivateRecoveryMode(false);
 							_crashTimer = 0f;
@@ -735,7 +735,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 						// FixedUpdate skip this block.
 						if (_crashTimer > 20f)
 						{
-							if ((double)((bumper + transmission + engine) / 3f) < 75.0 && !_finishedRace)
+							if ((bumper + transmission + engine) / 3f < 75.0 && !_finishedRace)
 							{
 								RetireFromRace();
 							}
@@ -744,70 +744,68 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 								StartCoroutine(ResetCar());
 							}
 						}
-						bool flag6 = false;
-						bool flag7 = false;
+						bool frontBlocked = false;
+						bool backBlocked = false;
 						// Two probe boxes, in front and behind, test for barriers or other cars. A
 						// hit on a collider that maps to this car's own Car is ignored. Any
 						// collider that maps to no Car counts as blocking.
-						Collider[] array = Physics.OverlapBox(base.transform.position + base.transform.forward * 3.045f + base.transform.up * 0.35f, new Vector3(1f, 0.19f, 0.925f), base.transform.rotation, LayerMask.GetMask("Track Barriers", "Car"));
-						Collider[] array2 = Physics.OverlapBox(base.transform.position - base.transform.forward * 3.19f + base.transform.up * 0.41f, new Vector3(1f, 0.32f, 0.925f), base.transform.rotation, LayerMask.GetMask("Track Barriers", "Car"));
-						Collider[] array3 = array;
-						foreach (Collider collider in array3)
+						Collider[] frontHits = Physics.OverlapBox(base.transform.position + base.transform.forward * 3.045f + base.transform.up * 0.35f, new Vector3(1f, 0.19f, 0.925f), base.transform.rotation, LayerMask.GetMask("Track Barriers", "Car"));
+						Collider[] backHits = Physics.OverlapBox(base.transform.position - base.transform.forward * 3.19f + base.transform.up * 0.41f, new Vector3(1f, 0.32f, 0.925f), base.transform.rotation, LayerMask.GetMask("Track Barriers", "Car"));
+						foreach (Collider collider in frontHits)
 						{
 							if (collider.gameObject.layer != LayerMask.NameToLayer("Car"))
 							{
-								flag6 = true;
+								frontBlocked = true;
 								break;
 							}
-							Car carComponent2 = _trackManager.GetCarComponent(collider.GetInstanceID());
-							if ((bool)carComponent2)
+							Car hitCar = _trackManager.GetCarComponent(collider.GetInstanceID());
+							if (hitCar)
 							{
-								if (carComponent2.GetInstanceID() != _car.GetInstanceID())
+								if (hitCar.GetInstanceID() != _car.GetInstanceID())
 								{
-									flag6 = true;
+									frontBlocked = true;
 									break;
 								}
 							}
 							else
 							{
-								flag6 = true;
+								frontBlocked = true;
 								break;
 							}
 						}
-						array3 = array2;
-						foreach (Collider collider2 in array3)
+						foreach (Collider collider in backHits)
 						{
-							if (collider2.gameObject.layer != LayerMask.NameToLayer("Car"))
+							if (collider.gameObject.layer != LayerMask.NameToLayer("Car"))
 							{
-								flag7 = true;
+								backBlocked = true;
 								break;
 							}
-							Car carComponent3 = _trackManager.GetCarComponent(collider2.GetInstanceID());
-							if ((bool)carComponent3)
+							Car hitCar = _trackManager.GetCarComponent(collider.GetInstanceID());
+							if (hitCar)
 							{
-								if (carComponent3.GetInstanceID() != _car.GetInstanceID())
+								if (hitCar.GetInstanceID() != _car.GetInstanceID())
 								{
-									flag7 = true;
+									backBlocked = true;
 									break;
 								}
 							}
 							else
 							{
-								flag7 = true;
+								backBlocked = true;
 								break;
 							}
 						}
 						// While reversing, switch to forward once the back is blocked, the time
 						// step runs out, or the heading is good again, but only if the front is
 						// clear.
-						if (_recoveryDriveMode == GI_RaceDriverRecoveryDriveMode.Reverse && (flag7 || _recoveryTimer > _recoveryStepMaxDuration || f < 55f) && !flag6)
+						if (_recoveryDriveMode == GI_RaceDriverRecoveryDriveMode.Reverse && (backBlocked || _recoveryTimer > _recoveryStepMaxDuration || headingError < 55f) && !frontBlocked)
 						{
 							_recoveryDriveMode = GI_RaceDriverRecoveryDriveMode.Forward;
 							_throttle = 0.25f;
 							_recoveryTimer = 0f;
 							_recoveryStepStartPosition = _transform.position;
 						}
-						else if ((_recoveryTimer > _recoveryStepMaxDuration || flag6) && ((_recoveryStepStartPosition - _transform.position).sqrMagnitude < 25f || flag6))
+						else if ((_recoveryTimer > _recoveryStepMaxDuration || frontBlocked) && ((_recoveryStepStartPosition - _transform.position).sqrMagnitude < 25f || frontBlocked))
 						{
 							_recoveryDriveMode = GI_RaceDriverRecoveryDriveMode.Reverse;
 							_throttle = -0.25f;
