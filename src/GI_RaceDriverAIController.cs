@@ -817,162 +817,158 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 					{
 						if (longRangeThreat.tiGameObject != null)
 						{
-							int num2 = LayerMask.GetMask("Car");
-							float d2 = 1f;
+							int carLayerMask = LayerMask.GetMask("Car");
+							float speedFactor = 1f;
 							Bounds bounds = longRangeThreat.tiCollider.bounds;
-							Vector3 p = _transform.InverseTransformPoint(bounds.center);
+							Vector3 threatLocal = _transform.InverseTransformPoint(bounds.center);
 							int threatInterface = _trackManager.GetControllerComponent(longRangeThreat.tiGameObject.GetInstanceID()).GetCurrentTarget();
 							threatTrackFlipped = _trackManager.GetTrackData(threatInterface, longRangeThreat.tiGameObject.transform, ref _threatTrackData, _transform);
-							float num3 = Vector3.Dot(_threatTrackData.LeftWallPlane.normal, bounds.center) - _threatTrackData.LeftWallPlane.distance;
-							float num4 = Vector3.Dot(_threatTrackData.RightWallPlane.normal, bounds.center) - _threatTrackData.RightWallPlane.distance;
+							float threatToLeftWall = Vector3.Dot(_threatTrackData.LeftWallPlane.normal, bounds.center) - _threatTrackData.LeftWallPlane.distance;
+							float threatToRightWall = Vector3.Dot(_threatTrackData.RightWallPlane.normal, bounds.center) - _threatTrackData.RightWallPlane.distance;
 							// Only plan around a long-range threat that lies between both track
 							// walls of its own interface. The wall distances below are the free
-							// gaps on the threat's left (num7) and right (num8).
-							if (num3 >= 0f && num4 >= 0f)
+							// gaps on the threat's left (leftGap) and right (rightGap).
+							if (threatToLeftWall >= 0f && threatToRightWall >= 0f)
 							{
-								float num5 = float.PositiveInfinity;
-								Vector3 vector = bounds.center - _threatTrackData.LeftWallPlane.normal * num3;
-								Vector3 a = new Vector3(bounds.min.x, bounds.center.y, bounds.max.z);
-								Vector3 a2 = new Vector3(bounds.max.x, bounds.center.y, bounds.max.z);
-								Vector3 a3 = new Vector3(bounds.max.x, bounds.center.y, bounds.min.z);
-								Vector3 a4 = new Vector3(bounds.min.x, bounds.center.y, bounds.min.z);
-								float num6 = (vector - a).sqrMagnitude;
-								if (num6 < num5)
+								float nearestCornerSqr = float.PositiveInfinity;
+								Vector3 wallPoint = bounds.center - _threatTrackData.LeftWallPlane.normal * threatToLeftWall;
+								Vector3 cornerMinXMaxZ = new Vector3(bounds.min.x, bounds.center.y, bounds.max.z);
+								Vector3 cornerMaxXMaxZ = new Vector3(bounds.max.x, bounds.center.y, bounds.max.z);
+								Vector3 cornerMaxXMinZ = new Vector3(bounds.max.x, bounds.center.y, bounds.min.z);
+								Vector3 cornerMinXMinZ = new Vector3(bounds.min.x, bounds.center.y, bounds.min.z);
+								float cornerDistanceSqr = (wallPoint - cornerMinXMaxZ).sqrMagnitude;
+								if (cornerDistanceSqr < nearestCornerSqr)
 								{
-									num5 = num6;
+									nearestCornerSqr = cornerDistanceSqr;
 								}
-								num6 = (vector - a2).sqrMagnitude;
-								if (num6 < num5)
+								cornerDistanceSqr = (wallPoint - cornerMaxXMaxZ).sqrMagnitude;
+								if (cornerDistanceSqr < nearestCornerSqr)
 								{
-									num5 = num6;
+									nearestCornerSqr = cornerDistanceSqr;
 								}
-								num6 = (vector - a3).sqrMagnitude;
-								if (num6 < num5)
+								cornerDistanceSqr = (wallPoint - cornerMaxXMinZ).sqrMagnitude;
+								if (cornerDistanceSqr < nearestCornerSqr)
 								{
-									num5 = num6;
+									nearestCornerSqr = cornerDistanceSqr;
 								}
-								num6 = (vector - a4).sqrMagnitude;
-								if (num6 < num5)
+								cornerDistanceSqr = (wallPoint - cornerMinXMinZ).sqrMagnitude;
+								if (cornerDistanceSqr < nearestCornerSqr)
 								{
-									num5 = num6;
+									nearestCornerSqr = cornerDistanceSqr;
 								}
-								float num7 = Mathf.Sqrt(num5);
-								vector = bounds.center - _threatTrackData.RightWallPlane.normal * num4;
-								num5 = (vector - a).sqrMagnitude;
-								num6 = (vector - a2).sqrMagnitude;
-								if (num6 < num5)
+								float leftGap = Mathf.Sqrt(nearestCornerSqr);
+								wallPoint = bounds.center - _threatTrackData.RightWallPlane.normal * threatToRightWall;
+								nearestCornerSqr = (wallPoint - cornerMinXMaxZ).sqrMagnitude;
+								cornerDistanceSqr = (wallPoint - cornerMaxXMaxZ).sqrMagnitude;
+								if (cornerDistanceSqr < nearestCornerSqr)
 								{
-									num5 = num6;
+									nearestCornerSqr = cornerDistanceSqr;
 								}
-								num6 = (vector - a3).sqrMagnitude;
-								if (num6 < num5)
+								cornerDistanceSqr = (wallPoint - cornerMaxXMinZ).sqrMagnitude;
+								if (cornerDistanceSqr < nearestCornerSqr)
 								{
-									num5 = num6;
+									nearestCornerSqr = cornerDistanceSqr;
 								}
-								num6 = (vector - a4).sqrMagnitude;
-								if (num6 < num5)
+								cornerDistanceSqr = (wallPoint - cornerMinXMinZ).sqrMagnitude;
+								if (cornerDistanceSqr < nearestCornerSqr)
 								{
-									num5 = num6;
+									nearestCornerSqr = cornerDistanceSqr;
 								}
-								float num8 = Mathf.Sqrt(num5);
-								bool flag8 = true;
-								bool flag9 = true;
+								float rightGap = Mathf.Sqrt(nearestCornerSqr);
+								bool leftPassable = true;
+								bool rightPassable = true;
 								// A side counts as passable only if the gap is at least
 								// AvoidanceWidth and that side's trigger has no car just ahead of
 								// this one.
-								if (num7 < AvoidanceWidth || leftThreat.tiClosestFrontSpaceObject != null)
+								if (leftGap < AvoidanceWidth || leftThreat.tiClosestFrontSpaceObject != null)
 								{
-									flag8 = false;
+									leftPassable = false;
 								}
-								if (num8 < AvoidanceWidth || rightThreat.tiClosestFrontSpaceObject != null)
+								if (rightGap < AvoidanceWidth || rightThreat.tiClosestFrontSpaceObject != null)
 								{
-									flag9 = false;
+									rightPassable = false;
 								}
-								if (flag8 && flag9)
+								if (leftPassable && rightPassable)
 								{
-									Vector3 vector2 = bounds.center - _threatTrackData.RightWallPlane.normal * (num4 - num8 * 0.5f);
-									Vector3 vector3 = bounds.center - _threatTrackData.LeftWallPlane.normal * (num3 - num7 * 0.5f);
-									float num9 = Vector3.Cross(_transform.forward, (vector3 - _currentPosition).normalized).magnitude;
-									float num10 = Vector3.Cross(_transform.forward, (vector2 - _currentPosition).normalized).magnitude;
-									float num11 = 0f;
-									num11 -= num10 * 2f;
-									num11 += num9 * 2f;
+									Vector3 rightGapPoint = bounds.center - _threatTrackData.RightWallPlane.normal * (threatToRightWall - rightGap * 0.5f);
+									Vector3 leftGapPoint = bounds.center - _threatTrackData.LeftWallPlane.normal * (threatToLeftWall - leftGap * 0.5f);
+									float leftGapTurn = Vector3.Cross(_transform.forward, (leftGapPoint - _currentPosition).normalized).magnitude;
+									float rightGapTurn = Vector3.Cross(_transform.forward, (rightGapPoint - _currentPosition).normalized).magnitude;
+									float sideScore = 0f;
+									sideScore -= rightGapTurn * 2f;
+									sideScore += leftGapTurn * 2f;
 									// Side score: a negative total picks the left gap, zero or
 									// more picks the right. Terms weigh the angle to each gap,
 									// this car's own wall margins, the relative gap widths (×5),
 									// which side of this car the threat is on, and sphere-cast
 									// hits of traffic 10 m along each gap.
-									num11 += (_trackData.LeftWallDistance - _trackData.RightWallDistance) / Mathf.Max(_trackData.LeftWallDistance, _trackData.RightWallDistance) * 0.5f;
-									num11 += (num8 - num7) / Mathf.Max(num7, num8) * 5f;
-									if (p.x > 0f)
+									sideScore += (_trackData.LeftWallDistance - _trackData.RightWallDistance) / Mathf.Max(_trackData.LeftWallDistance, _trackData.RightWallDistance) * 0.5f;
+									sideScore += (rightGap - leftGap) / Mathf.Max(leftGap, rightGap) * 5f;
+									if (threatLocal.x > 0f)
 									{
-										num11 -= 0.5f;
+										sideScore -= 0.5f;
 									}
 									else
 									{
-										num11 += 0.5f;
+										sideScore += 0.5f;
 									}
-									RaycastHit[] array4 = Physics.SphereCastAll(vector3, 1.5f, _threatTrackData.Direction, 10f, num2);
-									RaycastHit[] array5 = Physics.SphereCastAll(vector2, 1.5f, _threatTrackData.Direction, 10f, num2);
-									RaycastHit[] array6 = array4;
-									foreach (RaycastHit raycastHit in array6)
+									RaycastHit[] leftGapHits = Physics.SphereCastAll(leftGapPoint, 1.5f, _threatTrackData.Direction, 10f, carLayerMask);
+									RaycastHit[] rightGapHits = Physics.SphereCastAll(rightGapPoint, 1.5f, _threatTrackData.Direction, 10f, carLayerMask);
+									foreach (RaycastHit hit in leftGapHits)
 									{
-										num11 += 10f - raycastHit.distance;
+										sideScore += 10f - hit.distance;
 										// The speed factor gathers hit distances divided by 10. It
 										// is clamped to 0.1–1 below.
-										d2 += raycastHit.distance / 10f;
+										speedFactor += hit.distance / 10f;
 									}
-									array6 = array5;
-									foreach (RaycastHit raycastHit2 in array6)
+									foreach (RaycastHit hit in rightGapHits)
 									{
-										num11 -= 10f - raycastHit2.distance;
-										d2 += raycastHit2.distance / 10f;
+										sideScore -= 10f - hit.distance;
+										speedFactor += hit.distance / 10f;
 									}
-									if (num11 < 0f)
+									if (sideScore < 0f)
 									{
-										vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, threatTrackFlipped);
-										_vectorToTarget = vector3 - _currentPosition;
+										leftGapPoint = GetApproachVector(leftGapPoint, threatInterface, Vector3.Distance(_currentPosition, leftGapPoint) / 2f, true, leftGap, threatTrackFlipped);
+										_vectorToTarget = leftGapPoint - _currentPosition;
 										overtaking = true;
 									}
 									else
 									{
-										vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, threatTrackFlipped);
-										_vectorToTarget = vector2 - _currentPosition;
+										rightGapPoint = GetApproachVector(rightGapPoint, threatInterface, Vector3.Distance(_currentPosition, rightGapPoint) / 2f, false, rightGap, threatTrackFlipped);
+										_vectorToTarget = rightGapPoint - _currentPosition;
 										overtaking = true;
 									}
 								}
-								else if (flag8)
+								else if (leftPassable)
 								{
-									Vector3 vector3 = bounds.center - _threatTrackData.LeftWallPlane.normal * (num3 - num7 * 0.5f);
-									RaycastHit[] array7 = Physics.SphereCastAll(vector3, 1.5f, _threatTrackData.Direction, 10f, num2);
-									RaycastHit[] array8 = array7;
-									foreach (RaycastHit raycastHit3 in array8)
+									Vector3 leftGapPoint = bounds.center - _threatTrackData.LeftWallPlane.normal * (threatToLeftWall - leftGap * 0.5f);
+									RaycastHit[] leftGapHits = Physics.SphereCastAll(leftGapPoint, 1.5f, _threatTrackData.Direction, 10f, carLayerMask);
+									foreach (RaycastHit hit in leftGapHits)
 									{
-										float num12 = raycastHit3.distance / 10f;
-										if (num12 < d2)
+										float hitFactor = hit.distance / 10f;
+										if (hitFactor < speedFactor)
 										{
-											d2 = num12;
+											speedFactor = hitFactor;
 										}
 									}
-									vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, threatTrackFlipped);
-									_vectorToTarget = vector3 - _currentPosition;
+									leftGapPoint = GetApproachVector(leftGapPoint, threatInterface, Vector3.Distance(_currentPosition, leftGapPoint) / 2f, true, leftGap, threatTrackFlipped);
+									_vectorToTarget = leftGapPoint - _currentPosition;
 									overtaking = true;
 								}
-								else if (flag9)
+								else if (rightPassable)
 								{
-									Vector3 vector2 = bounds.center - _threatTrackData.RightWallPlane.normal * (num4 - num8 * 0.5f);
-									RaycastHit[] array9 = Physics.SphereCastAll(vector2, 1.5f, _threatTrackData.Direction, 10f, num2);
-									RaycastHit[] array10 = array9;
-									foreach (RaycastHit raycastHit4 in array10)
+									Vector3 rightGapPoint = bounds.center - _threatTrackData.RightWallPlane.normal * (threatToRightWall - rightGap * 0.5f);
+									RaycastHit[] rightGapHits = Physics.SphereCastAll(rightGapPoint, 1.5f, _threatTrackData.Direction, 10f, carLayerMask);
+									foreach (RaycastHit hit in rightGapHits)
 									{
-										float num13 = raycastHit4.distance / 10f;
-										if (num13 < d2)
+										float hitFactor = hit.distance / 10f;
+										if (hitFactor < speedFactor)
 										{
-											d2 = num13;
+											speedFactor = hitFactor;
 										}
 									}
-									vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, threatTrackFlipped);
-									_vectorToTarget = vector2 - _currentPosition;
+									rightGapPoint = GetApproachVector(rightGapPoint, threatInterface, Vector3.Distance(_currentPosition, rightGapPoint) / 2f, false, rightGap, threatTrackFlipped);
+									_vectorToTarget = rightGapPoint - _currentPosition;
 									overtaking = true;
 								}
 								else
@@ -980,70 +976,68 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 									// With neither gap wide enough, a partial gap is sometimes
 									// tried at random. The chance is the gap as a fraction of
 									// AvoidanceWidth, but only above 0.25 on the left or 0.6 on
-									// the right. If none is tried, d2 becomes 0, so the speed
+									// the right. If none is tried, speedFactor becomes 0, so the speed
 									// below floors to 5 MPH plus the threat's speed.
-									bool flag10 = true;
-									if (num7 > num8 && leftThreat.tiClosestFrontSpaceObject == null)
+									bool noGapTried = true;
+									if (leftGap > rightGap && leftThreat.tiClosestFrontSpaceObject == null)
 									{
-										float num14 = num7 / AvoidanceWidth;
-										if (UnityEngine.Random.value < num14 && num14 > 0.25f)
+										float leftGapFraction = leftGap / AvoidanceWidth;
+										if (UnityEngine.Random.value < leftGapFraction && leftGapFraction > 0.25f)
 										{
-											Vector3 vector3 = bounds.center - _threatTrackData.LeftWallPlane.normal * (num3 - num7 * 0.5f);
-											RaycastHit[] array11 = Physics.SphereCastAll(vector3, 1.5f, _threatTrackData.Direction, 10f, num2);
-											RaycastHit[] array12 = array11;
-											foreach (RaycastHit raycastHit5 in array12)
+											Vector3 leftGapPoint = bounds.center - _threatTrackData.LeftWallPlane.normal * (threatToLeftWall - leftGap * 0.5f);
+											RaycastHit[] leftGapHits = Physics.SphereCastAll(leftGapPoint, 1.5f, _threatTrackData.Direction, 10f, carLayerMask);
+											foreach (RaycastHit hit in leftGapHits)
 											{
-												float num15 = raycastHit5.distance / 10f;
-												if (num15 < d2)
+												float hitFactor = hit.distance / 10f;
+												if (hitFactor < speedFactor)
 												{
-													d2 = num15;
+													speedFactor = hitFactor;
 												}
 											}
-											vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, threatTrackFlipped);
-											_vectorToTarget = vector3 - _currentPosition;
-											flag10 = false;
+											leftGapPoint = GetApproachVector(leftGapPoint, threatInterface, Vector3.Distance(_currentPosition, leftGapPoint) / 2f, true, leftGap, threatTrackFlipped);
+											_vectorToTarget = leftGapPoint - _currentPosition;
+											noGapTried = false;
 											overtaking = true;
 										}
 									}
 									else if (rightThreat.tiClosestFrontSpaceObject == null)
 									{
-										float num16 = num8 / AvoidanceWidth;
-										if (UnityEngine.Random.value < num16 && num16 > 0.6f)
+										float rightGapFraction = rightGap / AvoidanceWidth;
+										if (UnityEngine.Random.value < rightGapFraction && rightGapFraction > 0.6f)
 										{
-											Vector3 vector2 = bounds.center - _threatTrackData.RightWallPlane.normal * (num4 - num8 * 0.5f);
-											RaycastHit[] array13 = Physics.SphereCastAll(vector2, 1.5f, _threatTrackData.Direction, 10f, num2);
-											RaycastHit[] array14 = array13;
-											foreach (RaycastHit raycastHit6 in array14)
+											Vector3 rightGapPoint = bounds.center - _threatTrackData.RightWallPlane.normal * (threatToRightWall - rightGap * 0.5f);
+											RaycastHit[] rightGapHits = Physics.SphereCastAll(rightGapPoint, 1.5f, _threatTrackData.Direction, 10f, carLayerMask);
+											foreach (RaycastHit hit in rightGapHits)
 											{
-												float num17 = raycastHit6.distance / 10f;
-												if (num17 < d2)
+												float hitFactor = hit.distance / 10f;
+												if (hitFactor < speedFactor)
 												{
-													d2 = num17;
+													speedFactor = hitFactor;
 												}
 											}
-											vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, threatTrackFlipped);
-											_vectorToTarget = vector2 - _currentPosition;
-											flag10 = false;
+											rightGapPoint = GetApproachVector(rightGapPoint, threatInterface, Vector3.Distance(_currentPosition, rightGapPoint) / 2f, false, rightGap, threatTrackFlipped);
+											_vectorToTarget = rightGapPoint - _currentPosition;
+											noGapTried = false;
 											overtaking = true;
 										}
 									}
-									if (flag10)
+									if (noGapTried)
 									{
-										d2 = 0f;
+										speedFactor = 0f;
 									}
 								}
-								if (d2 != 0f)
+								if (speedFactor != 0f)
 								{
-									d2 = Mathf.Clamp(d2, 0.1f, 1f);
+									speedFactor = Mathf.Clamp(speedFactor, 0.1f, 1f);
 								}
 								if (longRangeThreat.tiDistance < 100f)
 								{
 									// Example: a threat 25 m ahead, facing straight at the target,
-									// with d2 of 1, gives 0.5 × 1 × 0.7 = 0.35 of the line speed.
+									// with speedFactor of 1, gives 0.5 × 1 × 0.7 = 0.35 of the line speed.
 									// The result is clamped to at least 5, and the threat's
 									// forward speed is then added, so the car trails rather than
 									// stops.
-									_targetSpeed = _currentTargetSpeed * (Mathf.Clamp(longRangeThreat.tiDistance / 50f, 0.3f, 1f) * Mathf.Clamp01(Vector3.Dot(_transform.forward, _vectorToTarget.normalized)) * (d2 * 0.7f));
+									_targetSpeed = _currentTargetSpeed * (Mathf.Clamp(longRangeThreat.tiDistance / 50f, 0.3f, 1f) * Mathf.Clamp01(Vector3.Dot(_transform.forward, _vectorToTarget.normalized)) * (speedFactor * 0.7f));
 									_targetSpeed = Mathf.Clamp(_targetSpeed, 5f, _currentTargetSpeed);
 									_targetSpeed += Mathf.Clamp(Vector3.Dot(_trackManager.GetRigidbodyComponent(longRangeThreat.tiGameObject.GetInstanceID()).velocity, _transform.forward) * GI_Math.MPSTOMPH, 0f, _currentTargetSpeed);
 								}
