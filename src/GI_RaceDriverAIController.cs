@@ -1061,72 +1061,72 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 						{
 							if (NavMode == GI_RaceDriverNavigationMode.SpeedAveraging && _laneInfo.CarCount > 0)
 							{
-								float num18 = _laneInfo.CarSpeedSum / (float)_laneInfo.CarCount;
-								if (num18 < _targetSpeed)
+								float averageLaneSpeed = _laneInfo.CarSpeedSum / _laneInfo.CarCount;
+								if (averageLaneSpeed < _targetSpeed)
 								{
-									_targetSpeed = num18;
+									_targetSpeed = averageLaneSpeed;
 									if (_targetSpeed < 0f)
 									{
 										_targetSpeed = 0f;
 									}
 								}
 							}
-							float num19 = 999999f;
-							Vector3 b2 = Vector3.zero;
-							bool flag11 = false;
-							float num20 = 999999f;
-							GameObject tiGameObject = null;
-							Vector3 velocity = _rigidBody.velocity;
-							velocity.y = 0f;
-							Vector3 start = _transform.position - _transform.forward * 1f;
-							Vector3 vector4 = _transform.position + velocity;
-							vector4.y = (start.y = 0f);
+							float earliestContactTime = 999999f;
+							Vector3 contactCarVelocity = Vector3.zero;
+							bool collisionAhead = false;
+							float contactCarDistance = 999999f;
+							GameObject contactCar = null;
+							Vector3 ownVelocity = _rigidBody.velocity;
+							ownVelocity.y = 0f;
+							Vector3 ownStart = _transform.position - _transform.forward * 1f;
+							Vector3 ownEnd = _transform.position + ownVelocity;
+							ownEnd.y = (ownStart.y = 0f);
 							// For each car of interest ahead, sweep both cars one second along
 							// their flat velocities. The nearest car on a collision course sets
 							// the brake amount.
-							foreach (GI_RaceDriverAIThreatInfo item in _interestObjects)
+							foreach (GI_RaceDriverAIThreatInfo interest in _interestObjects)
 							{
-								Transform transform = item.tiGameObject.transform;
-								if (!(Vector3.Dot(_transform.forward, transform.position - _transform.position) <= 0f))
+								Transform otherTransform = interest.tiGameObject.transform;
+								if (!(Vector3.Dot(_transform.forward, otherTransform.position - _transform.position) <= 0f))
 								{
-									float num21 = Vector3.Distance(transform.position, _transform.position);
-									if (!(num21 >= num20))
+									float distanceToCar = Vector3.Distance(otherTransform.position, _transform.position);
+									if (!(distanceToCar >= contactCarDistance))
 									{
-										Vector3 velocity2 = item.tiCollider.attachedRigidbody.velocity;
-										velocity2.y = 0f;
-										Vector3 start2 = transform.position - transform.forward * 1f;
-										Vector3 end = transform.position + velocity2;
-										end.y = (start2.y = 0f);
-										float t = 1f;
-										float t2 = 1f;
-										if (GI_Math.SphereSweepSphere(1.5f, start, vector4, 1.5f, start2, end, ref t, ref t2) && t >= 0f && t < num19)
+										Vector3 otherVelocity = interest.tiCollider.attachedRigidbody.velocity;
+										otherVelocity.y = 0f;
+										Vector3 otherStart = otherTransform.position - otherTransform.forward * 1f;
+										Vector3 otherEnd = otherTransform.position + otherVelocity;
+										otherEnd.y = (otherStart.y = 0f);
+										float contactTime = 1f;
+										float otherContactTime = 1f;
+										if (GI_Math.SphereSweepSphere(1.5f, ownStart, ownEnd, 1.5f, otherStart, otherEnd, ref contactTime, ref otherContactTime) && contactTime >= 0f && contactTime < earliestContactTime)
 										{
-											flag11 = true;
-											num19 = t;
-											b2.x = velocity2.x;
-											b2.y = velocity2.y;
-											b2.z = velocity2.z;
-											tiGameObject = item.tiGameObject;
-											num20 = num21;
+											collisionAhead = true;
+											earliestContactTime = contactTime;
+											contactCarVelocity.x = otherVelocity.x;
+											contactCarVelocity.y = otherVelocity.y;
+											contactCarVelocity.z = otherVelocity.z;
+											contactCar = interest.tiGameObject;
+											contactCarDistance = distanceToCar;
 										}
 									}
 								}
 							}
-							if (flag11)
+							if (collisionAhead)
 							{
 								// The closing speed is converted with 2.2369363 (metres per second
 								// to MPH). Braking fades out as the travel distance before contact
 								// nears 70 m.
-								float magnitude = (_rigidBody.velocity * num19).magnitude;
-								float num22 = Vector3.Dot(_transform.forward, _rigidBody.velocity);
-								if (num22 > 1f)
+								float travelToContact = (_rigidBody.velocity * earliestContactTime).magnitude;
+								float ownForwardSpeed = Vector3.Dot(_transform.forward, _rigidBody.velocity);
+								if (ownForwardSpeed > 1f)
 								{
-									float num23 = Vector3.Dot(_transform.forward, _trackManager.GetRigidbodyComponent(tiGameObject.GetInstanceID()).velocity);
-									float num24 = (num22 - num23) * 2.2369363f;
-									if (num24 > 0f)
+									float otherForwardSpeed = Vector3.Dot(_transform.forward, _trackManager.GetRigidbodyComponent(contactCar.GetInstanceID()).velocity);
+									float closingSpeed = (ownForwardSpeed - otherForwardSpeed) * GI_Math.MPSTOMPH;
+									if (closingSpeed > 0f)
 									{
-										float num25 = 1f - Mathf.Clamp01(magnitude / 70f);
-										_targetSpeed -= num24 * num25;
+										float brakeWeight = 1f - Mathf.Clamp01(travelToContact / 70f);
+										_targetSpeed -= closingSpeed * brakeWeight;
 										if (_targetSpeed < 0f)
 										{
 											_targetSpeed = 0f;
@@ -1136,28 +1136,28 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 							}
 							if (leftThreat.tiGameObject != null)
 							{
-								Transform transform2 = leftThreat.tiGameObject.transform;
-								GI_RaceDriverAbstractController controllerComponent = _trackManager.GetControllerComponent(leftThreat.tiGameObject.GetInstanceID());
-								Car carComponent4 = _trackManager.GetCarComponent(leftThreat.tiGameObject.GetInstanceID());
-								Vector3 vector5 = _transform.InverseTransformPoint(transform2.position);
-								float num26 = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
-								float num27 = Vector3.Dot(_currentTarget.position - transform2.position, _trackData.Direction);
+								Transform leftTransform = leftThreat.tiGameObject.transform;
+								GI_RaceDriverAbstractController leftController = _trackManager.GetControllerComponent(leftThreat.tiGameObject.GetInstanceID());
+								Car leftCar = _trackManager.GetCarComponent(leftThreat.tiGameObject.GetInstanceID());
+								Vector3 leftLocal = _transform.InverseTransformPoint(leftTransform.position);
+								float ownDistanceToTarget = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
+								float leftDistanceToTarget = Vector3.Dot(_currentTarget.position - leftTransform.position, _trackData.Direction);
 								// A car on our own line on the left, slightly behind the current
 								// target and within 30 m ahead, eases our speed toward 55% of its
 								// speed, more strongly the closer it is. If it is just behind and
 								// alongside, steering that way is blocked.
-								if (controllerComponent.GetCurrentRaceLine() == _tempRLN && carComponent4.GetCurrentMPH() > 10f)
+								if (leftController.GetCurrentRaceLine() == _tempRLN && leftCar.GetCurrentMPH() > 10f)
 								{
-									if (num27 < num26)
+									if (leftDistanceToTarget < ownDistanceToTarget)
 									{
-										if (vector5.z > 0f && vector5.z < 30f && Mathf.Abs(vector5.x) > 4f)
+										if (leftLocal.z > 0f && leftLocal.z < 30f && Mathf.Abs(leftLocal.x) > 4f)
 										{
-											float currentMPH = carComponent4.GetCurrentMPH();
-											float num28 = 1f - Mathf.Clamp01(vector5.z / 30f);
-											_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, currentMPH * 0.55f, num28));
+											float leftMPH = leftCar.GetCurrentMPH();
+											float leftCloseness = 1f - Mathf.Clamp01(leftLocal.z / 30f);
+											_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, leftMPH * 0.55f, leftCloseness));
 										}
 									}
-									else if (vector5.z > -0.3f && vector5.z < 0f && Mathf.Abs(vector5.x) > 4f)
+									else if (leftLocal.z > -0.3f && leftLocal.z < 0f && Mathf.Abs(leftLocal.x) > 4f)
 									{
 										leftCarAlongside = true;
 									}
@@ -1165,16 +1165,16 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 							}
 							else
 							{
-								int num29 = -1;
+								int nextLeftLine = -1;
 								// With the left side clear during a merge, move one line left, but
 								// only once the previous lane change has finished blending.
 								if (_mergeInProgress && _laneChangeDecisionCounter > 0 && _laneChangeInterpolator >= _laneChangeDuration)
 								{
-									num29 = _trackManager.GetNextLeftRaceLineNode(_currentInterfaceNum, _tempRLN);
-									if (num29 != -1 && num29 != CurrRLN)
+									nextLeftLine = _trackManager.GetNextLeftRaceLineNode(_currentInterfaceNum, _tempRLN);
+									if (nextLeftLine != -1 && nextLeftLine != CurrRLN)
 									{
 										_prevRLN = _tempRLN;
-										CurrRLN = (_tempRLN = num29);
+										CurrRLN = (_tempRLN = nextLeftLine);
 										_laneChangeDecisionCounter = 0;
 										_laneChangeInterpolator = 0f;
 									}
@@ -1182,24 +1182,24 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 							}
 							if (rightThreat.tiGameObject != null)
 							{
-								Transform transform3 = rightThreat.tiGameObject.transform;
-								GI_RaceDriverAbstractController controllerComponent2 = _trackManager.GetControllerComponent(rightThreat.tiGameObject.GetInstanceID());
-								Vector3 vector6 = _transform.InverseTransformPoint(transform3.position);
-								Car carComponent5 = _trackManager.GetCarComponent(rightThreat.tiGameObject.GetInstanceID());
-								float num30 = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
-								float num31 = Vector3.Dot(_currentTarget.position - transform3.position, _trackData.Direction);
-								if (controllerComponent2.GetCurrentRaceLine() == _tempRLN && carComponent5.GetCurrentMPH() > 10f)
+								Transform rightTransform = rightThreat.tiGameObject.transform;
+								GI_RaceDriverAbstractController rightController = _trackManager.GetControllerComponent(rightThreat.tiGameObject.GetInstanceID());
+								Vector3 rightLocal = _transform.InverseTransformPoint(rightTransform.position);
+								Car rightCar = _trackManager.GetCarComponent(rightThreat.tiGameObject.GetInstanceID());
+								float ownDistanceToTarget = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
+								float rightDistanceToTarget = Vector3.Dot(_currentTarget.position - rightTransform.position, _trackData.Direction);
+								if (rightController.GetCurrentRaceLine() == _tempRLN && rightCar.GetCurrentMPH() > 10f)
 								{
-									if (num31 < num30)
+									if (rightDistanceToTarget < ownDistanceToTarget)
 									{
-										if (vector6.z > 0f && vector6.z < 30f && Mathf.Abs(vector6.x) > 4f)
+										if (rightLocal.z > 0f && rightLocal.z < 30f && Mathf.Abs(rightLocal.x) > 4f)
 										{
-											float currentMPH2 = carComponent5.GetCurrentMPH();
-											float num32 = 1f - Mathf.Clamp01(vector6.z / 30f);
-											_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, currentMPH2 * 0.55f, num32));
+											float rightMPH = rightCar.GetCurrentMPH();
+											float rightCloseness = 1f - Mathf.Clamp01(rightLocal.z / 30f);
+											_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, rightMPH * 0.55f, rightCloseness));
 										}
 									}
-									else if (vector6.z > -0.3f && vector6.z < 0f && Mathf.Abs(vector6.x) > 4f)
+									else if (rightLocal.z > -0.3f && rightLocal.z < 0f && Mathf.Abs(rightLocal.x) > 4f)
 									{
 										rightCarAlongside = true;
 									}
@@ -1210,17 +1210,17 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 							// no-change interfaces, or while merging.
 							if (!_currentTarget.noLaneChange && _currentTarget.raceLineNodeCount != 1 && _laneChangeInterpolator >= _laneChangeDuration && _laneChangeDecisionCounter > 1000 - SkillLevel * 100 && !_mergeInProgress && _laneInfo.Distance[_tempRLN] != float.PositiveInfinity)
 							{
-								int num33 = _tempRLN;
-								float num34 = _laneInfo.Speed[num33];
-								int nextRightRaceLineNode;
-								bool flag12 = false;
+								int bestLine = _tempRLN;
+								float bestLineSpeed = _laneInfo.Speed[bestLine];
+								int candidateLine;
+								bool foundEmptyLine = false;
 								if (rightThreat.tiGameObject == null)
 								{
-									nextRightRaceLineNode = _tempRLN;
+									candidateLine = _tempRLN;
 									while (true)
 									{
-										nextRightRaceLineNode = _trackManager.GetNextRightRaceLineNode(_currentInterfaceNum, nextRightRaceLineNode);
-										if (nextRightRaceLineNode == -1)
+										candidateLine = _trackManager.GetNextRightRaceLineNode(_currentInterfaceNum, candidateLine);
+										if (candidateLine == -1)
 										{
 											break;
 										}
@@ -1228,44 +1228,44 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 										// empty one. Empty lines keep an infinite distance because
 										// no car registered on them. Right is tried before left,
 										// and an empty right line ends the search.
-										if (_laneInfo.Speed[nextRightRaceLineNode] > num34 || _laneInfo.Distance[nextRightRaceLineNode] == float.PositiveInfinity)
+										if (_laneInfo.Speed[candidateLine] > bestLineSpeed || _laneInfo.Distance[candidateLine] == float.PositiveInfinity)
 										{
-											num33 = nextRightRaceLineNode;
-											num34 = _laneInfo.Speed[nextRightRaceLineNode];
-											if (_laneInfo.Distance[nextRightRaceLineNode] == float.PositiveInfinity)
+											bestLine = candidateLine;
+											bestLineSpeed = _laneInfo.Speed[candidateLine];
+											if (_laneInfo.Distance[candidateLine] == float.PositiveInfinity)
 											{
-												flag12 = true;
+												foundEmptyLine = true;
 												break;
 											}
 										}
 									}
 								}
-								if (leftThreat.tiGameObject == null && !flag12)
+								if (leftThreat.tiGameObject == null && !foundEmptyLine)
 								{
-									nextRightRaceLineNode = _tempRLN;
+									candidateLine = _tempRLN;
 									while (true)
 									{
-										nextRightRaceLineNode = _trackManager.GetNextLeftRaceLineNode(_currentInterfaceNum, nextRightRaceLineNode);
-										if (nextRightRaceLineNode == -1)
+										candidateLine = _trackManager.GetNextLeftRaceLineNode(_currentInterfaceNum, candidateLine);
+										if (candidateLine == -1)
 										{
 											break;
 										}
-										if (_laneInfo.Speed[nextRightRaceLineNode] > num34 || _laneInfo.Distance[nextRightRaceLineNode] == float.PositiveInfinity)
+										if (_laneInfo.Speed[candidateLine] > bestLineSpeed || _laneInfo.Distance[candidateLine] == float.PositiveInfinity)
 										{
-											num33 = nextRightRaceLineNode;
-											num34 = _laneInfo.Speed[nextRightRaceLineNode];
-											if (_laneInfo.Distance[nextRightRaceLineNode] == float.PositiveInfinity)
+											bestLine = candidateLine;
+											bestLineSpeed = _laneInfo.Speed[candidateLine];
+											if (_laneInfo.Distance[candidateLine] == float.PositiveInfinity)
 											{
-												flag12 = true;
+												foundEmptyLine = true;
 												break;
 											}
 										}
 									}
 								}
-								if (flag12 || (num33 != _tempRLN && num33 != -1))
+								if (foundEmptyLine || (bestLine != _tempRLN && bestLine != -1))
 								{
 									_prevRLN = _tempRLN;
-									CurrRLN = num33;
+									CurrRLN = bestLine;
 									_laneChangeDecisionCounter = 0;
 									_laneChangeInterpolator = 0f;
 								}
@@ -1276,14 +1276,14 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 						// sensitivity, and stops inside 5 m.
 						if (frontThreat.tiGameObject != null && _targetSpeed > 0f)
 						{
-							Car carComponent6 = _trackManager.GetCarComponent(frontThreat.tiGameObject.GetInstanceID());
-							float currentMPH3 = carComponent6.GetCurrentMPH();
-							GI_RaceDriverAbstractController controllerComponent3 = _trackManager.GetControllerComponent(frontThreat.tiGameObject.GetInstanceID());
-							if (currentMPH3 < GetCurrentMPH() && (controllerComponent3.GetCurrentRaceLine() == GetCurrentRaceLine() || _mergeInProgress))
+							Car frontCar = _trackManager.GetCarComponent(frontThreat.tiGameObject.GetInstanceID());
+							float frontMPH = frontCar.GetCurrentMPH();
+							GI_RaceDriverAbstractController frontController = _trackManager.GetControllerComponent(frontThreat.tiGameObject.GetInstanceID());
+							if (frontMPH < GetCurrentMPH() && (frontController.GetCurrentRaceLine() == GetCurrentRaceLine() || _mergeInProgress))
 							{
-								float num35 = ((_sensitivityOverride == -1f) ? _frontColliderSensitivity : _sensitivityOverride);
-								float t3 = 1f - Mathf.Clamp01(frontThreat.tiDistance / (((BoxCollider)frontThreat.tiTrigger).size.z * num35));
-								_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, currentMPH3 * 0.75f, t3));
+								float sensitivity = ((_sensitivityOverride == -1f) ? _frontColliderSensitivity : _sensitivityOverride);
+								float frontCloseness = 1f - Mathf.Clamp01(frontThreat.tiDistance / (((BoxCollider)frontThreat.tiTrigger).size.z * sensitivity));
+								_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, frontMPH * 0.75f, frontCloseness));
 								if (_targetSpeed <= 0.1f || frontThreat.tiDistance < 5f)
 								{
 									_targetSpeed = 0f;
