@@ -1323,70 +1323,70 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 				_targetSpeed *= (bumper / 100f * 2f + transmission / 100f) / 3f;
 				_vectorToTarget.y = 0f;
 				_vectorToTarget.Normalize();
-				Vector3 vector7 = new Vector3(_transform.forward.x, 0f, _transform.forward.z);
+				Vector3 flatForward = new Vector3(_transform.forward.x, 0f, _transform.forward.z);
 				// The cross product's magnitude is the sine of the heading error, and its y sign
 				// gives the turn direction. Error 30 degrees gives 0.5 × 7.5 = 3.75, which is
 				// later clamped to 1.
-				Vector3 vector8 = Vector3.Cross(vector7.normalized, _vectorToTarget);
-				float num36 = 0f;
-				float num37 = Mathf.Max(vector8.magnitude, 0f);
+				Vector3 headingCross = Vector3.Cross(flatForward.normalized, _vectorToTarget);
+				float steerDemand = 0f;
+				float headingErrorSine = Mathf.Max(headingCross.magnitude, 0f);
 				// For the first 250 ticks, steering gain scales with the fraction of top speed, so
 				// cars on the grid do not jerk the wheel at launch. GetTopSpeed is multiplied by
 				// MPSTOMPH, so it is taken as metres per second.
 				if (_gameFrameCounter > 250)
 				{
-					num36 = num37 * 7.5f;
+					steerDemand = headingErrorSine * 7.5f;
 				}
 				else
 				{
-					num36 = num37 * 7.5f * (_car.GetCurrentMPH() / (_car.GetTopSpeed() * GI_Math.MPSTOMPH));
+					steerDemand = headingErrorSine * 7.5f * (_car.GetCurrentMPH() / (_car.GetTopSpeed() * GI_Math.MPSTOMPH));
 				}
-				if (vector8.y < 0f)
+				if (headingCross.y < 0f)
 				{
-					num36 = 0f - num36;
+					steerDemand = 0f - steerDemand;
 				}
 				if (NavMode == GI_RaceDriverNavigationMode.Recovery)
 				{
-					_steering = Mathf.Clamp(num36, -1f, 1f);
+					_steering = Mathf.Clamp(steerDemand, -1f, 1f);
 					if (_recoveryDriveMode == GI_RaceDriverRecoveryDriveMode.Reverse)
 					{
 						// Reverse uses five times the gain and flips the sign, because the wheels
 						// steer the rear the other way when backing up.
-						_steering = Mathf.Clamp(num36 * 5f, -1f, 1f);
+						_steering = Mathf.Clamp(steerDemand * 5f, -1f, 1f);
 						_steering = 0f - _steering;
 					}
 					else
 					{
-						_steering = Mathf.Lerp(_steering, Mathf.Clamp(num36, -1f, 1f), 0.25f);
+						_steering = Mathf.Lerp(_steering, Mathf.Clamp(steerDemand, -1f, 1f), 0.25f);
 					}
 				}
 				else
 				{
 					// Steering smoothing grows with speed: at 40 MPH with a bias of 80 it blends
 					// halfway toward the new value. Near standstill the old value is held.
-					float t4 = Mathf.Min(_currentSpeed / _maxSpeedBias, 1f);
-					float num38 = Mathf.Lerp(_steering, Mathf.Clamp(num36, -1f, 1f), t4);
+					float steerBlend = Mathf.Min(_currentSpeed / _maxSpeedBias, 1f);
+					float newSteering = Mathf.Lerp(_steering, Mathf.Clamp(steerDemand, -1f, 1f), steerBlend);
 					if (_isBraking)
 					{
-						num38 = Mathf.Sign(num36);
+						newSteering = Mathf.Sign(steerDemand);
 					}
 					// Turning toward a side car that is flagged alongside is cancelled, so the car
 					// holds its line instead of side-swiping.
-					if (num38 < 0f && leftCarAlongside)
+					if (newSteering < 0f && leftCarAlongside)
 					{
-						num38 = 0f;
+						newSteering = 0f;
 					}
-					else if (num38 > 0f && rightCarAlongside)
+					else if (newSteering > 0f && rightCarAlongside)
 					{
-						num38 = 0f;
+						newSteering = 0f;
 					}
 					if (overtaking)
 					{
-						_steering = Mathf.Clamp(num36, -1f, 1f);
+						_steering = Mathf.Clamp(steerDemand, -1f, 1f);
 					}
 					else
 					{
-						_steering = num38;
+						_steering = newSteering;
 					}
 				}
 				if (NavMode == GI_RaceDriverNavigationMode.Recovery)
@@ -1403,7 +1403,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 					{
 						// Forward recovery speed falls as the heading error grows: 50 MPH straight
 						// ahead, floored at 10 when turned a full 90 degrees off.
-						_targetSpeed = Mathf.Max(50f * (1f - num37), 10f);
+						_targetSpeed = Mathf.Max(50f * (1f - headingErrorSine), 10f);
 						throttleDemand = CalculateIdealThrottle(_currentSpeed, _targetSpeed);
 					}
 				}
