@@ -1466,8 +1466,8 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 	{
 		if (targetSpeed >= currentSpeed)
 		{
-			float num = 15f;
-			return Mathf.Clamp01((targetSpeed - currentSpeed) / num);
+			float fullThrottleGap = 15f;
+			return Mathf.Clamp01((targetSpeed - currentSpeed) / fullThrottleGap);
 		}
 		// This dead band stops the car braking for small overshoots. With target 0 it still brakes
 		// until the car is under 5 MPH.
@@ -1475,8 +1475,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		{
 			return 0f;
 		}
-		float num2 = (0f - Mathf.Clamp01((currentSpeed - targetSpeed) * 0.015f));
-		return num2;
+		return 0f - Mathf.Clamp01((currentSpeed - targetSpeed) * 0.015f);
 	}
 
 	/// <summary>
@@ -1486,46 +1485,46 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 	/// </summary>
 	public Vector3 GetApproachVector(Vector3 targetPos, int obstructionTargetInterface, float distanceToPreempt, bool left, float space, bool flipped)
 	{
-		int num = 0;
-		float num2 = distanceToPreempt;
+		int step = 0;
+		float remainingDistance = distanceToPreempt;
 		if (_connectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
 		{
 			return Vector3.zero;
 		}
 		if (left)
 		{
-			while (num < 250)
+			while (step < 250)
 			{
 				obstructionTargetInterface = ((obstructionTargetInterface != 0) ? (obstructionTargetInterface - 1) : (obstructionTargetInterface = _trackManager.GetInterfaceCount() - 1));
-				GI_RaceTrackManager_TrackInterface gI_RaceTrackManager_TrackInterface = _trackManager.GetInterface(obstructionTargetInterface);
-				Vector3 vector = (flipped ? (gI_RaceTrackManager_TrackInterface.rightWallNode - gI_RaceTrackManager_TrackInterface.right * (space * 0.5f)) : (gI_RaceTrackManager_TrackInterface.leftWallNode + gI_RaceTrackManager_TrackInterface.right * (space * 0.5f)));
-				Vector3 normalized = (vector - targetPos).normalized;
-				float num3 = Vector3.Distance(vector, targetPos);
-				if (num3 > num2)
+				GI_RaceTrackManager_TrackInterface trackInterface = _trackManager.GetInterface(obstructionTargetInterface);
+				Vector3 wallPoint = (flipped ? (trackInterface.rightWallNode - trackInterface.right * (space * 0.5f)) : (trackInterface.leftWallNode + trackInterface.right * (space * 0.5f)));
+				Vector3 direction = (wallPoint - targetPos).normalized;
+				float segmentLength = Vector3.Distance(wallPoint, targetPos);
+				if (segmentLength > remainingDistance)
 				{
-					return targetPos + normalized * num2;
+					return targetPos + direction * remainingDistance;
 				}
-				targetPos = vector;
-				num2 -= num3;
-				num++;
+				targetPos = wallPoint;
+				remainingDistance -= segmentLength;
+				step++;
 			}
 		}
 		else
 		{
-			while (num < 250)
+			while (step < 250)
 			{
 				obstructionTargetInterface = ((obstructionTargetInterface != 0) ? (obstructionTargetInterface - 1) : (obstructionTargetInterface = _trackManager.GetInterfaceCount() - 1));
-				GI_RaceTrackManager_TrackInterface gI_RaceTrackManager_TrackInterface2 = _trackManager.GetInterface(obstructionTargetInterface);
-				Vector3 vector2 = (flipped ? (gI_RaceTrackManager_TrackInterface2.leftWallNode + gI_RaceTrackManager_TrackInterface2.right * (space * 0.5f)) : (gI_RaceTrackManager_TrackInterface2.rightWallNode - gI_RaceTrackManager_TrackInterface2.right * (space * 0.5f)));
-				Vector3 normalized2 = (vector2 - targetPos).normalized;
-				float num4 = Vector3.Distance(vector2, targetPos);
-				if (num4 > num2)
+				GI_RaceTrackManager_TrackInterface trackInterface = _trackManager.GetInterface(obstructionTargetInterface);
+				Vector3 wallPoint = (flipped ? (trackInterface.leftWallNode + trackInterface.right * (space * 0.5f)) : (trackInterface.rightWallNode - trackInterface.right * (space * 0.5f)));
+				Vector3 direction = (wallPoint - targetPos).normalized;
+				float segmentLength = Vector3.Distance(wallPoint, targetPos);
+				if (segmentLength > remainingDistance)
 				{
-					return targetPos + normalized2 * num2;
+					return targetPos + direction * remainingDistance;
 				}
-				targetPos = vector2;
-				num2 -= num4;
-				num++;
+				targetPos = wallPoint;
+				remainingDistance -= segmentLength;
+				step++;
 			}
 		}
 		return Vector3.zero;
