@@ -1578,16 +1578,16 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 
 	private void UpdateTrackPosition()
 	{
-		Vector3 look = _currentTarget.look;
-		look.y = 0f;
-		Vector3 look2 = _previousTarget.look;
-		look2.y = 0f;
+		Vector3 currentLook = _currentTarget.look;
+		currentLook.y = 0f;
+		Vector3 previousLook = _previousTarget.look;
+		previousLook.y = 0f;
 		// The car has passed the current interface once it is on the positive side of that plane.
 		// It has fallen back when it is behind the previous interface's plane. Both planes are
 		// flattened to the ground.
-		Plane plane = new Plane(look.normalized, _currentTarget.position);
-		Plane plane2 = new Plane(look2.normalized, _previousTarget.position);
-		if (plane.GetSide(_currentPosition))
+		Plane currentPlane = new Plane(currentLook.normalized, _currentTarget.position);
+		Plane previousPlane = new Plane(previousLook.normalized, _previousTarget.position);
+		if (currentPlane.GetSide(_currentPosition))
 		{
 			_prevTargetSpeed = _currentTargetSpeed;
 			_previousTarget = _currentTarget;
@@ -1614,7 +1614,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 			_currentTargetLook2D.z = _currentTarget.look.z;
 			_currentTargetLook2D.Normalize();
 		}
-		else if (!plane2.GetSide(_currentPosition))
+		else if (!previousPlane.GetSide(_currentPosition))
 		{
 			// Backing over the start line removes the lap again.
 			if (_previousInterfaceNum == 0)
@@ -1636,12 +1636,12 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		if (tarNode != null)
 		{
 			float processedSpeed = tarNode.GetProcessedSpeed();
-			float num = Vector3.Distance(tarNode.position, _currentPosition);
-			if (!(num >= _currentTarget.radius))
+			float distanceToNode = Vector3.Distance(tarNode.position, _currentPosition);
+			if (!(distanceToNode >= _currentTarget.radius))
 			{
-				float num2 = ((processedSpeed > 70f) ? (processedSpeed / _skillBias) : 0f);
-				_currentTargetSpeed = processedSpeed - num2 + num2 * _trackManager.ComputeAdabptableAISkillFactor(trackManagerID, SkillLevel);
-				_currentTargetSpeed = Mathf.Lerp(_prevTargetSpeed, _currentTargetSpeed, 1f - num / _currentTarget.radius);
+				float skillMargin = ((processedSpeed > 70f) ? (processedSpeed / _skillBias) : 0f);
+				_currentTargetSpeed = processedSpeed - skillMargin + skillMargin * _trackManager.ComputeAdabptableAISkillFactor(trackManagerID, SkillLevel);
+				_currentTargetSpeed = Mathf.Lerp(_prevTargetSpeed, _currentTargetSpeed, 1f - distanceToNode / _currentTarget.radius);
 			}
 		}
 	}
