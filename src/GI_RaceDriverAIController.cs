@@ -233,15 +233,15 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 	private GameObject BuildTriggerObject(string objectName, string objectLayer, bool objectEnabled, string triggerScript, Vector3 center, Vector3 size, ThreatRegion threatRegion)
 	{
 		int layer = LayerMask.NameToLayer(objectLayer);
-		GameObject gameObject = new GameObject(objectName);
-		gameObject.layer = layer;
-		gameObject.transform.parent = _transform;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localRotation = Quaternion.identity;
-		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+		GameObject triggerObject = new GameObject(objectName);
+		triggerObject.layer = layer;
+		triggerObject.transform.parent = _transform;
+		triggerObject.transform.localPosition = Vector3.zero;
+		triggerObject.transform.localRotation = Quaternion.identity;
+		triggerObject.transform.localScale = new Vector3(1f, 1f, 1f);
 		if (triggerScript == "CarSphereTrigger")
 		{
-			SphereCollider sphereCollider = gameObject.AddComponent<SphereCollider>();
+			SphereCollider sphereCollider = triggerObject.AddComponent<SphereCollider>();
 			sphereCollider.isTrigger = true;
 			sphereCollider.center = center;
 			sphereCollider.radius = size.x;
@@ -249,31 +249,31 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		}
 		else if (triggerScript == "CarBoxTrigger" || triggerScript == "CarLongRangeTrigger")
 		{
-			BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+			BoxCollider boxCollider = triggerObject.AddComponent<BoxCollider>();
 			boxCollider.isTrigger = true;
 			boxCollider.center = center;
 			boxCollider.size = size;
 			boxCollider.enabled = true;
 		}
-		CarTriggerBase carTriggerBase = null;
+		CarTriggerBase carTrigger = null;
 		switch (triggerScript)
 		{
 		case "CarBoxTrigger":
-			carTriggerBase = gameObject.AddComponent<CarBoxTrigger>();
+			carTrigger = triggerObject.AddComponent<CarBoxTrigger>();
 			break;
 		case "CarLongRangeTrigger":
-			carTriggerBase = gameObject.AddComponent<CarLongRangeTrigger>();
+			carTrigger = triggerObject.AddComponent<CarLongRangeTrigger>();
 			break;
 		case "CarSphereTrigger":
-			carTriggerBase = gameObject.AddComponent<CarSphereTrigger>();
+			carTrigger = triggerObject.AddComponent<CarSphereTrigger>();
 			break;
 		}
-		if ((bool)carTriggerBase)
+		if (carTrigger)
 		{
-			carTriggerBase.ColliderRegion = threatRegion;
+			carTrigger.ColliderRegion = threatRegion;
 		}
-		gameObject.SetActive(objectEnabled);
-		return gameObject;
+		triggerObject.SetActive(objectEnabled);
+		return triggerObject;
 	}
 
 	protected override void Start()
@@ -281,10 +281,10 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		base.Start();
 		for (int i = 0; i < 6; i++)
 		{
-			GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = new GI_RaceDriverAIThreatInfo();
-			gI_RaceDriverAIThreatInfo.tiGameObject = null;
-			gI_RaceDriverAIThreatInfo.tiCollider = null;
-			_threats.Add(gI_RaceDriverAIThreatInfo);
+			GI_RaceDriverAIThreatInfo threatSlot = new GI_RaceDriverAIThreatInfo();
+			threatSlot.tiGameObject = null;
+			threatSlot.tiCollider = null;
+			_threats.Add(threatSlot);
 		}
 		if (_trackManager != null)
 		{
@@ -390,26 +390,26 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 	/// </summary>
 	public void RegisterLaneSpeed(GameObject gObject)
 	{
-		if ((bool)gObject)
+		if (gObject)
 		{
-			Transform transform = gObject.transform;
+			Transform otherTransform = gObject.transform;
 			GI_RaceDriverAbstractController controllerComponent = _trackManager.GetControllerComponent(gObject.GetInstanceID());
 			Car carComponent = _trackManager.GetCarComponent(gObject.GetInstanceID());
 			Rigidbody rigidbodyComponent = _trackManager.GetRigidbodyComponent(gObject.GetInstanceID());
-			if ((bool)carComponent && (bool)controllerComponent && (bool)transform)
+			if (carComponent && controllerComponent && otherTransform)
 			{
 				int currentRaceLine = controllerComponent.GetCurrentRaceLine();
-				float value = Mathf.Max(Vector3.Dot(_transform.forward, rigidbodyComponent.velocity) * GI_Math.MPSTOMPH, 0f);
-				float num = Vector3.Distance(transform.position, _transform.position);
-				if (num < 200f)
+				float forwardSpeed = Mathf.Max(Vector3.Dot(_transform.forward, rigidbodyComponent.velocity) * GI_Math.MPSTOMPH, 0f);
+				float distanceToCar = Vector3.Distance(otherTransform.position, _transform.position);
+				if (distanceToCar < 200f)
 				{
 					_laneInfo.CarCount++;
-					_laneInfo.CarSpeedSum += value;
+					_laneInfo.CarSpeedSum += forwardSpeed;
 				}
-				if (num < _laneInfo.Distance[currentRaceLine])
+				if (distanceToCar < _laneInfo.Distance[currentRaceLine])
 				{
-					_laneInfo.Distance[currentRaceLine] = num;
-					_laneInfo.Speed[currentRaceLine] = value;
+					_laneInfo.Distance[currentRaceLine] = distanceToCar;
+					_laneInfo.Speed[currentRaceLine] = forwardSpeed;
 				}
 			}
 		}
@@ -426,7 +426,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 
 	public Vector3 GetCurrentPosition()
 	{
-		if ((bool)_car)
+		if (_car)
 		{
 			return _car.GetPosition();
 		}
@@ -453,11 +453,11 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 
 	public void RegisterInterest(GameObject go, Collider col, Collider trig)
 	{
-		GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = new GI_RaceDriverAIThreatInfo();
-		gI_RaceDriverAIThreatInfo.tiGameObject = go;
-		gI_RaceDriverAIThreatInfo.tiCollider = col;
-		gI_RaceDriverAIThreatInfo.tiTrigger = trig;
-		_interestObjects.Add(gI_RaceDriverAIThreatInfo);
+		GI_RaceDriverAIThreatInfo interest = new GI_RaceDriverAIThreatInfo();
+		interest.tiGameObject = go;
+		interest.tiCollider = col;
+		interest.tiTrigger = trig;
+		_interestObjects.Add(interest);
 	}
 
 	/// <summary>
@@ -471,7 +471,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		{
 			return;
 		}
-		GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = _threats[0];
+		GI_RaceDriverAIThreatInfo frontThreat = _threats[0];
 		BoxCollider boxCollider = (BoxCollider)trig;
 		if (boxCollider == null)
 		{
@@ -486,22 +486,22 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		{
 			z = Mathf.Clamp(z, 0f, 20f);
 		}
-		if ((bool)gI_RaceDriverAIThreatInfo.tiGameObject)
+		if (frontThreat.tiGameObject)
 		{
-			if (z < gI_RaceDriverAIThreatInfo.tiDistance)
+			if (z < frontThreat.tiDistance)
 			{
-				gI_RaceDriverAIThreatInfo.tiGameObject = go;
-				gI_RaceDriverAIThreatInfo.tiCollider = col;
-				gI_RaceDriverAIThreatInfo.tiDistance = z;
-				gI_RaceDriverAIThreatInfo.tiTrigger = boxCollider;
+				frontThreat.tiGameObject = go;
+				frontThreat.tiCollider = col;
+				frontThreat.tiDistance = z;
+				frontThreat.tiTrigger = boxCollider;
 			}
 		}
 		else
 		{
-			gI_RaceDriverAIThreatInfo.tiGameObject = go;
-			gI_RaceDriverAIThreatInfo.tiCollider = col;
-			gI_RaceDriverAIThreatInfo.tiDistance = z;
-			gI_RaceDriverAIThreatInfo.tiTrigger = boxCollider;
+			frontThreat.tiGameObject = go;
+			frontThreat.tiCollider = col;
+			frontThreat.tiDistance = z;
+			frontThreat.tiTrigger = boxCollider;
 		}
 	}
 
@@ -513,67 +513,67 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		}
 		// The slot index is the ThreatRegion value. The distance is measured from the trigger's
 		// inner face, on the car's side, to the threat's nearest bounds point.
-		GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = _threats[(int)region];
+		GI_RaceDriverAIThreatInfo threat = _threats[(int)region];
 		BoxCollider boxCollider = (BoxCollider)trig;
 		if (boxCollider == null)
 		{
 			return;
 		}
-		Vector3 position = _car.GetPosition();
-		Vector3 vector;
+		Vector3 carPosition = _car.GetPosition();
+		Vector3 innerFacePoint;
 		if (region == ThreatRegion.LongRange)
 		{
-			vector = boxCollider.bounds.center - boxCollider.transform.forward * (boxCollider.size.z * 0.5f);
+			innerFacePoint = boxCollider.bounds.center - boxCollider.transform.forward * (boxCollider.size.z * 0.5f);
 		}
 		else if (region == ThreatRegion.Left)
 		{
-			vector = boxCollider.bounds.center + boxCollider.transform.right * (boxCollider.size.x * 0.5f);
+			innerFacePoint = boxCollider.bounds.center + boxCollider.transform.right * (boxCollider.size.x * 0.5f);
 		}
 		else
 		{
-			vector = boxCollider.bounds.center - boxCollider.transform.right * (boxCollider.size.x * 0.5f);
+			innerFacePoint = boxCollider.bounds.center - boxCollider.transform.right * (boxCollider.size.x * 0.5f);
 		}
-		vector.y = position.y;
-		Vector3 vector2 = col.ClosestPointOnBounds(position);
-		if ((bool)gI_RaceDriverAIThreatInfo.tiGameObject)
+		innerFacePoint.y = carPosition.y;
+		Vector3 contactPoint = col.ClosestPointOnBounds(carPosition);
+		if (threat.tiGameObject)
 		{
-			float num = Vector3.Distance(vector2, vector);
-			if (num < gI_RaceDriverAIThreatInfo.tiDistance)
+			float contactDistance = Vector3.Distance(contactPoint, innerFacePoint);
+			if (contactDistance < threat.tiDistance)
 			{
-				gI_RaceDriverAIThreatInfo.tiGameObject = go;
-				gI_RaceDriverAIThreatInfo.tiCollider = col;
-				gI_RaceDriverAIThreatInfo.tiDistance = num;
-				gI_RaceDriverAIThreatInfo.tiTrigger = boxCollider;
-				gI_RaceDriverAIThreatInfo.tiContact = vector2;
+				threat.tiGameObject = go;
+				threat.tiCollider = col;
+				threat.tiDistance = contactDistance;
+				threat.tiTrigger = boxCollider;
+				threat.tiContact = contactPoint;
 			}
 		}
 		else
 		{
-			gI_RaceDriverAIThreatInfo.tiGameObject = go;
-			gI_RaceDriverAIThreatInfo.tiCollider = col;
-			gI_RaceDriverAIThreatInfo.tiDistance = Vector3.Distance(vector2, vector);
-			gI_RaceDriverAIThreatInfo.tiTrigger = boxCollider;
-			gI_RaceDriverAIThreatInfo.tiContact = vector2;
+			threat.tiGameObject = go;
+			threat.tiCollider = col;
+			threat.tiDistance = Vector3.Distance(contactPoint, innerFacePoint);
+			threat.tiTrigger = boxCollider;
+			threat.tiContact = contactPoint;
 		}
 		if (region == ThreatRegion.Left || region == ThreatRegion.Right)
 		{
-			Transform transform = go.transform;
-			float num2 = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
-			float num3 = Vector3.Dot(_currentTarget.position - transform.position, _trackData.Direction);
-			Vector3 p = _transform.InverseTransformPoint(transform.position);
+			Transform threatTransform = go.transform;
+			float ownDistanceToTarget = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
+			float threatDistanceToTarget = Vector3.Dot(_currentTarget.position - threatTransform.position, _trackData.Direction);
+			Vector3 threatLocal = _transform.InverseTransformPoint(threatTransform.position);
 			// A side car behind the current target and just ahead (0–6 m) but offset more than 4 m
 			// sideways is recorded as occupying the space in front on that side.
-			if (num3 < num2 && p.z > 0f && p.z < 6f && Mathf.Abs(p.x) > 4f)
+			if (threatDistanceToTarget < ownDistanceToTarget && threatLocal.z > 0f && threatLocal.z < 6f && Mathf.Abs(threatLocal.x) > 4f)
 			{
-				if (!gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObject)
+				if (!threat.tiClosestFrontSpaceObject)
 				{
-					gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObject = go;
-					gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObjectLocalZ = p.z;
+					threat.tiClosestFrontSpaceObject = go;
+					threat.tiClosestFrontSpaceObjectLocalZ = threatLocal.z;
 				}
-				else if (p.z < gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObjectLocalZ)
+				else if (threatLocal.z < threat.tiClosestFrontSpaceObjectLocalZ)
 				{
-					gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObject = go;
-					gI_RaceDriverAIThreatInfo.tiClosestFrontSpaceObjectLocalZ = p.z;
+					threat.tiClosestFrontSpaceObject = go;
+					threat.tiClosestFrontSpaceObjectLocalZ = threatLocal.z;
 				}
 			}
 		}
@@ -585,11 +585,11 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		{
 			return;
 		}
-		float approachSpace = 0f;
-		bool flag = false;
-		bool flag2 = false;
-		bool flag3 = false;
-		bool flag4 = false;
+		float throttleDemand = 0f;
+		bool overtaking = false;
+		bool leftCarAlongside = false;
+		bool rightCarAlongside = false;
+		bool threatTrackFlipped = false;
 		if (_trackManager == null || _connectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
 		{
 			_connectionStatus = GI_RaceDriverController_ConnectionStatus.Disconnected;
@@ -651,8 +651,8 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 				}
 				// Lookahead distance grows with speed and is clamped between the track manager's
 				// limits. Lane blending runs from 0 to 1 over _laneChangeDuration seconds.
-				float d = Mathf.Clamp(_currentSpeed * _predictionSpeedRatio, _minPredictionDistance, _maxPredictionDistance);
-				Vector3 roadAheadDirection = _trackManager.GetRoadAheadDirection(_currentInterfaceNum, _tempRLN, _prevRLN, Mathf.Clamp01(_laneChangeInterpolator / _laneChangeDuration), _currentPosition, d, ref _mergeInProgress, 150f, ref _mergeAheadDistance);
+				float lookaheadDistance = Mathf.Clamp(_currentSpeed * _predictionSpeedRatio, _minPredictionDistance, _maxPredictionDistance);
+				Vector3 roadAheadPoint = _trackManager.GetRoadAheadDirection(_currentInterfaceNum, _tempRLN, _prevRLN, Mathf.Clamp01(_laneChangeInterpolator / _laneChangeDuration), _currentPosition, lookaheadDistance, ref _mergeInProgress, 150f, ref _mergeAheadDistance);
 				if (_mergeInProgress)
 				{
 					_mergeAITrigger.SetActive(true);
@@ -661,11 +661,11 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 				{
 					_mergeAITrigger.SetActive(false);
 				}
-				_vectorToTarget = roadAheadDirection - _currentPosition;
-				GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo = _threats[0];
-				GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo2 = _threats[1];
-				GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo3 = _threats[2];
-				GI_RaceDriverAIThreatInfo gI_RaceDriverAIThreatInfo4 = _threats[3];
+				_vectorToTarget = roadAheadPoint - _currentPosition;
+				GI_RaceDriverAIThreatInfo frontThreat = _threats[0];
+				GI_RaceDriverAIThreatInfo leftThreat = _threats[1];
+				GI_RaceDriverAIThreatInfo rightThreat = _threats[2];
+				GI_RaceDriverAIThreatInfo longRangeThreat = _threats[3];
 				if (_trackManager.GetRaceStatus() == GI_RaceTrackManager_RaceStatus.Racing)
 				{
 					_gameFrameCounter++;
@@ -678,43 +678,43 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 					// sideways or backwards, crawling below a quarter of the slowest nearby line
 					// or traffic speed, or nose-to-tail with another stopped car. Recovery clears
 					// at under 55 degrees, which leaves hysteresis so it does not toggle.
-					float f = Vector3.Angle(_forwardVector2D, _currentTargetLook2D);
-					float num = Vector3.Dot(_velocityVector2D.normalized, _currentTargetLook2D);
-					float b = Mathf.Min(_currentTarget.GetRaceLineNode(0).speed, _previousTarget.GetRaceLineNode(0).speed) / 4f;
+					float headingError = Vector3.Angle(_forwardVector2D, _currentTargetLook2D);
+					float velocityAlignment = Vector3.Dot(_velocityVector2D.normalized, _currentTargetLook2D);
+					float crawlSpeed = Mathf.Min(_currentTarget.GetRaceLineNode(0).speed, _previousTarget.GetRaceLineNode(0).speed) / 4f;
 					// If CarCount is 0 this is 0/0, which gives NaN. Mathf.Min then keeps the
 					// line-speed bound.
-					b = Mathf.Min(_laneInfo.CarSpeedSum / (float)_laneInfo.CarCount / 4f, b);
+					crawlSpeed = Mathf.Min(_laneInfo.CarSpeedSum / _laneInfo.CarCount / 4f, crawlSpeed);
 					if (NavMode != GI_RaceDriverNavigationMode.Recovery && GetGearStatus() == GI_RaceDriverController_GearStatus.Engaged && !_noRecoveryOverride)
 					{
 						// Recovery is held off for the first 500 racing ticks so a slow start off
 						// the grid is not taken as stuck.
 						if (_gameFrameCounter > 500)
 						{
-							bool flag5 = false;
-							if (f > 75f)
+							bool needsRecovery = false;
+							if (headingError > 75f)
 							{
-								flag5 = true;
+								needsRecovery = true;
 							}
-							else if (num <= 0f)
+							else if (velocityAlignment <= 0f)
 							{
-								flag5 = true;
+								needsRecovery = true;
 							}
-							else if (gI_RaceDriverAIThreatInfo.tiGameObject == null)
+							else if (frontThreat.tiGameObject == null)
 							{
-								if (_currentSpeed <= b && NavMode != GI_RaceDriverNavigationMode.SpeedAveraging && _minimumSpeed == -1f && _targetSpeedOverride == -1f)
+								if (_currentSpeed <= crawlSpeed && NavMode != GI_RaceDriverNavigationMode.SpeedAveraging && _minimumSpeed == -1f && _targetSpeedOverride == -1f)
 								{
-									flag5 = true;
+									needsRecovery = true;
 								}
 							}
-							else if (gI_RaceDriverAIThreatInfo.tiDistance < 5f && _currentSpeed < 5f)
+							else if (frontThreat.tiDistance < 5f && _currentSpeed < 5f)
 							{
-								Car carComponent = _trackManager.GetCarComponent(gI_RaceDriverAIThreatInfo.tiGameObject.GetInstanceID());
-								if (carComponent.GetCurrentMPH() < 5f)
+								Car frontCar = _trackManager.GetCarComponent(frontThreat.tiGameObject.GetInstanceID());
+								if (frontCar.GetCurrentMPH() < 5f)
 								{
-									flag5 = true;
+									needsRecovery = true;
 								}
 							}
-							if (flag5)
+							if (needsRecovery)
 							{
 								ActivateRecoveryMode(true);
 								_crashTimer = 0f;
@@ -723,7 +723,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 					}
 					else if (NavMode == GI_RaceDriverNavigationMode.Recovery)
 					{
-						if (f < 55f && num >= 0f && _currentSpeed > b)
+						if (headingError < 55f && velocityAlignment >= 0f && _currentSpeed > crawlSpeed)
 						{
 							ActivateRecoveryMode(false);
 							_crashTimer = 0f;
@@ -735,7 +735,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 						// FixedUpdate skip this block.
 						if (_crashTimer > 20f)
 						{
-							if ((double)((bumper + transmission + engine) / 3f) < 75.0 && !_finishedRace)
+							if ((bumper + transmission + engine) / 3f < 75.0 && !_finishedRace)
 							{
 								RetireFromRace();
 							}
@@ -744,70 +744,68 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 								StartCoroutine(ResetCar());
 							}
 						}
-						bool flag6 = false;
-						bool flag7 = false;
+						bool frontBlocked = false;
+						bool backBlocked = false;
 						// Two probe boxes, in front and behind, test for barriers or other cars. A
 						// hit on a collider that maps to this car's own Car is ignored. Any
 						// collider that maps to no Car counts as blocking.
-						Collider[] array = Physics.OverlapBox(base.transform.position + base.transform.forward * 3.045f + base.transform.up * 0.35f, new Vector3(1f, 0.19f, 0.925f), base.transform.rotation, LayerMask.GetMask("Track Barriers", "Car"));
-						Collider[] array2 = Physics.OverlapBox(base.transform.position - base.transform.forward * 3.19f + base.transform.up * 0.41f, new Vector3(1f, 0.32f, 0.925f), base.transform.rotation, LayerMask.GetMask("Track Barriers", "Car"));
-						Collider[] array3 = array;
-						foreach (Collider collider in array3)
+						Collider[] frontHits = Physics.OverlapBox(base.transform.position + base.transform.forward * 3.045f + base.transform.up * 0.35f, new Vector3(1f, 0.19f, 0.925f), base.transform.rotation, LayerMask.GetMask("Track Barriers", "Car"));
+						Collider[] backHits = Physics.OverlapBox(base.transform.position - base.transform.forward * 3.19f + base.transform.up * 0.41f, new Vector3(1f, 0.32f, 0.925f), base.transform.rotation, LayerMask.GetMask("Track Barriers", "Car"));
+						foreach (Collider collider in frontHits)
 						{
 							if (collider.gameObject.layer != LayerMask.NameToLayer("Car"))
 							{
-								flag6 = true;
+								frontBlocked = true;
 								break;
 							}
-							Car carComponent2 = _trackManager.GetCarComponent(collider.GetInstanceID());
-							if ((bool)carComponent2)
+							Car hitCar = _trackManager.GetCarComponent(collider.GetInstanceID());
+							if (hitCar)
 							{
-								if (carComponent2.GetInstanceID() != _car.GetInstanceID())
+								if (hitCar.GetInstanceID() != _car.GetInstanceID())
 								{
-									flag6 = true;
+									frontBlocked = true;
 									break;
 								}
 							}
 							else
 							{
-								flag6 = true;
+								frontBlocked = true;
 								break;
 							}
 						}
-						array3 = array2;
-						foreach (Collider collider2 in array3)
+						foreach (Collider collider in backHits)
 						{
-							if (collider2.gameObject.layer != LayerMask.NameToLayer("Car"))
+							if (collider.gameObject.layer != LayerMask.NameToLayer("Car"))
 							{
-								flag7 = true;
+								backBlocked = true;
 								break;
 							}
-							Car carComponent3 = _trackManager.GetCarComponent(collider2.GetInstanceID());
-							if ((bool)carComponent3)
+							Car hitCar = _trackManager.GetCarComponent(collider.GetInstanceID());
+							if (hitCar)
 							{
-								if (carComponent3.GetInstanceID() != _car.GetInstanceID())
+								if (hitCar.GetInstanceID() != _car.GetInstanceID())
 								{
-									flag7 = true;
+									backBlocked = true;
 									break;
 								}
 							}
 							else
 							{
-								flag7 = true;
+								backBlocked = true;
 								break;
 							}
 						}
 						// While reversing, switch to forward once the back is blocked, the time
 						// step runs out, or the heading is good again, but only if the front is
 						// clear.
-						if (_recoveryDriveMode == GI_RaceDriverRecoveryDriveMode.Reverse && (flag7 || _recoveryTimer > _recoveryStepMaxDuration || f < 55f) && !flag6)
+						if (_recoveryDriveMode == GI_RaceDriverRecoveryDriveMode.Reverse && (backBlocked || _recoveryTimer > _recoveryStepMaxDuration || headingError < 55f) && !frontBlocked)
 						{
 							_recoveryDriveMode = GI_RaceDriverRecoveryDriveMode.Forward;
 							_throttle = 0.25f;
 							_recoveryTimer = 0f;
 							_recoveryStepStartPosition = _transform.position;
 						}
-						else if ((_recoveryTimer > _recoveryStepMaxDuration || flag6) && ((_recoveryStepStartPosition - _transform.position).sqrMagnitude < 25f || flag6))
+						else if ((_recoveryTimer > _recoveryStepMaxDuration || frontBlocked) && ((_recoveryStepStartPosition - _transform.position).sqrMagnitude < 25f || frontBlocked))
 						{
 							_recoveryDriveMode = GI_RaceDriverRecoveryDriveMode.Reverse;
 							_throttle = -0.25f;
@@ -817,245 +815,239 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 					}
 					if (_recoveryDriveMode != GI_RaceDriverRecoveryDriveMode.Reverse)
 					{
-						if (gI_RaceDriverAIThreatInfo4.tiGameObject != null)
+						if (longRangeThreat.tiGameObject != null)
 						{
-							int num2 = LayerMask.GetMask("Car");
-							float d2 = 1f;
-							Bounds bounds = gI_RaceDriverAIThreatInfo4.tiCollider.bounds;
-							Vector3 p = _transform.InverseTransformPoint(bounds.center);
-							int threatInterface = _trackManager.GetControllerComponent(gI_RaceDriverAIThreatInfo4.tiGameObject.GetInstanceID()).GetCurrentTarget();
-							flag4 = _trackManager.GetTrackData(threatInterface, gI_RaceDriverAIThreatInfo4.tiGameObject.transform, ref _threatTrackData, _transform);
-							float num3 = Vector3.Dot(_threatTrackData.LeftWallPlane.normal, bounds.center) - _threatTrackData.LeftWallPlane.distance;
-							float num4 = Vector3.Dot(_threatTrackData.RightWallPlane.normal, bounds.center) - _threatTrackData.RightWallPlane.distance;
+							int carLayerMask = LayerMask.GetMask("Car");
+							float speedFactor = 1f;
+							Bounds bounds = longRangeThreat.tiCollider.bounds;
+							Vector3 threatLocal = _transform.InverseTransformPoint(bounds.center);
+							int threatInterface = _trackManager.GetControllerComponent(longRangeThreat.tiGameObject.GetInstanceID()).GetCurrentTarget();
+							threatTrackFlipped = _trackManager.GetTrackData(threatInterface, longRangeThreat.tiGameObject.transform, ref _threatTrackData, _transform);
+							float threatToLeftWall = Vector3.Dot(_threatTrackData.LeftWallPlane.normal, bounds.center) - _threatTrackData.LeftWallPlane.distance;
+							float threatToRightWall = Vector3.Dot(_threatTrackData.RightWallPlane.normal, bounds.center) - _threatTrackData.RightWallPlane.distance;
 							// Only plan around a long-range threat that lies between both track
 							// walls of its own interface. The wall distances below are the free
-							// gaps on the threat's left (num7) and right (num8).
-							if (num3 >= 0f && num4 >= 0f)
+							// gaps on the threat's left (leftGap) and right (rightGap).
+							if (threatToLeftWall >= 0f && threatToRightWall >= 0f)
 							{
-								float num5 = float.PositiveInfinity;
-								Vector3 vector = bounds.center - _threatTrackData.LeftWallPlane.normal * num3;
-								Vector3 a = new Vector3(bounds.min.x, bounds.center.y, bounds.max.z);
-								Vector3 a2 = new Vector3(bounds.max.x, bounds.center.y, bounds.max.z);
-								Vector3 a3 = new Vector3(bounds.max.x, bounds.center.y, bounds.min.z);
-								Vector3 a4 = new Vector3(bounds.min.x, bounds.center.y, bounds.min.z);
-								float num6 = (vector - a).sqrMagnitude;
-								if (num6 < num5)
+								float nearestCornerSqr = float.PositiveInfinity;
+								Vector3 wallPoint = bounds.center - _threatTrackData.LeftWallPlane.normal * threatToLeftWall;
+								Vector3 cornerMinXMaxZ = new Vector3(bounds.min.x, bounds.center.y, bounds.max.z);
+								Vector3 cornerMaxXMaxZ = new Vector3(bounds.max.x, bounds.center.y, bounds.max.z);
+								Vector3 cornerMaxXMinZ = new Vector3(bounds.max.x, bounds.center.y, bounds.min.z);
+								Vector3 cornerMinXMinZ = new Vector3(bounds.min.x, bounds.center.y, bounds.min.z);
+								float cornerDistanceSqr = (wallPoint - cornerMinXMaxZ).sqrMagnitude;
+								if (cornerDistanceSqr < nearestCornerSqr)
 								{
-									num5 = num6;
+									nearestCornerSqr = cornerDistanceSqr;
 								}
-								num6 = (vector - a2).sqrMagnitude;
-								if (num6 < num5)
+								cornerDistanceSqr = (wallPoint - cornerMaxXMaxZ).sqrMagnitude;
+								if (cornerDistanceSqr < nearestCornerSqr)
 								{
-									num5 = num6;
+									nearestCornerSqr = cornerDistanceSqr;
 								}
-								num6 = (vector - a3).sqrMagnitude;
-								if (num6 < num5)
+								cornerDistanceSqr = (wallPoint - cornerMaxXMinZ).sqrMagnitude;
+								if (cornerDistanceSqr < nearestCornerSqr)
 								{
-									num5 = num6;
+									nearestCornerSqr = cornerDistanceSqr;
 								}
-								num6 = (vector - a4).sqrMagnitude;
-								if (num6 < num5)
+								cornerDistanceSqr = (wallPoint - cornerMinXMinZ).sqrMagnitude;
+								if (cornerDistanceSqr < nearestCornerSqr)
 								{
-									num5 = num6;
+									nearestCornerSqr = cornerDistanceSqr;
 								}
-								float num7 = Mathf.Sqrt(num5);
-								vector = bounds.center - _threatTrackData.RightWallPlane.normal * num4;
-								num5 = (vector - a).sqrMagnitude;
-								num6 = (vector - a2).sqrMagnitude;
-								if (num6 < num5)
+								float leftGap = Mathf.Sqrt(nearestCornerSqr);
+								wallPoint = bounds.center - _threatTrackData.RightWallPlane.normal * threatToRightWall;
+								nearestCornerSqr = (wallPoint - cornerMinXMaxZ).sqrMagnitude;
+								cornerDistanceSqr = (wallPoint - cornerMaxXMaxZ).sqrMagnitude;
+								if (cornerDistanceSqr < nearestCornerSqr)
 								{
-									num5 = num6;
+									nearestCornerSqr = cornerDistanceSqr;
 								}
-								num6 = (vector - a3).sqrMagnitude;
-								if (num6 < num5)
+								cornerDistanceSqr = (wallPoint - cornerMaxXMinZ).sqrMagnitude;
+								if (cornerDistanceSqr < nearestCornerSqr)
 								{
-									num5 = num6;
+									nearestCornerSqr = cornerDistanceSqr;
 								}
-								num6 = (vector - a4).sqrMagnitude;
-								if (num6 < num5)
+								cornerDistanceSqr = (wallPoint - cornerMinXMinZ).sqrMagnitude;
+								if (cornerDistanceSqr < nearestCornerSqr)
 								{
-									num5 = num6;
+									nearestCornerSqr = cornerDistanceSqr;
 								}
-								float num8 = Mathf.Sqrt(num5);
-								bool flag8 = true;
-								bool flag9 = true;
+								float rightGap = Mathf.Sqrt(nearestCornerSqr);
+								bool leftPassable = true;
+								bool rightPassable = true;
 								// A side counts as passable only if the gap is at least
 								// AvoidanceWidth and that side's trigger has no car just ahead of
 								// this one.
-								if (num7 < AvoidanceWidth || gI_RaceDriverAIThreatInfo2.tiClosestFrontSpaceObject != null)
+								if (leftGap < AvoidanceWidth || leftThreat.tiClosestFrontSpaceObject != null)
 								{
-									flag8 = false;
+									leftPassable = false;
 								}
-								if (num8 < AvoidanceWidth || gI_RaceDriverAIThreatInfo3.tiClosestFrontSpaceObject != null)
+								if (rightGap < AvoidanceWidth || rightThreat.tiClosestFrontSpaceObject != null)
 								{
-									flag9 = false;
+									rightPassable = false;
 								}
-								if (flag8 && flag9)
+								if (leftPassable && rightPassable)
 								{
-									Vector3 vector2 = bounds.center - _threatTrackData.RightWallPlane.normal * (num4 - num8 * 0.5f);
-									Vector3 vector3 = bounds.center - _threatTrackData.LeftWallPlane.normal * (num3 - num7 * 0.5f);
-									float num9 = Vector3.Cross(_transform.forward, (vector3 - _currentPosition).normalized).magnitude;
-									float num10 = Vector3.Cross(_transform.forward, (vector2 - _currentPosition).normalized).magnitude;
-									float num11 = 0f;
-									num11 -= num10 * 2f;
-									num11 += num9 * 2f;
+									Vector3 rightGapPoint = bounds.center - _threatTrackData.RightWallPlane.normal * (threatToRightWall - rightGap * 0.5f);
+									Vector3 leftGapPoint = bounds.center - _threatTrackData.LeftWallPlane.normal * (threatToLeftWall - leftGap * 0.5f);
+									float leftGapTurn = Vector3.Cross(_transform.forward, (leftGapPoint - _currentPosition).normalized).magnitude;
+									float rightGapTurn = Vector3.Cross(_transform.forward, (rightGapPoint - _currentPosition).normalized).magnitude;
+									float sideScore = 0f;
+									sideScore -= rightGapTurn * 2f;
+									sideScore += leftGapTurn * 2f;
 									// Side score: a negative total picks the left gap, zero or
 									// more picks the right. Terms weigh the angle to each gap,
 									// this car's own wall margins, the relative gap widths (×5),
 									// which side of this car the threat is on, and sphere-cast
 									// hits of traffic 10 m along each gap.
-									num11 += (_trackData.LeftWallDistance - _trackData.RightWallDistance) / Mathf.Max(_trackData.LeftWallDistance, _trackData.RightWallDistance) * 0.5f;
-									num11 += (num8 - num7) / Mathf.Max(num7, num8) * 5f;
-									if (p.x > 0f)
+									sideScore += (_trackData.LeftWallDistance - _trackData.RightWallDistance) / Mathf.Max(_trackData.LeftWallDistance, _trackData.RightWallDistance) * 0.5f;
+									sideScore += (rightGap - leftGap) / Mathf.Max(leftGap, rightGap) * 5f;
+									if (threatLocal.x > 0f)
 									{
-										num11 -= 0.5f;
+										sideScore -= 0.5f;
 									}
 									else
 									{
-										num11 += 0.5f;
+										sideScore += 0.5f;
 									}
-									RaycastHit[] array4 = Physics.SphereCastAll(vector3, 1.5f, _threatTrackData.Direction, 10f, num2);
-									RaycastHit[] array5 = Physics.SphereCastAll(vector2, 1.5f, _threatTrackData.Direction, 10f, num2);
-									RaycastHit[] array6 = array4;
-									foreach (RaycastHit raycastHit in array6)
+									RaycastHit[] leftGapHits = Physics.SphereCastAll(leftGapPoint, 1.5f, _threatTrackData.Direction, 10f, carLayerMask);
+									RaycastHit[] rightGapHits = Physics.SphereCastAll(rightGapPoint, 1.5f, _threatTrackData.Direction, 10f, carLayerMask);
+									foreach (RaycastHit hit in leftGapHits)
 									{
-										num11 += 10f - raycastHit.distance;
+										sideScore += 10f - hit.distance;
 										// The speed factor gathers hit distances divided by 10. It
 										// is clamped to 0.1–1 below.
-										d2 += raycastHit.distance / 10f;
+										speedFactor += hit.distance / 10f;
 									}
-									array6 = array5;
-									foreach (RaycastHit raycastHit2 in array6)
+									foreach (RaycastHit hit in rightGapHits)
 									{
-										num11 -= 10f - raycastHit2.distance;
-										d2 += raycastHit2.distance / 10f;
+										sideScore -= 10f - hit.distance;
+										speedFactor += hit.distance / 10f;
 									}
-									if (num11 < 0f)
+									if (sideScore < 0f)
 									{
-										vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, flag4);
-										_vectorToTarget = vector3 - _currentPosition;
-										flag = true;
+										leftGapPoint = GetApproachVector(leftGapPoint, threatInterface, Vector3.Distance(_currentPosition, leftGapPoint) / 2f, true, leftGap, threatTrackFlipped);
+										_vectorToTarget = leftGapPoint - _currentPosition;
+										overtaking = true;
 									}
 									else
 									{
-										vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, flag4);
-										_vectorToTarget = vector2 - _currentPosition;
-										flag = true;
+										rightGapPoint = GetApproachVector(rightGapPoint, threatInterface, Vector3.Distance(_currentPosition, rightGapPoint) / 2f, false, rightGap, threatTrackFlipped);
+										_vectorToTarget = rightGapPoint - _currentPosition;
+										overtaking = true;
 									}
 								}
-								else if (flag8)
+								else if (leftPassable)
 								{
-									Vector3 vector3 = bounds.center - _threatTrackData.LeftWallPlane.normal * (num3 - num7 * 0.5f);
-									RaycastHit[] array7 = Physics.SphereCastAll(vector3, 1.5f, _threatTrackData.Direction, 10f, num2);
-									RaycastHit[] array8 = array7;
-									foreach (RaycastHit raycastHit3 in array8)
+									Vector3 leftGapPoint = bounds.center - _threatTrackData.LeftWallPlane.normal * (threatToLeftWall - leftGap * 0.5f);
+									RaycastHit[] leftGapHits = Physics.SphereCastAll(leftGapPoint, 1.5f, _threatTrackData.Direction, 10f, carLayerMask);
+									foreach (RaycastHit hit in leftGapHits)
 									{
-										float num12 = raycastHit3.distance / 10f;
-										if (num12 < d2)
+										float hitFactor = hit.distance / 10f;
+										if (hitFactor < speedFactor)
 										{
-											d2 = num12;
+											speedFactor = hitFactor;
 										}
 									}
-									vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, flag4);
-									_vectorToTarget = vector3 - _currentPosition;
-									flag = true;
+									leftGapPoint = GetApproachVector(leftGapPoint, threatInterface, Vector3.Distance(_currentPosition, leftGapPoint) / 2f, true, leftGap, threatTrackFlipped);
+									_vectorToTarget = leftGapPoint - _currentPosition;
+									overtaking = true;
 								}
-								else if (flag9)
+								else if (rightPassable)
 								{
-									Vector3 vector2 = bounds.center - _threatTrackData.RightWallPlane.normal * (num4 - num8 * 0.5f);
-									RaycastHit[] array9 = Physics.SphereCastAll(vector2, 1.5f, _threatTrackData.Direction, 10f, num2);
-									RaycastHit[] array10 = array9;
-									foreach (RaycastHit raycastHit4 in array10)
+									Vector3 rightGapPoint = bounds.center - _threatTrackData.RightWallPlane.normal * (threatToRightWall - rightGap * 0.5f);
+									RaycastHit[] rightGapHits = Physics.SphereCastAll(rightGapPoint, 1.5f, _threatTrackData.Direction, 10f, carLayerMask);
+									foreach (RaycastHit hit in rightGapHits)
 									{
-										float num13 = raycastHit4.distance / 10f;
-										if (num13 < d2)
+										float hitFactor = hit.distance / 10f;
+										if (hitFactor < speedFactor)
 										{
-											d2 = num13;
+											speedFactor = hitFactor;
 										}
 									}
-									vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, flag4);
-									_vectorToTarget = vector2 - _currentPosition;
-									flag = true;
+									rightGapPoint = GetApproachVector(rightGapPoint, threatInterface, Vector3.Distance(_currentPosition, rightGapPoint) / 2f, false, rightGap, threatTrackFlipped);
+									_vectorToTarget = rightGapPoint - _currentPosition;
+									overtaking = true;
 								}
 								else
 								{
 									// With neither gap wide enough, a partial gap is sometimes
 									// tried at random. The chance is the gap as a fraction of
 									// AvoidanceWidth, but only above 0.25 on the left or 0.6 on
-									// the right. If none is tried, d2 becomes 0, so the speed
+									// the right. If none is tried, speedFactor becomes 0, so the speed
 									// below floors to 5 MPH plus the threat's speed.
-									bool flag10 = true;
-									if (num7 > num8 && gI_RaceDriverAIThreatInfo2.tiClosestFrontSpaceObject == null)
+									bool noGapTried = true;
+									if (leftGap > rightGap && leftThreat.tiClosestFrontSpaceObject == null)
 									{
-										float num14 = num7 / AvoidanceWidth;
-										if (UnityEngine.Random.value < num14 && num14 > 0.25f)
+										float leftGapFraction = leftGap / AvoidanceWidth;
+										if (UnityEngine.Random.value < leftGapFraction && leftGapFraction > 0.25f)
 										{
-											Vector3 vector3 = bounds.center - _threatTrackData.LeftWallPlane.normal * (num3 - num7 * 0.5f);
-											RaycastHit[] array11 = Physics.SphereCastAll(vector3, 1.5f, _threatTrackData.Direction, 10f, num2);
-											RaycastHit[] array12 = array11;
-											foreach (RaycastHit raycastHit5 in array12)
+											Vector3 leftGapPoint = bounds.center - _threatTrackData.LeftWallPlane.normal * (threatToLeftWall - leftGap * 0.5f);
+											RaycastHit[] leftGapHits = Physics.SphereCastAll(leftGapPoint, 1.5f, _threatTrackData.Direction, 10f, carLayerMask);
+											foreach (RaycastHit hit in leftGapHits)
 											{
-												float num15 = raycastHit5.distance / 10f;
-												if (num15 < d2)
+												float hitFactor = hit.distance / 10f;
+												if (hitFactor < speedFactor)
 												{
-													d2 = num15;
+													speedFactor = hitFactor;
 												}
 											}
-											vector3 = GetApproachVector(vector3, threatInterface, Vector3.Distance(_currentPosition, vector3) / 2f, true, num7, flag4);
-											_vectorToTarget = vector3 - _currentPosition;
-											flag10 = false;
-											flag = true;
+											leftGapPoint = GetApproachVector(leftGapPoint, threatInterface, Vector3.Distance(_currentPosition, leftGapPoint) / 2f, true, leftGap, threatTrackFlipped);
+											_vectorToTarget = leftGapPoint - _currentPosition;
+											noGapTried = false;
+											overtaking = true;
 										}
 									}
-									else if (gI_RaceDriverAIThreatInfo3.tiClosestFrontSpaceObject == null)
+									else if (rightThreat.tiClosestFrontSpaceObject == null)
 									{
-										float num16 = num8 / AvoidanceWidth;
-										if (UnityEngine.Random.value < num16 && num16 > 0.6f)
+										float rightGapFraction = rightGap / AvoidanceWidth;
+										if (UnityEngine.Random.value < rightGapFraction && rightGapFraction > 0.6f)
 										{
-											Vector3 vector2 = bounds.center - _threatTrackData.RightWallPlane.normal * (num4 - num8 * 0.5f);
-											RaycastHit[] array13 = Physics.SphereCastAll(vector2, 1.5f, _threatTrackData.Direction, 10f, num2);
-											RaycastHit[] array14 = array13;
-											foreach (RaycastHit raycastHit6 in array14)
+											Vector3 rightGapPoint = bounds.center - _threatTrackData.RightWallPlane.normal * (threatToRightWall - rightGap * 0.5f);
+											RaycastHit[] rightGapHits = Physics.SphereCastAll(rightGapPoint, 1.5f, _threatTrackData.Direction, 10f, carLayerMask);
+											foreach (RaycastHit hit in rightGapHits)
 											{
-												float num17 = raycastHit6.distance / 10f;
-												if (num17 < d2)
+												float hitFactor = hit.distance / 10f;
+												if (hitFactor < speedFactor)
 												{
-													d2 = num17;
+													speedFactor = hitFactor;
 												}
 											}
-											vector2 = GetApproachVector(vector2, threatInterface, Vector3.Distance(_currentPosition, vector2) / 2f, false, num8, flag4);
-											_vectorToTarget = vector2 - _currentPosition;
-											flag10 = false;
-											flag = true;
+											rightGapPoint = GetApproachVector(rightGapPoint, threatInterface, Vector3.Distance(_currentPosition, rightGapPoint) / 2f, false, rightGap, threatTrackFlipped);
+											_vectorToTarget = rightGapPoint - _currentPosition;
+											noGapTried = false;
+											overtaking = true;
 										}
 									}
-									if (flag10)
+									if (noGapTried)
 									{
-										d2 = 0f;
+										speedFactor = 0f;
 									}
 								}
-								if (d2 != 0f)
+								if (speedFactor != 0f)
 								{
-									d2 = Mathf.Clamp(d2, 0.1f, 1f);
+									speedFactor = Mathf.Clamp(speedFactor, 0.1f, 1f);
 								}
-								if (gI_RaceDriverAIThreatInfo4.tiDistance < 100f)
+								if (longRangeThreat.tiDistance < 100f)
 								{
 									// Example: a threat 25 m ahead, facing straight at the target,
-									// with d2 of 1, gives 0.5 × 1 × 0.7 = 0.35 of the line speed.
+									// with speedFactor of 1, gives 0.5 × 1 × 0.7 = 0.35 of the line speed.
 									// The result is clamped to at least 5, and the threat's
 									// forward speed is then added, so the car trails rather than
 									// stops.
-									_targetSpeed = _currentTargetSpeed * (Mathf.Clamp(gI_RaceDriverAIThreatInfo4.tiDistance / 50f, 0.3f, 1f) * Mathf.Clamp01(Vector3.Dot(_transform.forward, _vectorToTarget.normalized)) * (d2 * 0.7f));
+									_targetSpeed = _currentTargetSpeed * (Mathf.Clamp(longRangeThreat.tiDistance / 50f, 0.3f, 1f) * Mathf.Clamp01(Vector3.Dot(_transform.forward, _vectorToTarget.normalized)) * (speedFactor * 0.7f));
 									_targetSpeed = Mathf.Clamp(_targetSpeed, 5f, _currentTargetSpeed);
-									_targetSpeed += Mathf.Clamp(Vector3.Dot(_trackManager.GetRigidbodyComponent(gI_RaceDriverAIThreatInfo4.tiGameObject.GetInstanceID()).velocity, _transform.forward) * GI_Math.MPSTOMPH, 0f, _currentTargetSpeed);
+									_targetSpeed += Mathf.Clamp(Vector3.Dot(_trackManager.GetRigidbodyComponent(longRangeThreat.tiGameObject.GetInstanceID()).velocity, _transform.forward) * GI_Math.MPSTOMPH, 0f, _currentTargetSpeed);
 								}
-								if (gI_RaceDriverAIThreatInfo2.tiGameObject != null)
+								if (leftThreat.tiGameObject != null)
 								{
-									flag2 = true;
+									leftCarAlongside = true;
 								}
-								if (gI_RaceDriverAIThreatInfo3.tiGameObject != null)
+								if (rightThreat.tiGameObject != null)
 								{
-									flag3 = true;
+									rightCarAlongside = true;
 								}
 								// Overtaking leaves the racing lines, so all three line indices
 								// snap to the nearest line. The lane-change timers are also marked
@@ -1065,76 +1057,76 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 								_laneChangeInterpolator = 1f;
 							}
 						}
-						if (!flag)
+						if (!overtaking)
 						{
 							if (NavMode == GI_RaceDriverNavigationMode.SpeedAveraging && _laneInfo.CarCount > 0)
 							{
-								float num18 = _laneInfo.CarSpeedSum / (float)_laneInfo.CarCount;
-								if (num18 < _targetSpeed)
+								float averageLaneSpeed = _laneInfo.CarSpeedSum / _laneInfo.CarCount;
+								if (averageLaneSpeed < _targetSpeed)
 								{
-									_targetSpeed = num18;
+									_targetSpeed = averageLaneSpeed;
 									if (_targetSpeed < 0f)
 									{
 										_targetSpeed = 0f;
 									}
 								}
 							}
-							float num19 = 999999f;
-							Vector3 b2 = Vector3.zero;
-							bool flag11 = false;
-							float num20 = 999999f;
-							GameObject tiGameObject = null;
-							Vector3 velocity = _rigidBody.velocity;
-							velocity.y = 0f;
-							Vector3 start = _transform.position - _transform.forward * 1f;
-							Vector3 vector4 = _transform.position + velocity;
-							vector4.y = (start.y = 0f);
+							float earliestContactTime = 999999f;
+							Vector3 contactCarVelocity = Vector3.zero;
+							bool collisionAhead = false;
+							float contactCarDistance = 999999f;
+							GameObject contactCar = null;
+							Vector3 ownVelocity = _rigidBody.velocity;
+							ownVelocity.y = 0f;
+							Vector3 ownStart = _transform.position - _transform.forward * 1f;
+							Vector3 ownEnd = _transform.position + ownVelocity;
+							ownEnd.y = (ownStart.y = 0f);
 							// For each car of interest ahead, sweep both cars one second along
 							// their flat velocities. The nearest car on a collision course sets
 							// the brake amount.
-							foreach (GI_RaceDriverAIThreatInfo item in _interestObjects)
+							foreach (GI_RaceDriverAIThreatInfo interest in _interestObjects)
 							{
-								Transform transform = item.tiGameObject.transform;
-								if (!(Vector3.Dot(_transform.forward, transform.position - _transform.position) <= 0f))
+								Transform otherTransform = interest.tiGameObject.transform;
+								if (!(Vector3.Dot(_transform.forward, otherTransform.position - _transform.position) <= 0f))
 								{
-									float num21 = Vector3.Distance(transform.position, _transform.position);
-									if (!(num21 >= num20))
+									float distanceToCar = Vector3.Distance(otherTransform.position, _transform.position);
+									if (!(distanceToCar >= contactCarDistance))
 									{
-										Vector3 velocity2 = item.tiCollider.attachedRigidbody.velocity;
-										velocity2.y = 0f;
-										Vector3 start2 = transform.position - transform.forward * 1f;
-										Vector3 end = transform.position + velocity2;
-										end.y = (start2.y = 0f);
-										float t = 1f;
-										float t2 = 1f;
-										if (GI_Math.SphereSweepSphere(1.5f, start, vector4, 1.5f, start2, end, ref t, ref t2) && t >= 0f && t < num19)
+										Vector3 otherVelocity = interest.tiCollider.attachedRigidbody.velocity;
+										otherVelocity.y = 0f;
+										Vector3 otherStart = otherTransform.position - otherTransform.forward * 1f;
+										Vector3 otherEnd = otherTransform.position + otherVelocity;
+										otherEnd.y = (otherStart.y = 0f);
+										float contactTime = 1f;
+										float otherContactTime = 1f;
+										if (GI_Math.SphereSweepSphere(1.5f, ownStart, ownEnd, 1.5f, otherStart, otherEnd, ref contactTime, ref otherContactTime) && contactTime >= 0f && contactTime < earliestContactTime)
 										{
-											flag11 = true;
-											num19 = t;
-											b2.x = velocity2.x;
-											b2.y = velocity2.y;
-											b2.z = velocity2.z;
-											tiGameObject = item.tiGameObject;
-											num20 = num21;
+											collisionAhead = true;
+											earliestContactTime = contactTime;
+											contactCarVelocity.x = otherVelocity.x;
+											contactCarVelocity.y = otherVelocity.y;
+											contactCarVelocity.z = otherVelocity.z;
+											contactCar = interest.tiGameObject;
+											contactCarDistance = distanceToCar;
 										}
 									}
 								}
 							}
-							if (flag11)
+							if (collisionAhead)
 							{
 								// The closing speed is converted with 2.2369363 (metres per second
 								// to MPH). Braking fades out as the travel distance before contact
 								// nears 70 m.
-								float magnitude = (_rigidBody.velocity * num19).magnitude;
-								float num22 = Vector3.Dot(_transform.forward, _rigidBody.velocity);
-								if (num22 > 1f)
+								float travelToContact = (_rigidBody.velocity * earliestContactTime).magnitude;
+								float ownForwardSpeed = Vector3.Dot(_transform.forward, _rigidBody.velocity);
+								if (ownForwardSpeed > 1f)
 								{
-									float num23 = Vector3.Dot(_transform.forward, _trackManager.GetRigidbodyComponent(tiGameObject.GetInstanceID()).velocity);
-									float num24 = (num22 - num23) * 2.2369363f;
-									if (num24 > 0f)
+									float otherForwardSpeed = Vector3.Dot(_transform.forward, _trackManager.GetRigidbodyComponent(contactCar.GetInstanceID()).velocity);
+									float closingSpeed = (ownForwardSpeed - otherForwardSpeed) * GI_Math.MPSTOMPH;
+									if (closingSpeed > 0f)
 									{
-										float num25 = 1f - Mathf.Clamp01(magnitude / 70f);
-										_targetSpeed -= num24 * num25;
+										float brakeWeight = 1f - Mathf.Clamp01(travelToContact / 70f);
+										_targetSpeed -= closingSpeed * brakeWeight;
 										if (_targetSpeed < 0f)
 										{
 											_targetSpeed = 0f;
@@ -1142,74 +1134,74 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 									}
 								}
 							}
-							if (gI_RaceDriverAIThreatInfo2.tiGameObject != null)
+							if (leftThreat.tiGameObject != null)
 							{
-								Transform transform2 = gI_RaceDriverAIThreatInfo2.tiGameObject.transform;
-								GI_RaceDriverAbstractController controllerComponent = _trackManager.GetControllerComponent(gI_RaceDriverAIThreatInfo2.tiGameObject.GetInstanceID());
-								Car carComponent4 = _trackManager.GetCarComponent(gI_RaceDriverAIThreatInfo2.tiGameObject.GetInstanceID());
-								Vector3 vector5 = _transform.InverseTransformPoint(transform2.position);
-								float num26 = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
-								float num27 = Vector3.Dot(_currentTarget.position - transform2.position, _trackData.Direction);
+								Transform leftTransform = leftThreat.tiGameObject.transform;
+								GI_RaceDriverAbstractController leftController = _trackManager.GetControllerComponent(leftThreat.tiGameObject.GetInstanceID());
+								Car leftCar = _trackManager.GetCarComponent(leftThreat.tiGameObject.GetInstanceID());
+								Vector3 leftLocal = _transform.InverseTransformPoint(leftTransform.position);
+								float ownDistanceToTarget = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
+								float leftDistanceToTarget = Vector3.Dot(_currentTarget.position - leftTransform.position, _trackData.Direction);
 								// A car on our own line on the left, slightly behind the current
 								// target and within 30 m ahead, eases our speed toward 55% of its
 								// speed, more strongly the closer it is. If it is just behind and
 								// alongside, steering that way is blocked.
-								if (controllerComponent.GetCurrentRaceLine() == _tempRLN && carComponent4.GetCurrentMPH() > 10f)
+								if (leftController.GetCurrentRaceLine() == _tempRLN && leftCar.GetCurrentMPH() > 10f)
 								{
-									if (num27 < num26)
+									if (leftDistanceToTarget < ownDistanceToTarget)
 									{
-										if (vector5.z > 0f && vector5.z < 30f && Mathf.Abs(vector5.x) > 4f)
+										if (leftLocal.z > 0f && leftLocal.z < 30f && Mathf.Abs(leftLocal.x) > 4f)
 										{
-											float currentMPH = carComponent4.GetCurrentMPH();
-											float num28 = 1f - Mathf.Clamp01(vector5.z / 30f);
-											_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, currentMPH * 0.55f, num28));
+											float leftMPH = leftCar.GetCurrentMPH();
+											float leftCloseness = 1f - Mathf.Clamp01(leftLocal.z / 30f);
+											_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, leftMPH * 0.55f, leftCloseness));
 										}
 									}
-									else if (vector5.z > -0.3f && vector5.z < 0f && Mathf.Abs(vector5.x) > 4f)
+									else if (leftLocal.z > -0.3f && leftLocal.z < 0f && Mathf.Abs(leftLocal.x) > 4f)
 									{
-										flag2 = true;
+										leftCarAlongside = true;
 									}
 								}
 							}
 							else
 							{
-								int num29 = -1;
+								int nextLeftLine = -1;
 								// With the left side clear during a merge, move one line left, but
 								// only once the previous lane change has finished blending.
 								if (_mergeInProgress && _laneChangeDecisionCounter > 0 && _laneChangeInterpolator >= _laneChangeDuration)
 								{
-									num29 = _trackManager.GetNextLeftRaceLineNode(_currentInterfaceNum, _tempRLN);
-									if (num29 != -1 && num29 != CurrRLN)
+									nextLeftLine = _trackManager.GetNextLeftRaceLineNode(_currentInterfaceNum, _tempRLN);
+									if (nextLeftLine != -1 && nextLeftLine != CurrRLN)
 									{
 										_prevRLN = _tempRLN;
-										CurrRLN = (_tempRLN = num29);
+										CurrRLN = (_tempRLN = nextLeftLine);
 										_laneChangeDecisionCounter = 0;
 										_laneChangeInterpolator = 0f;
 									}
 								}
 							}
-							if (gI_RaceDriverAIThreatInfo3.tiGameObject != null)
+							if (rightThreat.tiGameObject != null)
 							{
-								Transform transform3 = gI_RaceDriverAIThreatInfo3.tiGameObject.transform;
-								GI_RaceDriverAbstractController controllerComponent2 = _trackManager.GetControllerComponent(gI_RaceDriverAIThreatInfo3.tiGameObject.GetInstanceID());
-								Vector3 vector6 = _transform.InverseTransformPoint(transform3.position);
-								Car carComponent5 = _trackManager.GetCarComponent(gI_RaceDriverAIThreatInfo3.tiGameObject.GetInstanceID());
-								float num30 = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
-								float num31 = Vector3.Dot(_currentTarget.position - transform3.position, _trackData.Direction);
-								if (controllerComponent2.GetCurrentRaceLine() == _tempRLN && carComponent5.GetCurrentMPH() > 10f)
+								Transform rightTransform = rightThreat.tiGameObject.transform;
+								GI_RaceDriverAbstractController rightController = _trackManager.GetControllerComponent(rightThreat.tiGameObject.GetInstanceID());
+								Vector3 rightLocal = _transform.InverseTransformPoint(rightTransform.position);
+								Car rightCar = _trackManager.GetCarComponent(rightThreat.tiGameObject.GetInstanceID());
+								float ownDistanceToTarget = Vector3.Dot(_currentTarget.position - _transform.position, _trackData.Direction);
+								float rightDistanceToTarget = Vector3.Dot(_currentTarget.position - rightTransform.position, _trackData.Direction);
+								if (rightController.GetCurrentRaceLine() == _tempRLN && rightCar.GetCurrentMPH() > 10f)
 								{
-									if (num31 < num30)
+									if (rightDistanceToTarget < ownDistanceToTarget)
 									{
-										if (vector6.z > 0f && vector6.z < 30f && Mathf.Abs(vector6.x) > 4f)
+										if (rightLocal.z > 0f && rightLocal.z < 30f && Mathf.Abs(rightLocal.x) > 4f)
 										{
-											float currentMPH2 = carComponent5.GetCurrentMPH();
-											float num32 = 1f - Mathf.Clamp01(vector6.z / 30f);
-											_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, currentMPH2 * 0.55f, num32));
+											float rightMPH = rightCar.GetCurrentMPH();
+											float rightCloseness = 1f - Mathf.Clamp01(rightLocal.z / 30f);
+											_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, rightMPH * 0.55f, rightCloseness));
 										}
 									}
-									else if (vector6.z > -0.3f && vector6.z < 0f && Mathf.Abs(vector6.x) > 4f)
+									else if (rightLocal.z > -0.3f && rightLocal.z < 0f && Mathf.Abs(rightLocal.x) > 4f)
 									{
-										flag3 = true;
+										rightCarAlongside = true;
 									}
 								}
 							}
@@ -1218,17 +1210,17 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 							// no-change interfaces, or while merging.
 							if (!_currentTarget.noLaneChange && _currentTarget.raceLineNodeCount != 1 && _laneChangeInterpolator >= _laneChangeDuration && _laneChangeDecisionCounter > 1000 - SkillLevel * 100 && !_mergeInProgress && _laneInfo.Distance[_tempRLN] != float.PositiveInfinity)
 							{
-								int num33 = _tempRLN;
-								float num34 = _laneInfo.Speed[num33];
-								int nextRightRaceLineNode;
-								bool flag12 = false;
-								if (gI_RaceDriverAIThreatInfo3.tiGameObject == null)
+								int bestLine = _tempRLN;
+								float bestLineSpeed = _laneInfo.Speed[bestLine];
+								int candidateLine;
+								bool foundEmptyLine = false;
+								if (rightThreat.tiGameObject == null)
 								{
-									nextRightRaceLineNode = _tempRLN;
+									candidateLine = _tempRLN;
 									while (true)
 									{
-										nextRightRaceLineNode = _trackManager.GetNextRightRaceLineNode(_currentInterfaceNum, nextRightRaceLineNode);
-										if (nextRightRaceLineNode == -1)
+										candidateLine = _trackManager.GetNextRightRaceLineNode(_currentInterfaceNum, candidateLine);
+										if (candidateLine == -1)
 										{
 											break;
 										}
@@ -1236,44 +1228,44 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 										// empty one. Empty lines keep an infinite distance because
 										// no car registered on them. Right is tried before left,
 										// and an empty right line ends the search.
-										if (_laneInfo.Speed[nextRightRaceLineNode] > num34 || _laneInfo.Distance[nextRightRaceLineNode] == float.PositiveInfinity)
+										if (_laneInfo.Speed[candidateLine] > bestLineSpeed || _laneInfo.Distance[candidateLine] == float.PositiveInfinity)
 										{
-											num33 = nextRightRaceLineNode;
-											num34 = _laneInfo.Speed[nextRightRaceLineNode];
-											if (_laneInfo.Distance[nextRightRaceLineNode] == float.PositiveInfinity)
+											bestLine = candidateLine;
+											bestLineSpeed = _laneInfo.Speed[candidateLine];
+											if (_laneInfo.Distance[candidateLine] == float.PositiveInfinity)
 											{
-												flag12 = true;
+												foundEmptyLine = true;
 												break;
 											}
 										}
 									}
 								}
-								if (gI_RaceDriverAIThreatInfo2.tiGameObject == null && !flag12)
+								if (leftThreat.tiGameObject == null && !foundEmptyLine)
 								{
-									nextRightRaceLineNode = _tempRLN;
+									candidateLine = _tempRLN;
 									while (true)
 									{
-										nextRightRaceLineNode = _trackManager.GetNextLeftRaceLineNode(_currentInterfaceNum, nextRightRaceLineNode);
-										if (nextRightRaceLineNode == -1)
+										candidateLine = _trackManager.GetNextLeftRaceLineNode(_currentInterfaceNum, candidateLine);
+										if (candidateLine == -1)
 										{
 											break;
 										}
-										if (_laneInfo.Speed[nextRightRaceLineNode] > num34 || _laneInfo.Distance[nextRightRaceLineNode] == float.PositiveInfinity)
+										if (_laneInfo.Speed[candidateLine] > bestLineSpeed || _laneInfo.Distance[candidateLine] == float.PositiveInfinity)
 										{
-											num33 = nextRightRaceLineNode;
-											num34 = _laneInfo.Speed[nextRightRaceLineNode];
-											if (_laneInfo.Distance[nextRightRaceLineNode] == float.PositiveInfinity)
+											bestLine = candidateLine;
+											bestLineSpeed = _laneInfo.Speed[candidateLine];
+											if (_laneInfo.Distance[candidateLine] == float.PositiveInfinity)
 											{
-												flag12 = true;
+												foundEmptyLine = true;
 												break;
 											}
 										}
 									}
 								}
-								if (flag12 || (num33 != _tempRLN && num33 != -1))
+								if (foundEmptyLine || (bestLine != _tempRLN && bestLine != -1))
 								{
 									_prevRLN = _tempRLN;
-									CurrRLN = num33;
+									CurrRLN = bestLine;
 									_laneChangeDecisionCounter = 0;
 									_laneChangeInterpolator = 0f;
 								}
@@ -1282,17 +1274,17 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 						// Brake behind a slower car ahead on our own line, or on any line while
 						// merging. Speed blends toward 75% of its speed over the trigger length ×
 						// sensitivity, and stops inside 5 m.
-						if (gI_RaceDriverAIThreatInfo.tiGameObject != null && _targetSpeed > 0f)
+						if (frontThreat.tiGameObject != null && _targetSpeed > 0f)
 						{
-							Car carComponent6 = _trackManager.GetCarComponent(gI_RaceDriverAIThreatInfo.tiGameObject.GetInstanceID());
-							float currentMPH3 = carComponent6.GetCurrentMPH();
-							GI_RaceDriverAbstractController controllerComponent3 = _trackManager.GetControllerComponent(gI_RaceDriverAIThreatInfo.tiGameObject.GetInstanceID());
-							if (currentMPH3 < GetCurrentMPH() && (controllerComponent3.GetCurrentRaceLine() == GetCurrentRaceLine() || _mergeInProgress))
+							Car frontCar = _trackManager.GetCarComponent(frontThreat.tiGameObject.GetInstanceID());
+							float frontMPH = frontCar.GetCurrentMPH();
+							GI_RaceDriverAbstractController frontController = _trackManager.GetControllerComponent(frontThreat.tiGameObject.GetInstanceID());
+							if (frontMPH < GetCurrentMPH() && (frontController.GetCurrentRaceLine() == GetCurrentRaceLine() || _mergeInProgress))
 							{
-								float num35 = ((_sensitivityOverride == -1f) ? _frontColliderSensitivity : _sensitivityOverride);
-								float t3 = 1f - Mathf.Clamp01(gI_RaceDriverAIThreatInfo.tiDistance / (((BoxCollider)gI_RaceDriverAIThreatInfo.tiTrigger).size.z * num35));
-								_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, currentMPH3 * 0.75f, t3));
-								if (_targetSpeed <= 0.1f || gI_RaceDriverAIThreatInfo.tiDistance < 5f)
+								float sensitivity = ((_sensitivityOverride == -1f) ? _frontColliderSensitivity : _sensitivityOverride);
+								float frontCloseness = 1f - Mathf.Clamp01(frontThreat.tiDistance / (((BoxCollider)frontThreat.tiTrigger).size.z * sensitivity));
+								_targetSpeed = Mathf.Min(_targetSpeed, Mathf.Lerp(_targetSpeed, frontMPH * 0.75f, frontCloseness));
+								if (_targetSpeed <= 0.1f || frontThreat.tiDistance < 5f)
 								{
 									_targetSpeed = 0f;
 								}
@@ -1302,13 +1294,13 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 				}
 				// The minimum speed never lifts a deliberate stop (target 0) and never applies
 				// while an overtake path is being steered, so a blocked car still halts.
-				if (_minimumSpeed != -1f && _targetSpeed < _minimumSpeed && !flag && _targetSpeed != 0f)
+				if (_minimumSpeed != -1f && _targetSpeed < _minimumSpeed && !overtaking && _targetSpeed != 0f)
 				{
 					_targetSpeed = _minimumSpeed;
 				}
 				// Only honoured when no merge or overtake is active, because those compute their
 				// own safe speed.
-				if (_targetSpeedOverride != -1f && !_mergeInProgress && !flag)
+				if (_targetSpeedOverride != -1f && !_mergeInProgress && !overtaking)
 				{
 					_targetSpeed = _targetSpeedOverride;
 				}
@@ -1331,70 +1323,70 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 				_targetSpeed *= (bumper / 100f * 2f + transmission / 100f) / 3f;
 				_vectorToTarget.y = 0f;
 				_vectorToTarget.Normalize();
-				Vector3 vector7 = new Vector3(_transform.forward.x, 0f, _transform.forward.z);
+				Vector3 flatForward = new Vector3(_transform.forward.x, 0f, _transform.forward.z);
 				// The cross product's magnitude is the sine of the heading error, and its y sign
 				// gives the turn direction. Error 30 degrees gives 0.5 × 7.5 = 3.75, which is
 				// later clamped to 1.
-				Vector3 vector8 = Vector3.Cross(vector7.normalized, _vectorToTarget);
-				float num36 = 0f;
-				float num37 = Mathf.Max(vector8.magnitude, 0f);
+				Vector3 headingCross = Vector3.Cross(flatForward.normalized, _vectorToTarget);
+				float steerDemand = 0f;
+				float headingErrorSine = Mathf.Max(headingCross.magnitude, 0f);
 				// For the first 250 ticks, steering gain scales with the fraction of top speed, so
 				// cars on the grid do not jerk the wheel at launch. GetTopSpeed is multiplied by
 				// MPSTOMPH, so it is taken as metres per second.
 				if (_gameFrameCounter > 250)
 				{
-					num36 = num37 * 7.5f;
+					steerDemand = headingErrorSine * 7.5f;
 				}
 				else
 				{
-					num36 = num37 * 7.5f * (_car.GetCurrentMPH() / (_car.GetTopSpeed() * GI_Math.MPSTOMPH));
+					steerDemand = headingErrorSine * 7.5f * (_car.GetCurrentMPH() / (_car.GetTopSpeed() * GI_Math.MPSTOMPH));
 				}
-				if (vector8.y < 0f)
+				if (headingCross.y < 0f)
 				{
-					num36 = 0f - num36;
+					steerDemand = 0f - steerDemand;
 				}
 				if (NavMode == GI_RaceDriverNavigationMode.Recovery)
 				{
-					_steering = Mathf.Clamp(num36, -1f, 1f);
+					_steering = Mathf.Clamp(steerDemand, -1f, 1f);
 					if (_recoveryDriveMode == GI_RaceDriverRecoveryDriveMode.Reverse)
 					{
 						// Reverse uses five times the gain and flips the sign, because the wheels
 						// steer the rear the other way when backing up.
-						_steering = Mathf.Clamp(num36 * 5f, -1f, 1f);
+						_steering = Mathf.Clamp(steerDemand * 5f, -1f, 1f);
 						_steering = 0f - _steering;
 					}
 					else
 					{
-						_steering = Mathf.Lerp(_steering, Mathf.Clamp(num36, -1f, 1f), 0.25f);
+						_steering = Mathf.Lerp(_steering, Mathf.Clamp(steerDemand, -1f, 1f), 0.25f);
 					}
 				}
 				else
 				{
 					// Steering smoothing grows with speed: at 40 MPH with a bias of 80 it blends
 					// halfway toward the new value. Near standstill the old value is held.
-					float t4 = Mathf.Min(_currentSpeed / _maxSpeedBias, 1f);
-					float num38 = Mathf.Lerp(_steering, Mathf.Clamp(num36, -1f, 1f), t4);
+					float steerBlend = Mathf.Min(_currentSpeed / _maxSpeedBias, 1f);
+					float newSteering = Mathf.Lerp(_steering, Mathf.Clamp(steerDemand, -1f, 1f), steerBlend);
 					if (_isBraking)
 					{
-						num38 = Mathf.Sign(num36);
+						newSteering = Mathf.Sign(steerDemand);
 					}
 					// Turning toward a side car that is flagged alongside is cancelled, so the car
 					// holds its line instead of side-swiping.
-					if (num38 < 0f && flag2)
+					if (newSteering < 0f && leftCarAlongside)
 					{
-						num38 = 0f;
+						newSteering = 0f;
 					}
-					else if (num38 > 0f && flag3)
+					else if (newSteering > 0f && rightCarAlongside)
 					{
-						num38 = 0f;
+						newSteering = 0f;
 					}
-					if (flag)
+					if (overtaking)
 					{
-						_steering = Mathf.Clamp(num36, -1f, 1f);
+						_steering = Mathf.Clamp(steerDemand, -1f, 1f);
 					}
 					else
 					{
-						_steering = num38;
+						_steering = newSteering;
 					}
 				}
 				if (NavMode == GI_RaceDriverNavigationMode.Recovery)
@@ -1404,33 +1396,33 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 						// In reverse a fixed 30 MPH is asked from a standstill, and the sign is
 						// flipped so the pedal goes negative.
 						_targetSpeed = 30f;
-						approachSpace = CalculateIdealThrottle(0f, _targetSpeed);
-						approachSpace = 0f - approachSpace;
+						throttleDemand = CalculateIdealThrottle(0f, _targetSpeed);
+						throttleDemand = 0f - throttleDemand;
 					}
 					else
 					{
 						// Forward recovery speed falls as the heading error grows: 50 MPH straight
 						// ahead, floored at 10 when turned a full 90 degrees off.
-						_targetSpeed = Mathf.Max(50f * (1f - num37), 10f);
-						approachSpace = CalculateIdealThrottle(_currentSpeed, _targetSpeed);
+						_targetSpeed = Mathf.Max(50f * (1f - headingErrorSine), 10f);
+						throttleDemand = CalculateIdealThrottle(_currentSpeed, _targetSpeed);
 					}
 				}
 				else
 				{
-					approachSpace = CalculateIdealThrottle(_currentSpeed, _targetSpeed);
+					throttleDemand = CalculateIdealThrottle(_currentSpeed, _targetSpeed);
 				}
 				// Throttle rises by at most 0.05 per tick, so it takes 20 ticks from 0 to full. It
 				// drops by 0.2 per tick, or jumps straight to the demand when hard braking below
 				// -0.75 is asked for.
-				if (approachSpace > _throttle)
+				if (throttleDemand > _throttle)
 				{
 					_throttle += 0.05f;
 				}
-				else if (_throttle > approachSpace && _throttle > -1f)
+				else if (_throttle > throttleDemand && _throttle > -1f)
 				{
-					if (approachSpace < -0.75f)
+					if (throttleDemand < -0.75f)
 					{
-						_throttle = approachSpace;
+						_throttle = throttleDemand;
 					}
 					else
 					{
@@ -1474,8 +1466,8 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 	{
 		if (targetSpeed >= currentSpeed)
 		{
-			float num = 15f;
-			return Mathf.Clamp01((targetSpeed - currentSpeed) / num);
+			float fullThrottleGap = 15f;
+			return Mathf.Clamp01((targetSpeed - currentSpeed) / fullThrottleGap);
 		}
 		// This dead band stops the car braking for small overshoots. With target 0 it still brakes
 		// until the car is under 5 MPH.
@@ -1483,8 +1475,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		{
 			return 0f;
 		}
-		float num2 = (0f - Mathf.Clamp01((currentSpeed - targetSpeed) * 0.015f));
-		return num2;
+		return 0f - Mathf.Clamp01((currentSpeed - targetSpeed) * 0.015f);
 	}
 
 	/// <summary>
@@ -1494,46 +1485,46 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 	/// </summary>
 	public Vector3 GetApproachVector(Vector3 targetPos, int obstructionTargetInterface, float distanceToPreempt, bool left, float space, bool flipped)
 	{
-		int num = 0;
-		float num2 = distanceToPreempt;
+		int step = 0;
+		float remainingDistance = distanceToPreempt;
 		if (_connectionStatus == GI_RaceDriverController_ConnectionStatus.Disconnected)
 		{
 			return Vector3.zero;
 		}
 		if (left)
 		{
-			while (num < 250)
+			while (step < 250)
 			{
 				obstructionTargetInterface = ((obstructionTargetInterface != 0) ? (obstructionTargetInterface - 1) : (obstructionTargetInterface = _trackManager.GetInterfaceCount() - 1));
-				GI_RaceTrackManager_TrackInterface gI_RaceTrackManager_TrackInterface = _trackManager.GetInterface(obstructionTargetInterface);
-				Vector3 vector = (flipped ? (gI_RaceTrackManager_TrackInterface.rightWallNode - gI_RaceTrackManager_TrackInterface.right * (space * 0.5f)) : (gI_RaceTrackManager_TrackInterface.leftWallNode + gI_RaceTrackManager_TrackInterface.right * (space * 0.5f)));
-				Vector3 normalized = (vector - targetPos).normalized;
-				float num3 = Vector3.Distance(vector, targetPos);
-				if (num3 > num2)
+				GI_RaceTrackManager_TrackInterface trackInterface = _trackManager.GetInterface(obstructionTargetInterface);
+				Vector3 wallPoint = (flipped ? (trackInterface.rightWallNode - trackInterface.right * (space * 0.5f)) : (trackInterface.leftWallNode + trackInterface.right * (space * 0.5f)));
+				Vector3 direction = (wallPoint - targetPos).normalized;
+				float segmentLength = Vector3.Distance(wallPoint, targetPos);
+				if (segmentLength > remainingDistance)
 				{
-					return targetPos + normalized * num2;
+					return targetPos + direction * remainingDistance;
 				}
-				targetPos = vector;
-				num2 -= num3;
-				num++;
+				targetPos = wallPoint;
+				remainingDistance -= segmentLength;
+				step++;
 			}
 		}
 		else
 		{
-			while (num < 250)
+			while (step < 250)
 			{
 				obstructionTargetInterface = ((obstructionTargetInterface != 0) ? (obstructionTargetInterface - 1) : (obstructionTargetInterface = _trackManager.GetInterfaceCount() - 1));
-				GI_RaceTrackManager_TrackInterface gI_RaceTrackManager_TrackInterface2 = _trackManager.GetInterface(obstructionTargetInterface);
-				Vector3 vector2 = (flipped ? (gI_RaceTrackManager_TrackInterface2.leftWallNode + gI_RaceTrackManager_TrackInterface2.right * (space * 0.5f)) : (gI_RaceTrackManager_TrackInterface2.rightWallNode - gI_RaceTrackManager_TrackInterface2.right * (space * 0.5f)));
-				Vector3 normalized2 = (vector2 - targetPos).normalized;
-				float num4 = Vector3.Distance(vector2, targetPos);
-				if (num4 > num2)
+				GI_RaceTrackManager_TrackInterface trackInterface = _trackManager.GetInterface(obstructionTargetInterface);
+				Vector3 wallPoint = (flipped ? (trackInterface.leftWallNode + trackInterface.right * (space * 0.5f)) : (trackInterface.rightWallNode - trackInterface.right * (space * 0.5f)));
+				Vector3 direction = (wallPoint - targetPos).normalized;
+				float segmentLength = Vector3.Distance(wallPoint, targetPos);
+				if (segmentLength > remainingDistance)
 				{
-					return targetPos + normalized2 * num2;
+					return targetPos + direction * remainingDistance;
 				}
-				targetPos = vector2;
-				num2 -= num4;
-				num++;
+				targetPos = wallPoint;
+				remainingDistance -= segmentLength;
+				step++;
 			}
 		}
 		return Vector3.zero;
@@ -1587,16 +1578,16 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 
 	private void UpdateTrackPosition()
 	{
-		Vector3 look = _currentTarget.look;
-		look.y = 0f;
-		Vector3 look2 = _previousTarget.look;
-		look2.y = 0f;
+		Vector3 currentLook = _currentTarget.look;
+		currentLook.y = 0f;
+		Vector3 previousLook = _previousTarget.look;
+		previousLook.y = 0f;
 		// The car has passed the current interface once it is on the positive side of that plane.
 		// It has fallen back when it is behind the previous interface's plane. Both planes are
 		// flattened to the ground.
-		Plane plane = new Plane(look.normalized, _currentTarget.position);
-		Plane plane2 = new Plane(look2.normalized, _previousTarget.position);
-		if (plane.GetSide(_currentPosition))
+		Plane currentPlane = new Plane(currentLook.normalized, _currentTarget.position);
+		Plane previousPlane = new Plane(previousLook.normalized, _previousTarget.position);
+		if (currentPlane.GetSide(_currentPosition))
 		{
 			_prevTargetSpeed = _currentTargetSpeed;
 			_previousTarget = _currentTarget;
@@ -1623,7 +1614,7 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 			_currentTargetLook2D.z = _currentTarget.look.z;
 			_currentTargetLook2D.Normalize();
 		}
-		else if (!plane2.GetSide(_currentPosition))
+		else if (!previousPlane.GetSide(_currentPosition))
 		{
 			// Backing over the start line removes the lap again.
 			if (_previousInterfaceNum == 0)
@@ -1645,12 +1636,12 @@ public class GI_RaceDriverAIController : GI_RaceDriverAbstractController
 		if (tarNode != null)
 		{
 			float processedSpeed = tarNode.GetProcessedSpeed();
-			float num = Vector3.Distance(tarNode.position, _currentPosition);
-			if (!(num >= _currentTarget.radius))
+			float distanceToNode = Vector3.Distance(tarNode.position, _currentPosition);
+			if (!(distanceToNode >= _currentTarget.radius))
 			{
-				float num2 = ((processedSpeed > 70f) ? (processedSpeed / _skillBias) : 0f);
-				_currentTargetSpeed = processedSpeed - num2 + num2 * _trackManager.ComputeAdabptableAISkillFactor(trackManagerID, SkillLevel);
-				_currentTargetSpeed = Mathf.Lerp(_prevTargetSpeed, _currentTargetSpeed, 1f - num / _currentTarget.radius);
+				float skillMargin = ((processedSpeed > 70f) ? (processedSpeed / _skillBias) : 0f);
+				_currentTargetSpeed = processedSpeed - skillMargin + skillMargin * _trackManager.ComputeAdabptableAISkillFactor(trackManagerID, SkillLevel);
+				_currentTargetSpeed = Mathf.Lerp(_prevTargetSpeed, _currentTargetSpeed, 1f - distanceToNode / _currentTarget.radius);
 			}
 		}
 	}
